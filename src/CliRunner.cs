@@ -346,18 +346,18 @@ namespace TortaNor {
                 ConsoleKit.WriteLine("source     : " + dir);
                 ConsoleKit.WriteLine("outdir     : " + outDir);
                 ConsoleKit.WriteLine("models     : " + all.Count);
-                ModelPackBatch.Report report = ModelPackBatch.Run(dir, all, outDir, cli.Compress, cli.GameDir, null,
+                ModelPackBatch.Report batch = ModelPackBatch.Run(dir, all, outDir, cli.Compress, cli.GameDir, null,
                     delegate(string name, int idx, int total) {
                         ConsoleKit.WriteLine("  [" + idx + "/" + total + "] " + name);
                     });
-                for (int i = 0; i < report.Items.Count; i++) {
-                    ModelPackBatch.Item it = report.Items[i];
+                for (int i = 0; i < batch.Items.Count; i++) {
+                    ModelPackBatch.Item it = batch.Items[i];
                     if (it.Ok) ConsoleKit.WriteLine("  ok       : " + it.Model + " -> " + Path.GetFileName(it.Path));
                     else ConsoleKit.WriteLine("  FAILED   : " + it.Model + " — " + it.Error);
                 }
-                ConsoleKit.WriteLine("result     : 成功 " + report.Succeeded + " 失败 " + report.Failed + (report.Cancelled ? "（已取消）" : ""));
-                ConsoleKit.WriteLine("stuff      : 用到游戏自带武器弹药 " + report.ModelsWithOfficialStuff + " 台");
-                return report.Failed == 0 && !report.Cancelled ? 0 : 1;
+                ConsoleKit.WriteLine("result     : 成功 " + batch.Succeeded + " 失败 " + batch.Failed + (batch.Cancelled ? "（已取消）" : ""));
+                ConsoleKit.WriteLine("stuff      : 用到游戏自带武器弹药 " + batch.ModelsWithOfficialStuff + " 台");
+                return batch.Failed == 0 && !batch.Cancelled ? 0 : 1;
             }
 
             // 默认只打"这一台模型"，不把整个 MOD 一起塞进包里；

@@ -383,7 +383,7 @@ namespace TortaNor.Core
         /// <summary>Tiny cue for the UI: a Steam folder whose game has a profiles folder.</summary>
         private static void MarkProfileFolders(List<GameInstall> list)
         {
-            string docs = GameRegistry.MyGamesRoot;
+            string docs = GameLogProbe.MyGamesRoot();
             if (!Directory.Exists(docs)) return;
 
             for (int i = 0; i < list.Count; i++)

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace TortaNor.Core
 {
-    internal static class LocPacks
+    internal static partial class LocPacks
     {
         private static Dictionary<string, string> It()
         {

@@ -34,9 +34,9 @@ namespace TortaNor.Core
 
                 string order = TagList(built);
                 string expectOrder = string.Join(",", new string[] {
-                    Secrets.S(3), KnownFormat.TagExtra, Secrets.S(5), Secrets.S(6), KnownFormat.TagInteractionInc,
-                    KnownFormat.TagAmmoGroup, KnownFormat.TagGunGroup, KnownFormat.TagSound1, KnownFormat.TagSound2,
-                    KnownFormat.TagShell, KnownFormat.TagStructure, KnownFormat.TagUnitIcon, KnownFormat.TagUnitIcon2,
+                    Secrets.S(3), Secrets.S(Secrets.TagZyb), Secrets.S(5), Secrets.S(6), Secrets.S(Secrets.TagTankInc),
+                    Secrets.S(Secrets.TagAmmo), Secrets.S(Secrets.TagGun), Secrets.S(Secrets.TagSound), Secrets.S(Secrets.TagSound2),
+                    Secrets.S(Secrets.TagShell), Secrets.S(Secrets.TagStructure), Secrets.S(Secrets.TagUnitIcon), Secrets.S(Secrets.TagUnitIcon2),
                     "wot", Secrets.S(41) });
                 report(order == expectOrder, "P1 段顺序与原版一致（空段不写）", order);
 
@@ -45,25 +45,25 @@ namespace TortaNor.Core
                 report(shells == expectShells, "P2 弹药模型按原版顺序收集", shells);
                 report(shells.IndexOf("no_such_dir") < 0, "P2 不存在的弹药目录不写入", "");
 
-                string ordnance = EntryNames(built, KnownFormat.TagShell);
+                string ordnance = EntryNames(built, Secrets.S(Secrets.TagShell));
                 string expectOrd = "shell\\76mm_us.ap.ammo,shell\\76mm_us.atgm.ammo,rocket\\pmk_smokescreen.ammo,rocket\\pmk_smokescreen_other.ammo";
                 report(ordnance == expectOrd, "P3 炮弹文件按武器链顺序", ordnance);
 
                 QuanoliaPackage back = QuanoliaPackage.Parse(bytes);
-                report(EndsWithType(back, KnownFormat.TagAmmoGroup) && EndsWithType(back, KnownFormat.TagGunGroup)
-                       && EndsWithType(back, KnownFormat.TagSound1) && EndsWithType(back, KnownFormat.TagShell),
+                report(EndsWithType(back, Secrets.S(Secrets.TagAmmo)) && EndsWithType(back, Secrets.S(Secrets.TagGun))
+                       && EndsWithType(back, Secrets.S(Secrets.TagSound)) && EndsWithType(back, Secrets.S(Secrets.TagShell)),
                        "P4 ammo/gun/sound/shell 末条带收尾标记", "");
-                report(!EndsWithType(back, KnownFormat.TagSound2)
-                       && !EndsWithType(back, KnownFormat.TagStructure) && !EndsWithType(back, KnownFormat.TagUnitIcon),
+                report(!EndsWithType(back, Secrets.S(Secrets.TagSound2))
+                       && !EndsWithType(back, Secrets.S(Secrets.TagStructure)) && !EndsWithType(back, Secrets.S(Secrets.TagUnitIcon)),
                        "P4 sound2/structure/unit_icon 末条不带收尾标记", "");
-                report(EndsWithType(back, KnownFormat.TagUnitIcon2),
+                report(EndsWithType(back, Secrets.S(Secrets.TagUnitIcon2)),
                        "P4 unit_icon2 生成条目补收尾标记", "");
 
-                string zyb = EntryNames(built, KnownFormat.TagExtra);
+                string zyb = EntryNames(built, Secrets.S(Secrets.TagZyb));
                 report(zyb.Contains("sound\\vehicle\\pmk_eng.wav") && zyb.Contains("texture\\fx\\trace9.ebm") && zyb.Contains("texture\\fx\\trace9.tga"),
                        "P5 载具音效与弹道特效进 zyb", zyb);
 
-                string inc = ByteUtil.ToAnsi(back.Find(KnownFormat.TagInteractionInc).Raw);
+                string inc = ByteUtil.ToAnsi(back.Find(Secrets.S(Secrets.TagTankInc)).Raw);
                 report(inc.StartsWith("{\"pmk tank\"", StringComparison.Ordinal) && inc.IndexOf("other tank") < 0,
                        "P6 INC 只截本模型段落", inc.Length > 40 ? inc.Substring(0, 40) : inc);
 
@@ -74,7 +74,7 @@ namespace TortaNor.Core
                 byte[] reread = back.Build();
                 report(reread.Length == bytes.Length && ByteUtil.Equals(bytes, reread), "P8 封包再读出逐字节一致", DiffSize(bytes, reread));
 
-                QuanoliaSection gun = back.Find(KnownFormat.TagGunGroup);
+                QuanoliaSection gun = back.Find(Secrets.S(Secrets.TagGun));
                 bool gunOk = gun != null && gun.Entries.Count > 0 && ByteUtil.ToAnsi(gun.Entries[0].Data).Contains("pmk gun marker");
                 report(gunOk, "P8 段内文件内容原样保留", "");
 
@@ -142,7 +142,7 @@ namespace TortaNor.Core
 
         private static string AmmoOrder(QuanoliaPackage pkg)
         {
-            return EntryNames(pkg, KnownFormat.TagAmmoGroup);
+            return EntryNames(pkg, Secrets.S(Secrets.TagAmmo));
         }
 
         private static string TrailerNames(QuanoliaPackage pkg)

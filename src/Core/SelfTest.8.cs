@@ -343,7 +343,7 @@ namespace TortaNor.Core {
                 // 备份文件 a.set.bak 同样以 `}\r\n<gun>` 结尾——只修 *.set / *.inc、不进 *.bak
                 File.WriteAllText(Path.Combine(pfSet, "a.set.bak"), "{a}\r\n}\r\n<gun>", Encoding.ASCII);
                 ModPreflight.Report pf = ModPreflight.Check(pfMod, pfGame);
-                Report(pf.Issues.Count == 1 && pf.Issues[0].Kind == ModPreflight.Problem.MarkerLine && pf.Issues[0].Fixable && pf.Issues[0].Detail == "<gun>",
+                Report(pf.Issues.Count == 1 && pf.Issues[0].Kind == ModPreflight.KindMarkerTail && pf.Issues[0].Fixable && pf.Issues[0].Detail == "<gun>",
                     "P103 体检查出末行 <gun> 收尾标记，正常结尾与 .bak 备份都不误报", pf.Issues.Count + " 条 " + (pf.Issues.Count > 0 ? pf.Issues[0].Detail : ""));
                 string pfText = ModPreflight.ToText(pf);
                 Report(pfText.IndexOf("End of SDL", StringComparison.Ordinal) >= 0,
@@ -361,7 +361,7 @@ namespace TortaNor.Core {
                 int fixedMiss = ModPreflight.Repair(Path.Combine(pfGame, @"mods\pfnew"), pfMiss, out backupsMiss);
                 string pfInfo = Path.Combine(pfGame, @"mods\pfnew\mod.info");
                 ModPreflight.Report pfMissAfter = ModPreflight.Check(Path.Combine(pfGame, @"mods\pfnew"), pfGame);
-                Report(pfMiss.Issues.Count == 1 && pfMiss.Issues[0].Kind == ModPreflight.Problem.MissingModInfo && fixedMiss == 1 && File.Exists(pfInfo) && File.ReadAllText(pfInfo, Encoding.Default).IndexOf("pfnew", StringComparison.Ordinal) >= 0 && pfMissAfter.Issues.Count == 0,
+                Report(pfMiss.Issues.Count == 1 && pfMiss.Issues[0].Kind == ModPreflight.KindNoModInfo && fixedMiss == 1 && File.Exists(pfInfo) && File.ReadAllText(pfInfo, Encoding.Default).IndexOf("pfnew", StringComparison.Ordinal) >= 0 && pfMissAfter.Issues.Count == 0,
                     "P106 缺 mod.info 时补一份并按文件夹名登记，复查不再报“未安装”那一类", File.Exists(pfInfo) ? File.ReadAllText(pfInfo, Encoding.Default).Replace("\r", " ") : "<没写>");
                 string pfWrong = Path.Combine(pfGame, @"mods\MiXed\resource"); Directory.CreateDirectory(pfWrong);
                 string pfWrongInfo = Path.Combine(pfGame, @"mods\MiXed\mod.info");
@@ -369,7 +369,7 @@ namespace TortaNor.Core {
                 ModPreflight.Report pfWrongRep = ModPreflight.Check(Path.Combine(pfGame, @"mods\MiXed"), pfGame);
                 int backupsWrong;
                 ModPreflight.Repair(Path.Combine(pfGame, @"mods\MiXed"), pfWrongRep, out backupsWrong);
-                Report(pfWrongRep.Issues.Count == 1 && pfWrongRep.Issues[0].Kind == ModPreflight.Problem.ModInfoNameMismatch && File.ReadAllText(pfWrongInfo, Encoding.Default).IndexOf("{name \"mixed\"}", StringComparison.Ordinal) >= 0 && File.Exists(pfWrongInfo + ".bak"),
+                Report(pfWrongRep.Issues.Count == 1 && pfWrongRep.Issues[0].Kind == ModPreflight.KindModInfoName && File.ReadAllText(pfWrongInfo, Encoding.Default).IndexOf("{name \"mixed\"}", StringComparison.Ordinal) >= 0 && File.Exists(pfWrongInfo + ".bak"),
                     "P107 mod.info 名字与文件夹对不上时改按小写文件夹名，并留原始 .bak", File.ReadAllText(pfWrongInfo, Encoding.Default).Replace("\r", " "));
                 // include 引用：资源根下的共用文件、../ 相对、绝对路径
                 string pfInc = Path.Combine(pfGame, @"mods\pfinc");
@@ -382,7 +382,7 @@ namespace TortaNor.Core {
                 File.WriteAllText(Path.Combine(pfRoot, "vehicle.inc"), "{x}\r\n", Encoding.Default);
                 File.WriteAllText(Path.Combine(pfIncSet, "entity.set"), "(include \"generic.inc\")\r\n(include \"../interaction_entity/vehicle.inc\")\r\n(include \"/set/interaction_entity/generic.inc\")\r\n(include \"construction/post.inc\")\r\n", Encoding.Default);
                 ModPreflight.Report pfInc1 = ModPreflight.Check(pfInc, pfGame);
-                Report(pfInc1.Issues.Count == 1 && pfInc1.Issues[0].Kind == ModPreflight.Problem.MissingIncludeFile && pfInc1.Issues[0].Detail.IndexOf("post.inc", StringComparison.Ordinal) >= 0 && !pfInc1.IncludeCheckSkipped,
+                Report(pfInc1.Issues.Count == 1 && pfInc1.Issues[0].Kind == ModPreflight.KindMissingInclude && pfInc1.Issues[0].Detail.IndexOf("post.inc", StringComparison.Ordinal) >= 0 && !pfInc1.IncludeCheckSkipped,
                     "P108 include 认游戏资源根与 ../ 与绝对路径，只报真缺的那个文件", pfInc1.Issues.Count + " 条 " + (pfInc1.Issues.Count > 0 ? pfInc1.Issues[0].Detail : "") + " skipped=" + pfInc1.IncludeCheckSkipped);
                 // 认不出游戏目录：整项 include 检查跳过
                 string pfLone = Path.Combine(work, @"lone\pfmod");

@@ -264,7 +264,7 @@ namespace TortaNor.Core {
 
         static void FixDefText(string modDir, string rel, string text, OfficialCatalog cat, ModStuff stuff, CompatReport rep, bool commit) {
             if (String.IsNullOrEmpty(text)) return;
-            List<Edit> edits = new List<Edit>();
+            List<TextEdit> edits = new List<TextEdit>();
             List<int[]> placeRanges = new List<int[]>();
             foreach (Match m in Regex.Matches(text, @"\(\s*include\s+""([^""]+)""")) {
                 string inc = m.Groups[1].Value;
@@ -358,7 +358,7 @@ namespace TortaNor.Core {
                     rep.Drop(rel, LineAt(text, m.Index), "item", raw, true);
                 }
             }
-            string result = ApplyEdits(text, edits);
+            string result = TextParams.Apply(text, edits);
             if (commit && !String.Equals(result, text, StringComparison.Ordinal)) {
                 try { File.WriteAllText(Path.Combine(modDir, rel), result, ByteUtil.Ansi); }
                 catch (Exception ex) { rep.Warnings.Add(Loc.T("compat.warning", ex.Message)); }
@@ -439,7 +439,7 @@ namespace TortaNor.Core {
             int fslash = name.LastIndexOf('/');
             if (fslash >= 0) name = name.Substring(fslash + 1);
             string stem = StripExt(name);
-            List<Edit> edits = new List<Edit>();
+            List<TextEdit> edits = new List<TextEdit>();
             bool changed = false;
             foreach (Match m in Regex.Matches(text, @"\{\s*from\s+""pattern\s+([^""]+)""[^{}]*\}")) {
                 string pat = m.Groups[1].Value.Trim();
@@ -485,7 +485,7 @@ namespace TortaNor.Core {
                 }
             }
             if (!changed && edits.Count == 0) return;
-            string result = ApplyEdits(text, edits);
+            string result = TextParams.Apply(text, edits);
             if (commit && !String.Equals(result, text, StringComparison.Ordinal)) {
                 try { File.WriteAllText(path, result, ByteUtil.Ansi); }
                 catch (Exception ex) { rep.Warnings.Add(Loc.T("compat.warning", ex.Message)); }
@@ -520,11 +520,11 @@ namespace TortaNor.Core {
             return Path.GetFileName(full);
         }
 
-        static Edit Replace(int start, int length, string text) {
-            return new Edit { Start = start, Length = length, Text = text };
+        static TextEdit Replace(int start, int length, string text) {
+            return new TextEdit { Start = start, Length = length, Replacement = text };
         }
 
-        static Edit CommentLine(string text, int at) {
+        static TextEdit CommentLine(string text, int at) {
             int ls = at;
             while (ls > 0 && text[ls - 1] != '\n') ls--;
             int ind = ls;
@@ -590,30 +590,6 @@ namespace TortaNor.Core {
                 if (at >= ranges[i][0] && at <= ranges[i][1]) return true;
             }
             return false;
-        }
-
-        sealed class Edit {
-            public int Start;
-            public int Length;
-            public string Text;
-        }
-
-        static string ApplyEdits(string text, List<Edit> edits) {
-            if (edits.Count == 0) return text;
-            edits.Sort(delegate(Edit a, Edit b) { return b.Start.CompareTo(a.Start); });
-            StringBuilder sb = new StringBuilder(text);
-            int limit = text.Length + 1;
-            for (int i = 0; i < edits.Count; i++) {
-                Edit e = edits[i];
-                if (e.Start < 0 || e.Start > sb.Length) continue;
-                int length = e.Length;
-                if (e.Start + length > sb.Length) length = sb.Length - e.Start;
-                if (limit < e.Start + length) continue;
-                sb.Remove(e.Start, length);
-                sb.Insert(e.Start, e.Text);
-                limit = e.Start;
-            }
-            return sb.ToString();
         }
 
         static string StripProperties(string rel) {

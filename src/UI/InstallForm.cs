@@ -476,7 +476,7 @@ namespace TortaNor.UI
 
                 if (target.Profile != null && target.Profile.NeedsCrossVersionCompat)
                 {
-                    CompatPlan cp = null;
+                    CompatReport cp = null;
                     try
                     {
                         cp = VersionCompat.PrecheckPackage(_pkg, target.BaseDirectory, gameDir,

@@ -1434,7 +1434,7 @@ namespace TortaNor.UI
 	        {
 	            StuffParam p = _doc.Params[i];
 	            if (used.Contains(p)) { continue; }
-	            if (p.Kind != StuffParamKind.Values && p.Kind != StuffParamKind.Numbers) { continue; }
+	            if (p.Kind != StuffParamKind.Number && p.Kind != StuffParamKind.Numbers) { continue; }
 	            AddValueRow(_numberTable, p, p.Key);
 	        }
 	        for (int i = 0; i < _doc.Params.Count; i++)
@@ -1470,7 +1470,7 @@ namespace TortaNor.UI
 	                StuffParam p = _doc.Params[i];
 	                if (used.Contains(p)) { continue; }
 	                if (!string.Equals(p.Key, keys[k], StringComparison.OrdinalIgnoreCase)) { continue; }
-	                if (p.Kind != StuffParamKind.Values && p.Kind != StuffParamKind.Numbers) { continue; }
+	                if (p.Kind != StuffParamKind.Number && p.Kind != StuffParamKind.Numbers) { continue; }
 	                return p;
 	            }
 	        }
