@@ -101,11 +101,14 @@ namespace TortaNor.Core
             GameInfo byName = ByFolderName(Path.GetFileName(dir));
             if (byName != null) return byName;
 
+            // call_to_arms.exe is both cta's and goh's: when more than one game owns the exe found,
+            // the content of gamelogic.pak picks among them.
+            List<GameInfo> byExe = new List<GameInfo>();
             for (int i = 0; i < Games.Count; i++)
                 if (FindExe(dir, Games[i].GameExes, Games[i].BinariesLayout).Length > 0
-                    || FindExe(dir, Games[i].EditorExes, Games[i].BinariesLayout).Length > 0) return Games[i];
-
-            return DetectByContent(dir);
+                    || FindExe(dir, Games[i].EditorExes, Games[i].BinariesLayout).Length > 0) byExe.Add(Games[i]);
+            GameInfo byContent = byExe.Count == 1 ? null : DetectByContent(dir);
+            return byExe.Count == 0 || byExe.Contains(byContent) ? byContent : byExe[0];
         }
 
         private static GameInfo ByFolderName(string folder)

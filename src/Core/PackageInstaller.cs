@@ -51,7 +51,7 @@ namespace TortaNor.Core {
             }
             string bound;
             try { bound = Path.GetFullPath(baseDir); } catch { return null; }
-            if (!bound.EndsWith("\\", StringComparison.Ordinal)) bound += "\\";
+            if (!bound.EndsWith(Path.DirectorySeparatorChar.ToString(), StringComparison.Ordinal)) bound += Path.DirectorySeparatorChar;   // "\\" on Windows, '/' under Mono
             if (!full.StartsWith(bound, StringComparison.OrdinalIgnoreCase)) {
                 Logger.Warn("package entry escapes MOD directory: [" + sectionTag + "] " + full);
                 return null;

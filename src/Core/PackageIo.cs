@@ -46,19 +46,10 @@ namespace TortaNor.Core
             return File.ReadAllBytes(path);
         }
 
-        /// <summary>The parsed package, or null with the problem in formatOrProblem.</summary>
-        public static QuanoliaPackage LoadPackage(string path, out string formatOrProblem)
+        /// <summary>The parsed package and its shell's name (see Load). Throws on failure: every caller reports the message.</summary>
+        public static QuanoliaPackage LoadPackage(string path, out string format)
         {
-            try
-            {
-                byte[] data = Load(path, out formatOrProblem);
-                return QuanoliaPackage.Parse(data);
-            }
-            catch (Exception ex)
-            {
-                formatOrProblem = ex.Message;
-                return null;
-            }
+            return QuanoliaPackage.Parse(Load(path, out format));
         }
 
         /// <summary>
