@@ -441,7 +441,7 @@ namespace TortaNor.Core
                 FileInfo fi = files[i];
                 string full = fi.FullName;
                 ModFileEntry entry = new ModFileEntry();
-                entry.RelativePath = full.Substring(root.Length).TrimStart('\\');
+                entry.RelativePath = full.Substring(root.Length).TrimStart('\\', Path.DirectorySeparatorChar);
                 entry.FullPath = full;
                 entry.Size = fi.Length;
                 entry.Ext = Path.GetExtension(full).ToLowerInvariant();
