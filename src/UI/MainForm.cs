@@ -39,7 +39,7 @@ namespace TortaNor.UI
         private TabPage _tabModel, _tabMod, _tabStuff, _tabExt, _tabInc, _tabFx;
         private ModelPage _modelPage;
         private ModLoadPage _modPage;
-        private StuffPage _stuffPage;
+        private StuffEditorControl _stuffPage;
         private ExtPage _extPage;
         private IncPage _incPage;
         private FxPage _fxPage;
@@ -434,7 +434,7 @@ namespace TortaNor.UI
                         if (_modPage == null) { _modPage = new ModLoadPage(_ctx); _tabMod.Controls.Add(_modPage); }
                         break;
                     case 2:
-                        if (_stuffPage == null) { _stuffPage = new StuffPage(_ctx); _tabStuff.Controls.Add(_stuffPage); }
+                        if (_stuffPage == null) { _stuffPage = new StuffEditorControl(_ctx); _tabStuff.Controls.Add(_stuffPage); }
                         break;
                     case 3:
                         if (_extPage == null) { _extPage = new ExtPage(_ctx); _tabExt.Controls.Add(_extPage); }

@@ -829,17 +829,6 @@ namespace TortaNor.UI
             if (_tips != null) _tips.SetToolTip(b, full);
         }
 
-        private static string FormatSize(long bytes)
-        {
-            // Zero or negative sizes show as blank. Below 1024 the size is shown in bytes;
-            // otherwise it is shown with at most one decimal, so 1536 gives "1.5 KB" and 3145728
-            // gives "3 MB".
-            if (bytes <= 0) return "";
-            if (bytes < 1024) return bytes + " B";
-            if (bytes < 1024 * 1024) return (bytes / 1024.0).ToString("0.#") + " KB";
-            return (bytes / (1024.0 * 1024.0)).ToString("0.#") + " MB";
-        }
-
         private static void EnableDoubleBuffer(Control c)
         {
             try
@@ -1359,7 +1348,7 @@ namespace TortaNor.UI
             it.SubItems.Add(m.Created.ToString("yyyy-MM-dd HH:mm:ss"));
             it.SubItems.Add(m.Group);
             it.SubItems.Add("");
-            it.SubItems.Add(FormatSize(m.Size));
+            it.SubItems.Add(m.Size > 0 ? UiKit.FormatSize(m.Size) : "");
             it.Tag = m;
             // The item's Name holds the model's relative path, and its Tag holds the model.
             it.Name = m.Relative;
@@ -1972,8 +1961,7 @@ namespace TortaNor.UI
             {
                 // Explorer opens with the output folder selected only when something succeeded;
                 // failing to start it is ignored.
-                try { Process.Start("explorer.exe", "/select,\"" + rep.Folder + "\""); }
-                catch { }
+                UiKit.Reveal(rep.Folder);
             }
         }
 
