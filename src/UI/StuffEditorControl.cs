@@ -287,6 +287,7 @@ namespace TortaNor.UI
 	        searchBar.Height = 28;
 	        Label sl = UiKit.FieldLabel(Loc.T("stuff.searchLabel"));
 	        sl.AutoSize = true;
+	        sl.Dock = DockStyle.None;
 	        sl.Location = new Point(2, 7);
 	        _searchBox = UiKit.TextBox("");
 	        _searchBox.Location = new Point(sl.Right + 6, 4);

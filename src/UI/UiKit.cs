@@ -99,13 +99,13 @@ namespace TortaNor.UI
 
         public static Label Label(string text)
         {
-            return new Label { Text = text, AutoSize = true };
+            return new Label { Text = text, AutoSize = true, Anchor = AnchorStyles.Left };
         }
 
-        /// <summary>The caption in front of a field: sized to its text, centred on the field's row.</summary>
+        /// <summary>The caption in front of a field: fills its layout cell, text centred on the row.</summary>
         public static Label FieldLabel(string text)
         {
-            return new Label { Text = text, AutoSize = true, Anchor = AnchorStyles.Left, TextAlign = ContentAlignment.MiddleLeft };
+            return new Label { Text = text, Dock = DockStyle.Fill, TextAlign = ContentAlignment.MiddleLeft };
         }
 
         /// <summary>A text box in the skin colours; a read-only one sits on the page colour.</summary>
@@ -114,7 +114,24 @@ namespace TortaNor.UI
             return new TextBox { Text = text, ReadOnly = readOnly, BackColor = readOnly ? Theme.Bg : Theme.Surface, ForeColor = Theme.Text };
         }
 
-        public static void StyleForm(Form f) { Colour(f, Theme.Bg); }
+        /// <summary>
+        /// The page colours for the form and, under a skin other than "system", the field colours for
+        /// every box and list put on it now or later (these keep the Windows colours otherwise).
+        /// </summary>
+        public static void StyleForm(Form f)
+        {
+            Colour(f, Theme.Bg);
+            if (Theme.Skin != "system") Follow(f);
+        }
+
+        private static void Follow(Control c)
+        {
+            bool field = c is TextBoxBase || c is ListView || c is ListBox || c is ComboBox || c is UpDownBase;
+            if (field && c.ForeColor == SystemColors.WindowText) Colour(c, Theme.Surface);
+            c.ControlAdded += (s, e) => Follow(e.Control);
+            foreach (Control child in c.Controls) Follow(child);
+        }
+
         public static void StyleList(ListView v) { Colour(v, Theme.Surface); }
         public static void StyleMenu(MenuStrip m) { Colour(m, Theme.Bg); }
         public static void StyleStatus(StatusStrip s) { Colour(s, Theme.Bg); }
