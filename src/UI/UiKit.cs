@@ -86,7 +86,7 @@ namespace TortaNor.UI
         /// <summary>A button that grows to its text; flat in the skin colours unless the skin is "system".</summary>
         public static Button Button(string text)
         {
-            var b = new Button { Text = text, AutoSize = true, UseVisualStyleBackColor = true };
+            var b = new Button { Text = text, AutoSize = true };
             if (Theme.Skin != "system")
             {
                 b.FlatStyle = FlatStyle.Flat;
