@@ -291,6 +291,7 @@ msg.deleteFileDone~File eliminato.
 msg.filesAdded~{0} file aggiunti.
 msg.externalOpenFailed~Impossibile aprire: {0}
 msg.refreshed~Elenco aggiornato.
+msg.indexLoading~Lettura dell’elenco modelli…
 msg.rootSaved~Cartella modelli salvata.
 msg.newFolderTitle~Nuova cartella
 msg.folderName~Nome cartella

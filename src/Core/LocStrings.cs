@@ -655,6 +655,7 @@ namespace TortaNor.Core
             A(en, zh, "msg.modImportDone", "MOD “{0}” imported.", "已导入 MOD“{0}”。");
             A(en, zh, "msg.zipModDone", "Archive MOD installed: {0} file(s) written, {1} shared file(s) kept.", "压缩包 MOD 安装完成：写入 {0} 个文件，保留 {1} 个共用文件。");
             A(en, zh, "msg.refreshed", "List refreshed.", "列表已刷新。");
+            A(en, zh, "msg.indexLoading", "Reading the model list…", "正在读取模型列表…");
             A(en, zh, "msg.rootSaved", "Model folder saved.", "模型目录已保存。");
             A(en, zh, "msg.newFolderTitle", "New folder", "新建目录");
             A(en, zh, "msg.folderName", "Folder name", "目录名");

@@ -174,6 +174,27 @@ namespace TortaNor.Core
             return list;
         }
 
+        /// <summary>
+        /// The snapshot's models filtered the way ListModels filters the disk: below
+        /// entity\&lt;group&gt; at any depth, and by name.
+        /// </summary>
+        internal static List<ModelEntry> FilterSnapshot(ModIndex.Snapshot snap, string group, string search)
+        {
+            List<ModelEntry> list = new List<ModelEntry>();
+            if (snap == null) return list;
+            string g = String.IsNullOrEmpty(group) ? "" : group.Trim('\\');
+            string top = (g.Length == 0 ? snap.EntityRoot : Path.Combine(snap.EntityRoot, g)).Replace('/', '\\').TrimEnd('\\') + "\\";
+            string term = search == null ? "" : search.Trim();
+            for (int i = 0; i < snap.Models.Count; i++)
+            {
+                ModelEntry m = snap.Models[i];
+                if (!m.DefPath.Replace('/', '\\').StartsWith(top, StringComparison.OrdinalIgnoreCase)) continue;
+                if (term.Length > 0 && m.Name.IndexOf(term, StringComparison.OrdinalIgnoreCase) < 0) continue;
+                list.Add(m);
+            }
+            return list;
+        }
+
         private static void ScanTree(DirectoryInfo start, string entityRoot, string term, List<ModelEntry> into)
         {
             Stack<string> work = new Stack<string>();

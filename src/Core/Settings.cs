@@ -77,6 +77,8 @@ namespace TortaNor.Core
             }
             set { _ini.Set(SEC_APP, "MaxExportDir", value ?? ""); }
         }
+        /// <summary>External text editor (exe path); "" when unset.</summary>
+        public string ExternalEditorPath { get { return Expand(_ini.Get(SEC_APP, "EditorExe", "")); } }
         public bool CompressOnPack { get { return _ini.GetBool(SEC_APP, "Compress", false); } set { _ini.Set(SEC_APP, "Compress", value ? "1" : "0"); } }
         public bool ShowModelIcons { get { return _ini.GetBool(SEC_APP, "ShowIcons", true); } set { _ini.Set(SEC_APP, "ShowIcons", value ? "1" : "0"); } }
         public int ModelSortCol { get { return _ini.GetInt(SEC_APP, "SortCol", 2); } set { _ini.Set(SEC_APP, "SortCol", value.ToString()); } }
