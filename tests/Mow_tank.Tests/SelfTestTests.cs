@@ -1,0 +1,22 @@
+using System.IO;
+using System.Linq;
+using TortaNor.Core;
+using Xunit;
+
+namespace Mow_tank.Tests
+{
+    public class SelfTestTests
+    {
+        [Fact]
+        public void EveryCheckPassesOrSkips()
+        {
+            int rc = SelfTest.Run("", false);
+            string report = SelfTest.LastReportFile;
+            string[] failed = report.Length == 0 ? new string[0]
+                : File.ReadAllLines(report).Where(l => l.TrimStart().StartsWith("[FAIL]")).ToArray();
+            Assert.True(SelfTest.LastFail == 0 && rc == 0,
+                SelfTest.LastFail + " failed, " + SelfTest.LastPass + " passed:\n" + string.Join("\n", failed));
+            Assert.True(SelfTest.LastPass > 0);
+        }
+    }
+}
