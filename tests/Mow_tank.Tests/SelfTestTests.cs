@@ -10,6 +10,8 @@ namespace Mow_tank.Tests
         [Fact]
         public void EveryCheckPassesOrSkips()
         {
+            // Program.Main installs the language tables before it runs the self-test.
+            if (Loc.Table("en") == null) LocStrings.Install();
             int rc = SelfTest.Run("", false);
             string report = SelfTest.LastReportFile;
             string[] failed = report.Length == 0 ? new string[0]
