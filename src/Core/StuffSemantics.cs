@@ -739,7 +739,7 @@ namespace TortaNor.Core
 
 			private static string Relative(string root, string full)
 			{
-				string r = (root ?? "").TrimEnd('\\');
+				string r = (root ?? "").Replace('/', '\\').TrimEnd('\\');
 				string f = (full ?? "").Replace('/', '\\');
 				if (r.Length > 0 && f.StartsWith(r + "\\", StringComparison.OrdinalIgnoreCase))
 					return f.Substring(r.Length + 1).Replace('\\', '/');
