@@ -958,6 +958,7 @@ namespace TortaNor.Core
             {
                 return;
             }
+            Array.Sort(files, StringComparer.OrdinalIgnoreCase);
             for (int i = 0; i < files.Length; i++)
             {
                 ammo.Add(new QuanoliaEntry(RelativeTo(ammoRoot, files[i]), ReadFile(files[i]), false));
