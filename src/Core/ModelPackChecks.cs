@@ -228,7 +228,7 @@ namespace TortaNor.Core
             Wb(Path.Combine(res, "texture\\common\\model\\pmk\\pmk_body.dds"), 24);
             Wb(Path.Combine(res, "texture\\common\\model\\pmk\\0.jpg"), 18);
 
-            W(Path.Combine(res, "set\\interaction_entity\\tank_quanolia.inc"),
+            W(Path.Combine(res, "set\\interaction_entity\\" + Secrets.S(Secrets.IncFileName)),
               "{\"other tank\"\n\t{link_sound \"engine\" \"vehicle/other\"}\n}\n" +
               "{\"pmk tank\"\n\t{on \"add_movement_sound\" overload\n\t\t{link_sound \"engine\" \"vehicle/pmk_eng\"}\n\t}\n}\n");
         }

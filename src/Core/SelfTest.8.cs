@@ -26,7 +26,7 @@ namespace TortaNor.Core {
                 File.WriteAllText(Path.Combine(game, @"resource\set\stuff\gun\m35_gun"), "{from \"pattern gun\"\n {filling \"ammo m35 ap\" 1}\n {bullet_view \"m35_ammo\"}\n}\n");
                 File.WriteAllText(Path.Combine(game, @"resource\set\stuff\gl.pattern"), "{weapon_bullet\n {inventory {fsm \"smg\"}}\n}\n");
                 Directory.CreateDirectory(Path.Combine(game, @"resource\set\interaction_entity"));
-                File.WriteAllText(Path.Combine(game, @"resource\set\interaction_entity\tank_quanolia.inc"), "{\"tank1\"\n\t{on fire \"gun\" {delay 0.12}}\n}\n{\"m35\"\n\t{on \"add_movement_sound\" overload\n\t\t{link_sound \"engine\" \"vehicle/m35\"}\n\t}\n}\n");
+                File.WriteAllText(Path.Combine(game, @"resource\set\interaction_entity", Secrets.S(Secrets.IncFileName)), "{\"tank1\"\n\t{on fire \"gun\" {delay 0.12}}\n}\n{\"m35\"\n\t{on \"add_movement_sound\" overload\n\t\t{link_sound \"engine\" \"vehicle/m35\"}\n\t}\n}\n");
                 // 本机另一套模型的文件——兜底只能按引用收，不能按“同一个 MOD”整棵搬走
                 Directory.CreateDirectory(Path.Combine(game, @"resource\entity\-grp\z99"));
                 File.WriteAllText(Path.Combine(game, @"resource\entity\-grp\z99\z99.def"), "{entity z99}\n");
@@ -83,7 +83,7 @@ namespace TortaNor.Core {
                     if (Path.GetFileName(path).Equals("m35.def", StringComparison.OrdinalIgnoreCase)) defCount++;
                 }
                 Report(defCount == 1, "P67 再安装后模型本体只有一份（不重复长到别的分类目录）", "m35.def x" + defCount);
-                string incPath = Path.Combine(mod, @"resource\set\interaction_entity\tank_quanolia.inc");
+                string incPath = Path.Combine(mod, @"resource\set\interaction_entity", Secrets.S(Secrets.IncFileName));
                 Report(File.Exists(incPath) && File.ReadAllText(incPath).IndexOf("{\"m35\"", StringComparison.Ordinal) >= 0,
                     "P68 INC 段能原样装回去", incPath);
                 // 损毁变体 x\<模型>_x / _xx 也要进包并装回原位
@@ -560,7 +560,7 @@ namespace TortaNor.Core {
                 File.WriteAllText(Path.Combine(incCaseDef, "m35.def"), "{entity m35}\r\n");
                 string incCaseSet = Path.Combine(incCase, @"resource\set\interaction_entity");
                 Directory.CreateDirectory(incCaseSet);
-                File.WriteAllText(Path.Combine(incCaseSet, "tank_quanolia.inc"), "{\"tank1\"\r\n\t{on fire \"gun\"}\r\n}\r\n{\"M35\"\r\n\t{on fire \"gun\"}\r\n}\r\n");
+                File.WriteAllText(Path.Combine(incCaseSet, Secrets.S(Secrets.IncFileName)), "{\"tank1\"\r\n\t{on fire \"gun\"}\r\n}\r\n{\"M35\"\r\n\t{on fire \"gun\"}\r\n}\r\n");
                 ModelEntry incCaseEntry = new ModelEntry();
                 incCaseEntry.Name = "m35"; incCaseEntry.Relative = @"-grp\m35"; incCaseEntry.Category = "-grp"; incCaseEntry.Folder = incCaseDef;
                 incCaseEntry.DefPath = Path.Combine(incCaseDef, "m35.def");

@@ -136,7 +136,7 @@ namespace TortaNor.Core
                 File.WriteAllText(Path.Combine(tex, "t90_test_body_am.dds"), "dds", Encoding.ASCII);
                 string setDir = Path.Combine(m2, "resource", "set", "interaction_entity");
                 Directory.CreateDirectory(setDir);
-                string inc = Path.Combine(setDir, "tank_quanolia.inc");
+                string inc = Path.Combine(setDir, Secrets.S(Secrets.IncFileName));
                 File.WriteAllText(inc, "{\"tank1\"\r\n\t{on spawn}\r\n}\r\n{\"t90_test tank\"\r\n\t{on spawn}\r\n}\r\n{\"other_tank tank\"\r\n\t{on spawn}\r\n}\r\n", Encoding.ASCII);
                 ModelEntry model = new ModelEntry(); model.Name = "t90_test"; model.Folder = folder; model.DefPath = def;
                 ReinforceOptions opt = new ReinforceOptions();
