@@ -675,7 +675,7 @@ namespace TortaNor.Core
             {
                 return true;
             }
-            if (r.Equals("set\\interaction_entity\\tank_quanolia.inc", StringComparison.OrdinalIgnoreCase))
+            if (r.Equals("set\\interaction_entity\\" + Secrets.S(Secrets.IncFileName), StringComparison.OrdinalIgnoreCase))
             {
                 return true;
             }
