@@ -110,11 +110,11 @@ namespace TortaNor.Core
         private static string SafeModelFolder(string entityRoot, string folder)
         {
             if (string.IsNullOrEmpty(entityRoot) || string.IsNullOrEmpty(folder)) return "";
-            string root = Path.GetFullPath(entityRoot).TrimEnd('\\');
+            string root = Path.GetFullPath(entityRoot).Replace('/', '\\').TrimEnd('\\');
             string full;
             try { full = Path.GetFullPath(folder).TrimEnd('\\'); } catch { return ""; }
-            if (!full.StartsWith(root + "\\", StringComparison.OrdinalIgnoreCase)) return "";
-            string rel = full.Substring(root.Length + 1);
+            if (!full.Replace('/', '\\').StartsWith(root + "\\", StringComparison.OrdinalIgnoreCase)) return "";
+            string rel = full.Substring(root.Length + 1).Replace('/', '\\');
             if (rel.IndexOf('\\') < 0) return ""; // 不能是 entity 根的直接子目录
             string top = rel.Split('\\')[0].ToLowerInvariant();
             if (top == "inventory" || top == "x" || top == "_weapon" || top == "_ammo" || top == "ammo" || top == "weapon") return "";
