@@ -20,7 +20,7 @@ namespace TortaNor.Core
             for (int i = 0; i < chars.Length; i++)
             {
                 char c = chars[i];
-                if (c == '\\' || c == '/' || Array.IndexOf(invalid, c) >= 0) chars[i] = '_';
+                if (c == '\\' || c == '/' || c < ' ' || "\"<>|:*?".IndexOf(c) >= 0 || Array.IndexOf(invalid, c) >= 0) chars[i] = '_';
             }
             return new string(chars);
         }
