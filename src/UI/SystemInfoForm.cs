@@ -132,7 +132,7 @@ namespace TortaNor.UI
 
             Section(sb, Loc.T("sysinfo.app"));
             Line(sb, "Name", "Mow_tank 1.0  (build 1.0.0.0)");
-            Line(sb, "Author", "jdoe");
+            Line(sb, "Author", "quanolia");
             string exe = "";
             try { exe = Process.GetCurrentProcess().MainModule.FileName; } catch { }
             Line(sb, "Path", exe.Length == 0 ? none : exe);
