@@ -264,7 +264,7 @@ namespace TortaNor.Core
                 int rootIdx = -1; string rootRel = "";
                 for (int i = 0; i < _roots.Count; i++)
                 {
-                    if (dir.StartsWith(_roots[i] + "\\", StringComparison.OrdinalIgnoreCase))
+                    if (dir.StartsWith(_roots[i].Replace('/', '\\') + "\\", StringComparison.OrdinalIgnoreCase))
                     {
                         rootIdx = i;
                         rootRel = dir.Substring(_roots[i].Length + 1).Replace('\\', '/');
