@@ -84,6 +84,8 @@ namespace TortaNor.Core
                         e.ExePath = m.Groups[1].Value;
                         try { e.GameDir = Path.GetDirectoryName(e.ExePath) ?? ""; }
                         catch { e.GameDir = ""; }
+                        // a Windows path read where '\' is not the separator (Mono on Linux)
+                        if (Path.DirectorySeparatorChar != '\\' && e.ExePath.LastIndexOf('\\') > 0) e.GameDir = e.ExePath.Substring(0, e.ExePath.LastIndexOf('\\'));
                     }
                 }
 
