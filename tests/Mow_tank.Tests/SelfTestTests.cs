@@ -5,6 +5,11 @@ using Xunit;
 
 namespace Mow_tank.Tests
 {
+    // The self-test sets process-wide state that other tests set too (the UI font), so it runs alone.
+    [CollectionDefinition("SelfTest", DisableParallelization = true)]
+    public class SelfTestCollection { }
+
+    [Collection("SelfTest")]
     public class SelfTestTests
     {
         [Fact]
