@@ -675,7 +675,7 @@ namespace TortaNor.Core
             {
                 return true;
             }
-            if (r.Equals("set\\interaction_entity\\tank_quanolia.inc", StringComparison.OrdinalIgnoreCase))
+            if (r.Equals("set\\interaction_entity\\" + Secrets.S(Secrets.IncFileName), StringComparison.OrdinalIgnoreCase))
             {
                 return true;
             }
@@ -958,6 +958,7 @@ namespace TortaNor.Core
             {
                 return;
             }
+            Array.Sort(files, StringComparer.OrdinalIgnoreCase);
             for (int i = 0; i < files.Length; i++)
             {
                 ammo.Add(new QuanoliaEntry(RelativeTo(ammoRoot, files[i]), ReadFile(files[i]), false));
