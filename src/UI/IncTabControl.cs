@@ -113,8 +113,8 @@ namespace TortaNor.UI
                 _hint.Text = Loc.T("inc.hint");
                 return;
             }
-            // 只认mod目录下的那份（不覆盖游戏的tank_quanolia.inc）
-            _incPath = Path.Combine(_ctx.ModDir, "resource" + Path.DirectorySeparatorChar + "set" + Path.DirectorySeparatorChar + "interaction_entity" + Path.DirectorySeparatorChar + "tank_quanolia.inc");
+            // 只认mod目录下的那份（不覆盖游戏的同名 inc）
+            _incPath = Path.Combine(_ctx.ModDir, "resource" + Path.DirectorySeparatorChar + "set" + Path.DirectorySeparatorChar + "interaction_entity" + Path.DirectorySeparatorChar + Secrets.S(Secrets.IncFileName));
             string text = "";
             if (File.Exists(_incPath))
             {
@@ -147,7 +147,7 @@ namespace TortaNor.UI
         {
             if (_model == null || _ctx.ModDir.Length == 0) return;
             if (_incPath.Length == 0)
-                _incPath = Path.Combine(_ctx.ModDir, "resource" + Path.DirectorySeparatorChar + "set" + Path.DirectorySeparatorChar + "interaction_entity" + Path.DirectorySeparatorChar + "tank_quanolia.inc");
+                _incPath = Path.Combine(_ctx.ModDir, "resource" + Path.DirectorySeparatorChar + "set" + Path.DirectorySeparatorChar + "interaction_entity" + Path.DirectorySeparatorChar + Secrets.S(Secrets.IncFileName));
             string text = "";
             if (File.Exists(_incPath))
             {
