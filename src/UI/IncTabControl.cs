@@ -5,7 +5,7 @@ using TortaNor.Core;
 
 namespace TortaNor.UI
 {
-    // 标签：车辆.inc块。在mod的 resource/set/interaction_entity/tank_quanolia.inc 里
+    // 标签：车辆.inc块。在mod的 resource/set/interaction_entity 的 inc 文件（Secrets.S(IncFileName)）里
     // 直接编辑并保存本车辆的块
     internal sealed class IncTabControl : UserControl
     {
