@@ -271,24 +271,29 @@ namespace TortaNor.UI
         {
             string needle = _find.Text;
             if (needle.Length == 0) return;
-            string hay = _text.Text;
+            Select(FindFrom(_text.Text, needle, _text.SelectionStart, _text.SelectionLength, forward, Comparison), needle.Length);
+        }
+
+        // Start of the next (or previous) match from a selection, wrapping past the end
+        // (or start) of the text; -1 when there is none. TextEditorForm searches the same way.
+        internal static int FindFrom(string hay, string needle, int selStart, int selLength, bool forward, StringComparison cmp)
+        {
             int at, from;
             if (forward)
             {
-                from = _text.SelectionStart + _text.SelectionLength;
+                from = selStart + selLength;
                 if (from > hay.Length) from = 0;
-                at = hay.IndexOf(needle, from, Comparison);
-                if (at < 0 && from > 0) at = hay.IndexOf(needle, 0, Comparison);
-                Select(at, needle.Length);
+                at = hay.IndexOf(needle, from, cmp);
+                if (at < 0 && from > 0) at = hay.IndexOf(needle, 0, cmp);
             }
             else
             {
-                int from2 = _text.SelectionStart - 1;
+                int from2 = selStart - 1;
                 if (from2 < 0) from2 = hay.Length - 1;
-                at = from2 > 0 ? hay.LastIndexOf(needle, from2, Comparison) : -1;
-                if (at < 0) at = hay.LastIndexOf(needle, Comparison);
-                Select(at, needle.Length);
+                at = from2 > 0 ? hay.LastIndexOf(needle, from2, cmp) : -1;
+                if (at < 0) at = hay.LastIndexOf(needle, cmp);
             }
+            return at;
         }
 
         void Select(int at, int length)
@@ -319,22 +324,29 @@ namespace TortaNor.UI
             if (_text.ReadOnly) return;
             string needle = _find.Text;
             if (needle.Length == 0) return;
-            string hay = _text.Text;
-            int count = 0;
+            int count;
+            string result = ReplaceEvery(_text.Text, needle, _replace.Text, Comparison, out count);
+            if (count == 0) { UiKit.Beep(); return; }
+            _text.Text = result;
+            SetStatus(Loc.T("ext.replacedCount", count));
+        }
+
+        // Every match replaced, left to right; TextEditorForm replaces the same way.
+        internal static string ReplaceEvery(string hay, string needle, string with, StringComparison cmp, out int count)
+        {
+            count = 0;
             int from = 0;
             System.Text.StringBuilder sb = new System.Text.StringBuilder();
             while (true)
             {
-                int at = hay.IndexOf(needle, from, Comparison);
+                int at = hay.IndexOf(needle, from, cmp);
                 if (at < 0) { sb.Append(hay, from, hay.Length - from); break; }
                 sb.Append(hay, from, at - from);
-                sb.Append(_replace.Text);
+                sb.Append(with);
                 from = at + needle.Length;
                 count++;
             }
-            if (count == 0) { UiKit.Beep(); return; }
-            _text.Text = sb.ToString();
-            SetStatus(Loc.T("ext.replacedCount", count));
+            return sb.ToString();
         }
 
         // «Вставить»: строка замены вставляется в позицию курсора
