@@ -371,7 +371,7 @@ namespace TortaNor.Core
             for (int i = 0; i < all.Count; i++)
             {
                 ModFileEntry e = all[i];
-                string rel = e.RelativePath.ToLowerInvariant();
+                string rel = e.RelativePath.Replace('/', '\\').ToLowerInvariant();
                 bool keep = false;
                 switch (category)
                 {

@@ -1238,7 +1238,7 @@ namespace TortaNor.UI
 	        if (f == null) { return false; }
 	        string ext = (f.Ext ?? "").ToLowerInvariant();
 	        if (ext == ".ammo" || ext == ".weapon") { return true; }
-	        string rel = (f.RelativePath ?? "").ToLowerInvariant();
+	        string rel = (f.RelativePath ?? "").Replace('/', '\\').ToLowerInvariant();
 	        return rel.StartsWith("resource\\set\\stuff\\");
 	    }
 
