@@ -135,7 +135,7 @@ namespace TortaNor.UI
             Line(sb, "Name", "Mow_tank 1.0  (build 1.0.0.0)");
             Line(sb, "Author", "quanolia");
             string exe = "";
-            try { exe = Process.GetCurrentProcess().MainModule.FileName; } catch { }
+            try { exe = Application.ExecutablePath; } catch { }
             Line(sb, "Path", exe.Length == 0 ? none : exe);
             if (exe.Length > 0 && File.Exists(exe))
             {
