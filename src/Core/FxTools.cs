@@ -98,7 +98,8 @@ namespace TortaNor.Core
                 }
                 try
                 {
-                    using (Bitmap bmp = new Bitmap(source)) SaveTga(bmp, target);
+                    // Read through File: GDI+ under Mono opens a path itself, without MONO_IOMAP's '\' mapping.
+                    using (Bitmap bmp = new Bitmap(new MemoryStream(File.ReadAllBytes(source)))) SaveTga(bmp, target);
                     r.Converted++;
                     done.Add(target);
                 }
