@@ -917,6 +917,7 @@ namespace TortaNor.UI
                 string dir = ModEditor.CreateMod(_game, _gameDir, name, "", "");
                 string folder = new System.IO.DirectoryInfo(dir).Name;
                 _ctx.SelectedModName = folder;
+                ModManager.InvalidateCache();
                 RefreshModCombo(folder);
                 _ctx.NotifyChanged();
                 _ctx.Status(Loc.T("msg.modCreateDone", folder));
@@ -1032,6 +1033,7 @@ namespace TortaNor.UI
 
                 profile.EnsureModInfo(dest, name, profile.Version(_gameDir));
                 _ctx.SelectedModName = name;
+                ModManager.InvalidateCache();
                 RefreshModCombo(name);
                 _ctx.NotifyChanged();
                 _ctx.Status(Loc.T("msg.modImportDone", name));
