@@ -209,7 +209,6 @@ namespace TortaNor.UI
             _miExit = new ToolStripMenuItem(); _miExit.Click += delegate { Close(); };
             _miFile.DropDownItems.Add(_miInstallPkg);
             _miFile.DropDownItems.Add(_miInstallBatch);
-            _miFile.DropDownItems.Add(_miPack);
             _miFile.DropDownItems.Add(new ToolStripSeparator());
             _miFile.DropDownItems.Add(_miOpenMod);
             _miFile.DropDownItems.Add(_miExit);
