@@ -322,7 +322,7 @@ namespace TortaNor.Core
                 string full = current.FullName;
                 // Directory path relative to the mod folder, for example "resource\set\stuff\a";
                 // the prefix tests below use it.
-                string rel = full.Length > modDir.Length ? full.Substring(modDir.Length).TrimStart('\\') : "";
+                string rel = full.Length > modDir.Length ? full.Substring(modDir.Length).Replace('/', '\\').TrimStart('\\') : "";
                 FileInfo[] files = null;
                 // An unreadable directory contributes no files, but its subdirectories are still
                 // attempted below.
@@ -333,7 +333,7 @@ namespace TortaNor.Core
                     // Path relative to the entity root. The root itself gives "", so it is never
                     // recorded as a group.
                     string entityRel = full.Length > s.EntityRoot.Length
-                        ? full.Substring(s.EntityRoot.Length).TrimStart('\\') : "";
+                        ? full.Substring(s.EntityRoot.Length).Replace('/', '\\').TrimStart('\\') : "";
                     if (entityRel.Length > 0 && IsGroupDir(entityRel, files) && seenGroups.Add(entityRel))
                         s.Groups.Add(entityRel);
                 }
@@ -400,7 +400,7 @@ namespace TortaNor.Core
                         model.MdlPath = hasMdl ? mdlPath : "";
                         // Path relative to the entity root, for example "units\t34\t34.def"; a
                         // .def exactly at the root falls back to its name plus ".def".
-                        string relDef = defPath.Length > s.EntityRoot.Length ? defPath.Substring(s.EntityRoot.Length).TrimStart('\\') : model.Name + ".def";
+                        string relDef = defPath.Length > s.EntityRoot.Length ? defPath.Substring(s.EntityRoot.Length).TrimStart('\\', '/') : model.Name + ".def";
                         model.Relative = relDef;
                         // Category strips the name, ".def" and the preceding backslash:
                         // "units\t34\t34.def" is 17 characters, minus 3 for "t34", minus 5, which

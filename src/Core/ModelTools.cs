@@ -96,7 +96,7 @@ namespace TortaNor.Core
 
         private static void AddGroup(List<string> list, HashSet<string> seen, string entityRoot, string full, bool checkSelfDef)
         {
-            string rel = full.Substring(entityRoot.Length).TrimStart('\\');
+            string rel = full.Substring(entityRoot.Length).Replace('/', '\\').TrimStart('\\');
             if (rel.Length == 0) return;
 
             string key = "\\" + rel;

@@ -22,6 +22,11 @@ namespace Mow_tank.Tests
                 Assert.Equal(new[] { "t34", "t55" }, list.ConvertAll(m => m.Name).ToArray());
                 Assert.Equal(ModelTools.ListModels(mod, "g", "").ConvertAll(m => m.DefPath), list.ConvertAll(m => m.DefPath));
                 Assert.Equal(new[] { "t34", "t34b" }, ModelTools.FilterSnapshot(snap, "", "T34").ConvertAll(m => m.Name).ToArray());
+                // Under Mono too: relative paths start without a separator, the snapshot's match the
+                // disk listing's (the list keeps its selection by them), and groups are split by '\'.
+                Assert.Equal(ModelTools.ListModels(mod, "g", "").ConvertAll(m => m.Relative), list.ConvertAll(m => m.Relative));
+                Assert.StartsWith("g", list[0].Relative);
+                Assert.Equal(new[] { "g", @"g\sub", "h" }, snap.Groups.ToArray());
             }
         }
 
