@@ -1106,6 +1106,7 @@ namespace TortaNor.UI
             try
             {
                 Directory.CreateDirectory(dir);
+                ModIndex.Invalidate(_ctx.ModDir);
                 _groupsKey = "";
                 // The controls are switched to the new group with _fillingGroups set, so they do
                 // not trigger a save of their own; the settings are written directly instead.
