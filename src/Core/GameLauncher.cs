@@ -64,7 +64,8 @@ namespace TortaNor.Core
             try
             {
                 if (string.IsNullOrEmpty(path) || !File.Exists(path)) return false;
-                ProcessStartInfo si = new ProcessStartInfo(path);
+                // Mono's shell start refuses a document that is not executable; xdg-open opens it there.
+                ProcessStartInfo si = Path.DirectorySeparatorChar == '\\' ? new ProcessStartInfo(path) : new ProcessStartInfo("xdg-open", "\"" + Path.GetFullPath(path) + "\"");
                 si.UseShellExecute = true;
                 Process.Start(si);
                 return true;

@@ -106,7 +106,8 @@ namespace TortaNor.Core
             {
                 try
                 {
-                    ProcessStartInfo psi = new ProcessStartInfo(files[i]);
+                    // As GameLauncher.OpenFile: xdg-open where Mono's shell start refuses documents.
+                    ProcessStartInfo psi = Path.DirectorySeparatorChar == '\\' ? new ProcessStartInfo(files[i]) : new ProcessStartInfo("xdg-open", "\"" + Path.GetFullPath(files[i]) + "\"");
                     psi.UseShellExecute = true;
                     psi.WorkingDirectory = Path.GetDirectoryName(files[i]);
                     using (Process p = Process.Start(psi))
