@@ -159,7 +159,7 @@ namespace TortaNor.UI
                 {
                     string rel = full;
                     if (full.Length > texRoot.Length && full.StartsWith(texRoot, StringComparison.OrdinalIgnoreCase))
-                        rel = full.Substring(texRoot.Length).TrimStart('\\');
+                        rel = full.Substring(texRoot.Length).TrimStart('\\', '/');
                     ListViewItem item = new ListViewItem(Path.GetFileName(full));
                     item.SubItems.Add(rel);
                     item.Tag = full;
@@ -421,7 +421,7 @@ namespace TortaNor.UI
                     string prefix = "common/model/" + _model.Name + "/";
                     for (int i = 0; i < files.Length; i++)
                     {
-                        string rel = files[i].Substring(modelTex.Length).TrimStart('\\').Replace('\\', '/');
+                        string rel = files[i].Substring(modelTex.Length).TrimStart('\\', '/').Replace('\\', '/');
                         names.Add(prefix + rel);
                         data.Add(File.ReadAllBytes(files[i]));
                     }
