@@ -447,7 +447,7 @@ namespace TortaNor.UI
             string target = _list.SelectedItems[0].Tag as string;
             string modelTex = ModelTextureRoot();
             if (string.IsNullOrEmpty(target) || modelTex.Length == 0 ||
-                !target.StartsWith(modelTex.TrimEnd('\\') + "\\", StringComparison.OrdinalIgnoreCase))
+                !target.Replace('/', '\\').StartsWith(modelTex.Replace('/', '\\').TrimEnd('\\') + "\\", StringComparison.OrdinalIgnoreCase))
             {
                 MessageBox.Show(this, Loc.T("paint.deleteBlocked"), Loc.T("app.title"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
