@@ -490,7 +490,7 @@ namespace TortaNor {
                 PlannedFile f = plan.Planned[i];
                 if (f.Optional || !string.IsNullOrEmpty(f.SpecialKind)) continue;
                 string p = f.FullPath ?? "";
-                if (p.EndsWith(".def", StringComparison.OrdinalIgnoreCase) && p.IndexOf(@"\resource\entity\", StringComparison.OrdinalIgnoreCase) >= 0) return p;
+                if (p.EndsWith(".def", StringComparison.OrdinalIgnoreCase) && p.Replace('/', '\\').IndexOf(@"\resource\entity\", StringComparison.OrdinalIgnoreCase) >= 0) return p;
             }
             return "";
         }
