@@ -146,7 +146,7 @@ namespace TortaNor {
                 string n = e.Name ?? "";
                 if (find.Length > 0 && n.ToLowerInvariant().IndexOf(find) < 0) continue;
                 shown++;
-                ConsoleKit.WriteLine(string.Format("<{0}> {1}\t{2}\t{3}", e.Marker.Length == 0 ? "quanolia" : e.Marker, n, e.Data == null ? 0 : e.Data.Length, Md5Of(e.Data)));
+                ConsoleKit.WriteLine(string.Format("<{0}> {1}\t{2}\t{3}", string.IsNullOrEmpty(e.Marker) ? "quanolia" : e.Marker, n, e.Data == null ? 0 : e.Data.Length, Md5Of(e.Data)));
             }
             ConsoleKit.WriteLine("entries    : " + shown + " 条（过滤后）");
             return 0;
