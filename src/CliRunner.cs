@@ -374,6 +374,7 @@ namespace TortaNor {
                 QuanoliaPackage single = ModelPackager.Build(dir, me, cli.GameDir, out result);
                 string outPath = PickOutPath(cli, result.ModelName);
                 byte[] sdata = single.Build();
+                result.Bytes = sdata.Length;
                 string sWritten = PackageIo.Save(outPath, sdata, cli.Compress);
                 ConsoleKit.WriteLine("model      : " + result.ModelName);
                 ConsoleKit.WriteLine("source     : " + dir);
