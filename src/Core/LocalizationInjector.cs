@@ -272,7 +272,7 @@ namespace TortaNor.Core
 
         private static int FindEntityBlock(string text)
         {
-            Match b = Regex.Match(text, "\\{\\s*\"entity\"\\s*\\{", RegexOptions.IgnoreCase);
+            Match b = Regex.Match(text, "\\{\\s*\"entity\"\\s*[{}]", RegexOptions.IgnoreCase);
             if (!b.Success) return -1;
             return b.Index;
         }
