@@ -255,9 +255,9 @@ namespace TortaNor.Core
                 long mdlLen = 0;
                 bool hasMdl = mdlSize != null && mdlSize.TryGetValue(mdl, out mdlLen);
                 m.MdlPath = hasMdl ? mdl : "";
-                m.Relative = full.Substring(entityRoot.Length).TrimStart('\\');
+                m.Relative = full.Substring(entityRoot.Length).TrimStart('\\', '/');
                 m.Category = m.Folder.Length > entityRoot.Length
-                    ? m.Folder.Substring(entityRoot.Length).TrimStart('\\')
+                    ? m.Folder.Substring(entityRoot.Length).TrimStart('\\', '/')
                     : "";
                 // The class of the model is the folder above its own: "tank" for
                 // resource\entity\tank\t55\t55.def.
