@@ -48,7 +48,7 @@ namespace TortaNor.Core
                 // J4 交接程序：路径取本程序自身目录而不是工作目录
                 string player = EditorHandoff.PlayerPath();
                 Report(player.EndsWith("Mow_Player.exe", StringComparison.OrdinalIgnoreCase) &&
-                       string.Equals(Path.GetDirectoryName(player), AppDomain.CurrentDomain.BaseDirectory.TrimEnd('\\'),
+                       string.Equals(Path.GetDirectoryName(player), AppDomain.CurrentDomain.BaseDirectory.TrimEnd('\\', '/'),
                            StringComparison.OrdinalIgnoreCase),
                     "J4 交接程序按原版取本程序同目录", Path.GetFileName(player));
 
