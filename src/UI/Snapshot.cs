@@ -68,9 +68,14 @@ namespace TortaNor.UI
                 }
                 Logger.Info("snapshot: laid out " + form.Width + "x" + form.Height);
                 Logger.Info("snapshot: pumped");
-                using (var bmp = new Bitmap(form.Width, form.Height))
+                // Mono's DrawToBitmap paints the form alone, none of its child controls: there
+                // the shown window's client area is copied from the screen instead.
+                bool mono = Type.GetType("Mono.Runtime") != null;
+                Rectangle shot = mono ? form.RectangleToScreen(form.ClientRectangle) : new Rectangle(0, 0, form.Width, form.Height);
+                using (var bmp = new Bitmap(shot.Width, shot.Height))
                 {
-                    form.DrawToBitmap(bmp, new Rectangle(0, 0, form.Width, form.Height));
+                    if (!mono) form.DrawToBitmap(bmp, shot);
+                    else using (Graphics g = Graphics.FromImage(bmp)) g.CopyFromScreen(shot.Location, Point.Empty, shot.Size);
                     Logger.Info("snapshot: drawn");
                     string dir = Path.GetDirectoryName(Path.GetFullPath(file));
                     if (!string.IsNullOrEmpty(dir)) Directory.CreateDirectory(dir);
