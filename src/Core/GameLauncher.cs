@@ -51,7 +51,9 @@ namespace TortaNor.Core
             try
             {
                 if (string.IsNullOrEmpty(path) || !Directory.Exists(path)) return false;
-                Process.Start("explorer.exe", "\"" + path.TrimEnd('\\') + "\"");
+                // Started without the shell, which under Mono hands a bare .exe name to mono
+                // without searching PATH; Windows finds explorer.exe either way.
+                Process.Start(new ProcessStartInfo("explorer.exe", "\"" + path.TrimEnd('\\') + "\"") { UseShellExecute = false });
                 return true;
             }
             catch { return false; }

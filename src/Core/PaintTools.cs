@@ -179,7 +179,8 @@ namespace TortaNor.Core
             string dir = TextureDir(modDir, modelName);
             List<string> files = VariantFiles(dir, token);
             if (files.Count == 0) { GameLauncher.OpenFolder(dir); return; }
-            try { Process.Start("explorer.exe", "/select,\"" + files[0] + "\""); }
+            // Without the shell, so Mono finds explorer.exe on PATH too (see GameLauncher.OpenFolder).
+            try { Process.Start(new ProcessStartInfo("explorer.exe", "/select,\"" + files[0] + "\"") { UseShellExecute = false }); }
             catch { }
         }
     }

@@ -117,7 +117,8 @@ namespace TortaNor.UI
             {
                 string dir = Logger.LogDirectory;
                 if (!Directory.Exists(dir)) return;
-                Process.Start("explorer.exe", "\"" + dir + "\"");
+                // Without the shell, so Mono finds explorer.exe on PATH too (see GameLauncher.OpenFolder).
+                Process.Start(new ProcessStartInfo("explorer.exe", "\"" + dir + "\"") { UseShellExecute = false });
             }
             catch { }
         }

@@ -186,7 +186,8 @@ namespace TortaNor.UI
         /// <summary>Opens Explorer with the file or folder selected; a failure to start it is ignored.</summary>
         public static void Reveal(string path)
         {
-            try { Process.Start("explorer.exe", "/select,\"" + path + "\""); }
+            // Without the shell, so Mono finds explorer.exe on PATH too (see GameLauncher.OpenFolder).
+            try { Process.Start(new ProcessStartInfo("explorer.exe", "/select,\"" + path + "\"") { UseShellExecute = false }); }
             catch { }
         }
 
