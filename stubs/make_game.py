@@ -3,17 +3,25 @@
 
 Copies every stand-in tree (the two game installs and home/) under OUT, turns each folder
 named *.pak into a zip of that name holding the folder's files (names with '/'), and writes
-the game folders' real paths into the game.log files of home/my games. A run then points
-HOME at OUT/home (Mono maps the Documents folder to $HOME) and --game at OUT/<game>.
+the game folders' real paths into the game.log files of home/my games. When Mono's mcs is
+there, it also builds the stand-in programs (programs/build.sh): each game's exe and editor exe
+into its folder, explorer.exe and Mow_Player.exe into OUT/bin. A run then points HOME at
+OUT/home (Mono maps the Documents folder to $HOME), --game at OUT/<game>, puts OUT/bin on PATH
+and copies OUT/bin/Mow_Player.exe beside Mow_tank.exe.
 """
 import os
 import shutil
+import subprocess
 import sys
 import zipfile
 
 HERE = os.path.dirname(os.path.abspath(__file__))
 TREES = ["Men of War Assault Squad 2", "Call to Arms - Gates of Hell", "home"]
 PLACEHOLDERS = {"@GAMEDIR_AS2@": TREES[0], "@GAMEDIR_GOH@": TREES[1]}
+# Where the stand-in programs go (GameRegistry: as2 keeps its exes at the top, goh in binaries\x64).
+PROGRAMS = [(TREES[0], ["mowas_2.exe", "mowas_2_ed.exe"]),
+            (os.path.join(TREES[1], "binaries", "x64"), ["call_to_arms.exe", "call_to_arms_ed.exe"]),
+            ("bin", ["explorer.exe", "Mow_Player.exe"])]
 
 
 def zip_pak(folder):
@@ -51,6 +59,9 @@ def main(out):
                 text = text.replace(key.encode(), os.path.join(out, tree).encode())
             with open(path, "wb") as f:
                 f.write(text)
+    if shutil.which("mcs"):
+        for folder, names in PROGRAMS:
+            subprocess.check_call(["bash", os.path.join(HERE, "programs", "build.sh"), os.path.join(out, folder)] + names)
     print("stand-in games built in " + out)
 
 
