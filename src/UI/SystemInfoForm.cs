@@ -117,7 +117,8 @@ namespace TortaNor.UI
             {
                 string dir = Logger.LogDirectory;
                 if (!Directory.Exists(dir)) return;
-                Process.Start("explorer.exe", "\"" + dir + "\"");
+                // Without the shell, so Mono finds explorer.exe on PATH too (see GameLauncher.OpenFolder).
+                Process.Start(new ProcessStartInfo("explorer.exe", "\"" + dir + "\"") { UseShellExecute = false });
             }
             catch { }
         }
@@ -132,7 +133,7 @@ namespace TortaNor.UI
 
             Section(sb, Loc.T("sysinfo.app"));
             Line(sb, "Name", "Mow_tank 1.0  (build 1.0.0.0)");
-            Line(sb, "Author", "jdoe");
+            Line(sb, "Author", "quanolia");
             string exe = "";
             try { exe = Process.GetCurrentProcess().MainModule.FileName; } catch { }
             Line(sb, "Path", exe.Length == 0 ? none : exe);
