@@ -146,7 +146,7 @@ namespace TortaNor {
                 string n = e.Name ?? "";
                 if (find.Length > 0 && n.ToLowerInvariant().IndexOf(find) < 0) continue;
                 shown++;
-                ConsoleKit.WriteLine(string.Format("<{0}> {1}\t{2}\t{3}", e.Marker.Length == 0 ? "quanolia" : e.Marker, n, e.Data == null ? 0 : e.Data.Length, Md5Of(e.Data)));
+                ConsoleKit.WriteLine(string.Format("<{0}> {1}\t{2}\t{3}", string.IsNullOrEmpty(e.Marker) ? "quanolia" : e.Marker, n, e.Data == null ? 0 : e.Data.Length, Md5Of(e.Data)));
             }
             ConsoleKit.WriteLine("entries    : " + shown + " 条（过滤后）");
             return 0;
@@ -374,6 +374,7 @@ namespace TortaNor {
                 QuanoliaPackage single = ModelPackager.Build(dir, me, cli.GameDir, out result);
                 string outPath = PickOutPath(cli, result.ModelName);
                 byte[] sdata = single.Build();
+                result.Bytes = sdata.Length;
                 string sWritten = PackageIo.Save(outPath, sdata, cli.Compress);
                 ConsoleKit.WriteLine("model      : " + result.ModelName);
                 ConsoleKit.WriteLine("source     : " + dir);
@@ -490,7 +491,7 @@ namespace TortaNor {
                 PlannedFile f = plan.Planned[i];
                 if (f.Optional || !string.IsNullOrEmpty(f.SpecialKind)) continue;
                 string p = f.FullPath ?? "";
-                if (p.EndsWith(".def", StringComparison.OrdinalIgnoreCase) && p.IndexOf(@"\resource\entity\", StringComparison.OrdinalIgnoreCase) >= 0) return p;
+                if (p.EndsWith(".def", StringComparison.OrdinalIgnoreCase) && p.Replace('/', '\\').IndexOf(@"\resource\entity\", StringComparison.OrdinalIgnoreCase) >= 0) return p;
             }
             return "";
         }
