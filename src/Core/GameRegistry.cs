@@ -231,14 +231,15 @@ namespace TortaNor.Core
             return "";
         }
 
-        /// <summary>resource\set\interaction_entity of a MOD or game folder; "" when absent and not created.</summary>
+        /// <summary>resource\set\interaction_entity of a MOD or game folder; "" when absent and not created.
+        /// It is created only under a folder that exists: a plan for a MOD not yet there leaves the disk alone.</summary>
         public static string FindEntitySetDirectory(string baseDir, bool create)
         {
             if (string.IsNullOrEmpty(baseDir)) return "";
             string dir = Path.Combine(baseDir, "resource\\set\\interaction_entity");
             if (Directory.Exists(dir)) return dir;
             if (!create) return "";
-            Directory.CreateDirectory(dir);
+            if (Directory.Exists(baseDir)) Directory.CreateDirectory(dir);
             return dir;
         }
 

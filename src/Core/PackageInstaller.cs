@@ -129,7 +129,7 @@ namespace TortaNor.Core {
                         string incPath = Path.Combine(entSetDir, Secrets.S(51));
                         PlannedFile pf = new PlannedFile();
                         pf.SectionTag = s.Tag; pf.SourceName = Secrets.S(51); pf.FullPath = incPath;
-                        pf.Size = s.Raw.Length; pf.Data = s.Raw; pf.SpecialKind = "inc";
+                        pf.Size = s.Raw.Length; pf.Data = s.Raw; pf.SpecialKind = s.Raw.Length > 0 ? "inc" : "inc-empty";
                         r.Planned.Add(pf);
                         r.IncPath = incPath;
 

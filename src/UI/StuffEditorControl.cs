@@ -891,7 +891,7 @@ namespace TortaNor.UI
 	        if (body.Length == 0) { return; }
 
 	        string crlf = StuffSample.HostUsesCrlf(_doc.Text) ? "\r\n" : "\n";
-	        string block = "\r" + crlf + "; " + _offName.SelectedItem + " (" + Cat() + ")" + crlf +
+	        string block = crlf + "; " + _offName.SelectedItem + " (" + Cat() + ")" + crlf +
 	                       StuffSample.Normalize(body, crlf == "\r\n");
 
 	        List<TextEdit> edits = new List<TextEdit>();

@@ -97,6 +97,17 @@ namespace Mow_tank.Tests
         }
 
         [Fact]
+        public void InstalledModelWithoutIncBlockPassesPreflight()
+        {
+            using (TempDir t = new TempDir())
+            {
+                string game = Path.Combine(StandIn.Build(t), StandIn.As2), pkg = Pack(t, game);
+                Assert.Equal(0, Run("--install", pkg, "--game", game, "--mod", "mod_new"));
+                Assert.Equal(0, Run("--preflight", Path.Combine(game, "mods", "mod_new"), "--game", game));
+            }
+        }
+
+        [Fact]
         public void EnableAndDisableEditTheProfilesAndListShowsIt()
         {
             using (TempDir t = new TempDir())

@@ -20,6 +20,9 @@ namespace Mow_tank.Tests
                 QuanoliaPackage pkg = PackageIo.LoadPackage(file, out format);
                 InstallTarget target = PackageInstaller.BuildTarget(game, "mod_diy", pkg.PackageName, "tank");
                 Assert.Equal("as2", target.Game.Id);
+                // a plan for a MOD that isn't there yet leaves the disk alone
+                PackageInstaller.Plan(pkg, PackageInstaller.BuildTarget(game, "mod_n", pkg.PackageName, "tank"));
+                Assert.False(Directory.Exists(Path.Combine(game, "mods", "mod_n")));
                 InstallResult r = PackageInstaller.ApplyPlan(target, PackageInstaller.Plan(pkg, target), false);
 
                 Assert.Empty(r.Errors);

@@ -113,11 +113,13 @@ namespace Mow_tank.Tests
         }
 
         [Fact]
-        public void StuffTabListsTheModsGunAndShellFiles()
+        public void StuffTabListsTheModsGunAndShellFilesAndAppendsAnOfficialGunInTheFilesLineBreaks()
         {
             using (TempDir t = new TempDir())
             {
-                File.WriteAllText(t.Sub(@"game\mods\m\resource\set\stuff\gun\85mm_x"), "{from \"pattern gun\"\r\n\t{caliber 85}\r\n}\r\n");
+                File.Copy(Path.Combine(StandIn.Build(t), StandIn.As2, "resource", "gamelogic.pak"), t.Sub(@"game\resource\gamelogic.pak"));
+                string gun = t.Sub(@"game\mods\m\resource\set\stuff\gun\85mm_x");
+                File.WriteAllText(gun, "{from \"pattern gun\"\r\n\t{caliber 85}\r\n}\r\n");
                 File.WriteAllText(t.Sub(@"game\mods\m\resource\set\stuff\shell\85mm_x.ap.ammo"), "{from \"pattern shell\"\r\n\t{caliber 85}\r\n}\r\n");
                 ModEditor.InvalidateFileCache();
                 using (StuffEditorControl page = new StuffEditorControl(ModContext(t)))
@@ -125,6 +127,12 @@ namespace Mow_tank.Tests
                     page.RefreshList();
                     ListView list = (ListView)typeof(StuffEditorControl).GetField("_list", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(page);
                     Assert.Equal(new[] { "85mm_x", "85mm_x.ap.ammo" }, new[] { Path.GetFileName(list.Items[0].Text), Path.GetFileName(list.Items[1].Text) });
+
+                    page.CreateControl();
+                    list.Items[0].Selected = true;
+                    Call(page, "FillOfficialNames");
+                    Call(page, "AppendOfficial");
+                    Assert.Contains("}\r\n\r\n; ", File.ReadAllText(gun));
                 }
             }
         }
