@@ -59,18 +59,32 @@ namespace TortaNor.Core
             catch { return false; }
         }
 
+        /// <summary>Opens Explorer with the file or folder selected; a failure to start it is ignored.</summary>
+        public static void Reveal(string path)
+        {
+            // Without the shell, as OpenFolder.
+            try { Process.Start(new ProcessStartInfo("explorer.exe", "/select,\"" + path + "\"") { UseShellExecute = false }); }
+            catch { }
+        }
+
         public static bool OpenFile(string path)
         {
             try
             {
                 if (string.IsNullOrEmpty(path) || !File.Exists(path)) return false;
-                // Mono's shell start refuses a document that is not executable; xdg-open opens it there.
-                ProcessStartInfo si = Path.DirectorySeparatorChar == '\\' ? new ProcessStartInfo(path) : new ProcessStartInfo("xdg-open", "\"" + Path.GetFullPath(path) + "\"");
-                si.UseShellExecute = true;
-                Process.Start(si);
+                Process.Start(DocumentStart(path));
                 return true;
             }
             catch { return false; }
+        }
+
+        /// <summary>Starts a document with its program through the shell; outside Windows through
+        /// xdg-open, as Mono's shell start refuses a document that is not executable.</summary>
+        internal static ProcessStartInfo DocumentStart(string path)
+        {
+            ProcessStartInfo si = Path.DirectorySeparatorChar == '\\' ? new ProcessStartInfo(path) : new ProcessStartInfo("xdg-open", "\"" + Path.GetFullPath(path) + "\"");
+            si.UseShellExecute = true;
+            return si;
         }
     }
 }

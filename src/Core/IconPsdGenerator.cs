@@ -106,9 +106,7 @@ namespace TortaNor.Core
             {
                 try
                 {
-                    // As GameLauncher.OpenFile: xdg-open where Mono's shell start refuses documents.
-                    ProcessStartInfo psi = Path.DirectorySeparatorChar == '\\' ? new ProcessStartInfo(files[i]) : new ProcessStartInfo("xdg-open", "\"" + Path.GetFullPath(files[i]) + "\"");
-                    psi.UseShellExecute = true;
+                    ProcessStartInfo psi = GameLauncher.DocumentStart(files[i]);
                     psi.WorkingDirectory = Path.GetDirectoryName(files[i]);
                     using (Process p = Process.Start(psi))
                     {

@@ -197,7 +197,7 @@ namespace TortaNor.Core
             for (int i = 0; i < plan.DirMoves.Count; i++)
             {
                 string from = plan.DirMoves[i][0], to = plan.DirMoves[i][1];
-                Directory.CreateDirectory(Path.GetDirectoryName(to));
+                ByteUtil.EnsureParentDirectory(to);
                 if (plan.Copy) ModEditor.CopyTree(from, to);
                 else Directory.Move(from, to);
             }
@@ -239,7 +239,7 @@ namespace TortaNor.Core
             {
                 byte b = data[i];
                 if (b >= 0x81 && b <= 0xFE && i + 1 < data.Length) { prevName = false; i += 2; continue; }
-                if (!prevName && Matches(data, i, oldB))
+                if (!prevName && ByteUtil.IndexOf(data, oldB, i, i + oldB.Length) == i)
                 {
                     int end = i + oldB.Length;
                     int word = end;
@@ -265,13 +265,6 @@ namespace TortaNor.Core
             if (!changed) return data;
             for (int k = copied; k < data.Length; k++) o.Add(data[k]);
             return o.ToArray();
-        }
-
-        private static bool Matches(byte[] data, int at, byte[] pat)
-        {
-            if (at + pat.Length > data.Length) return false;
-            for (int j = 0; j < pat.Length; j++) if (data[at + j] != pat[j]) return false;
-            return true;
         }
 
         /// <summary>True when an entity pak of the game holds a folder or .def of that name.</summary>

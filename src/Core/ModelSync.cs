@@ -47,7 +47,7 @@ namespace TortaNor.Core
                 {
                     string dest = Path.Combine(target, file.Substring(src.Length).TrimStart('\\', '/'));
                     if (File.Exists(dest) && File.GetLastWriteTimeUtc(dest) >= File.GetLastWriteTimeUtc(file)) continue;
-                    Directory.CreateDirectory(Path.GetDirectoryName(dest));
+                    ByteUtil.EnsureParentDirectory(dest);
                     File.Copy(file, dest, true);
                     r.Copied++;
                 }

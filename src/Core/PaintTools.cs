@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 
 namespace TortaNor.Core
@@ -179,9 +178,7 @@ namespace TortaNor.Core
             string dir = TextureDir(modDir, modelName);
             List<string> files = VariantFiles(dir, token);
             if (files.Count == 0) { GameLauncher.OpenFolder(dir); return; }
-            // Without the shell, so Mono finds explorer.exe on PATH too (see GameLauncher.OpenFolder).
-            try { Process.Start(new ProcessStartInfo("explorer.exe", "/select,\"" + files[0] + "\"") { UseShellExecute = false }); }
-            catch { }
+            GameLauncher.Reveal(files[0]);
         }
     }
 }

@@ -129,7 +129,7 @@ namespace TortaNor.Core
         {
             backedUp = false;
             string path = SlotPath(modDir, slot);
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            ByteUtil.EnsureParentDirectory(path);
             string text = "";
             if (File.Exists(path))
             {

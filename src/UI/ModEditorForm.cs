@@ -432,11 +432,8 @@ namespace TortaNor.UI
             string name = ModName;
             _modDir = name.Length > 0 ? Path.Combine(ModEditor.ModsRoot(_gameDir), name) : "";
             ClearText();
-            ModEditor.InvalidateFileCache();
-            _all = _modDir.Length > 0 ? ModEditor.ListFiles(_modDir) : new List<ModFileEntry>();
-            FillFiles();
+            ReloadFiles();
             LoadInfo();
-            FillIncs();
             LoadPreview();
             SetStatus(_modDir.Length > 0 ? ModEditor.DescribeModDir(_modDir) : Loc.T("editor.noMod"));
             UpdateButtons();

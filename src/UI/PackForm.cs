@@ -163,10 +163,7 @@ namespace TortaNor.UI
         /// </summary>
         internal static List<string> Write(string modDir, string name, string displayName, string outDir, bool compress, bool backup)
         {
-            BuildRequest req = new BuildRequest();
-            req.SourceDirectory = modDir; req.ModelName = name; req.DisplayName = displayName;
-            BuildReport rep;
-            byte[] data = PackageBuilder.Build(req, out rep).Build();
+            byte[] data = PackageBuilder.Build(modDir, name, displayName).Build();
             string path = Path.Combine(outDir, name + ".mow_quanolia");
             List<string> written = new List<string>();
             written.Add(PackageIo.Save(path, data, false));

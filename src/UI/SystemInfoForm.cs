@@ -117,8 +117,7 @@ namespace TortaNor.UI
             {
                 string dir = Logger.LogDirectory;
                 if (!Directory.Exists(dir)) return;
-                // Without the shell, so Mono finds explorer.exe on PATH too (see GameLauncher.OpenFolder).
-                Process.Start(new ProcessStartInfo("explorer.exe", "\"" + dir + "\"") { UseShellExecute = false });
+                GameLauncher.OpenFolder(dir);
             }
             catch { }
         }

@@ -39,12 +39,13 @@ namespace TortaNor.UI
         /// </summary>
         public static void ApplyFont(string family, float size)
         {
-            _family = Installed(family) ? family : DefaultFamily;
+            List<string> installed = FontFamilies();
+            _family = Installed(installed, family) ? family : DefaultFamily;
             _size = Math.Max(MinSize, Math.Min(MaxSize, size));
-            string face = ResolveFamilyForPreview(_family);
+            string face = Resolve(installed, _family);
             _ui = new Font(face, _size);
             _title = new Font(face, _size + 2, FontStyle.Bold);
-            _mono = new Font(Installed("Consolas") ? "Consolas" : FontFamily.GenericMonospace.Name, _size);
+            _mono = new Font(Installed(installed, "Consolas") ? "Consolas" : FontFamily.GenericMonospace.Name, _size);
         }
 
         /// <summary>Installed families that have a regular style, in the system's order.</summary>
@@ -60,7 +61,12 @@ namespace TortaNor.UI
         /// <summary>The family itself when installed, else the system sans-serif that stands in for it.</summary>
         public static string ResolveFamilyForPreview(string family)
         {
-            return Installed(family) ? family : FontFamily.GenericSansSerif.Name;
+            return Resolve(FontFamilies(), family);
+        }
+
+        private static string Resolve(List<string> installed, string family)
+        {
+            return Installed(installed, family) ? family : FontFamily.GenericSansSerif.Name;
         }
 
         /// <summary>Gives every control of the open forms that still shows <paramref name="previous"/> the new UiFont.</summary>
@@ -75,10 +81,10 @@ namespace TortaNor.UI
             foreach (Control child in c.Controls) Reapply(child, previous);
         }
 
-        private static bool Installed(string family)
+        private static bool Installed(List<string> installed, string family)
         {
             return !string.IsNullOrEmpty(family)
-                && FontFamilies().Exists(f => string.Equals(f, family, StringComparison.OrdinalIgnoreCase));
+                && installed.Exists(f => string.Equals(f, family, StringComparison.OrdinalIgnoreCase));
         }
 
         // ---------- control factories ----------
@@ -186,9 +192,7 @@ namespace TortaNor.UI
         /// <summary>Opens Explorer with the file or folder selected; a failure to start it is ignored.</summary>
         public static void Reveal(string path)
         {
-            // Without the shell, so Mono finds explorer.exe on PATH too (see GameLauncher.OpenFolder).
-            try { Process.Start(new ProcessStartInfo("explorer.exe", "/select,\"" + path + "\"") { UseShellExecute = false }); }
-            catch { }
+            GameLauncher.Reveal(path);
         }
 
         /// <summary>Hands the address to the shell (the default browser).</summary>
