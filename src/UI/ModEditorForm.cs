@@ -393,6 +393,8 @@ namespace TortaNor.UI
 
         private void RefreshMods(string prefer)
         {
+            // The MOD folders may have changed: the main window's cached list is read again.
+            ModManager.InvalidateCache();
             _loading = true;
             try
             {
@@ -521,7 +523,6 @@ namespace TortaNor.UI
             try
             {
                 string dir = ModEditor.RenameMod(_modDir, name);
-                ModManager.InvalidateCache();
                 RefreshMods(Path.GetFileName(dir));
                 SetStatus(Loc.T("msg.modRenameDone", name));
             }
@@ -540,7 +541,6 @@ namespace TortaNor.UI
                 MessageBox.Show(this, Loc.T("msg.deleteFailed", _modDir), Loc.T("app.title"), MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
-            ModManager.InvalidateCache();
             RefreshMods("");
             SetStatus(Loc.T("msg.modDeleteDone"));
         }
@@ -568,7 +568,6 @@ namespace TortaNor.UI
             {
                 Cursor = Cursors.WaitCursor;
                 string dir = ModEditor.ImportMod(src, _gameDir, overwrite);
-                ModManager.InvalidateCache();
                 RefreshMods(Path.GetFileName(dir));
                 SetStatus(Loc.T("msg.modImportDone", name));
             }
