@@ -101,7 +101,7 @@ namespace TortaNor.UI {
             _lblGroup = UiKit.FieldLabel(""); g.Controls.Add(_lblGroup, 0, 4);
             _groupBox = Combo(ComboBoxStyle.DropDown); g.Controls.Add(_groupBox, 1, 4);
             _chkMenu = new CheckBox(); _chkMenu.AutoSize = true; _chkMenu.Margin = new Padding(3, 8, 3, 3); _chkMenu.Checked = true;
-            _chkMenu.CheckedChanged += (s, a) => UpdateState();
+            _chkMenu.CheckedChanged += (s, a) => UpdateInputs();
             g.Controls.Add(_chkMenu, 2, 4); g.SetColumnSpan(_chkMenu, 2);
 
             _lblDerived = UiKit.Label("");
@@ -119,7 +119,7 @@ namespace TortaNor.UI {
             for (int r = 0; r < 3; r++) b.RowStyles.Add(new RowStyle(SizeType.Absolute, 34));
             b.RowStyles.Add(new RowStyle(SizeType.Percent, 100));
             _chkBot = new CheckBox(); _chkBot.AutoSize = true; _chkBot.Margin = new Padding(3, 8, 3, 3);
-            _chkBot.CheckedChanged += (s, a) => UpdateState();
+            _chkBot.CheckedChanged += (s, a) => UpdateInputs();
             b.Controls.Add(_chkBot, 0, 0); b.SetColumnSpan(_chkBot, 4);
             _lblClass = UiKit.FieldLabel(""); b.Controls.Add(_lblClass, 0, 1);
             _classBox = Combo(ComboBoxStyle.DropDownList); b.Controls.Add(_classBox, 1, 1);
@@ -254,6 +254,12 @@ namespace TortaNor.UI {
                 + Core.Loc.T(botOn ? "lbl.botStateOn" : "lbl.botStateOff");
             _lblState.ForeColor = menuOn || botOn ? Theme.Success : Theme.Muted;
             _bRemove.Enabled = menuOn || botOn;
+            UpdateInputs();
+        }
+
+        // The ticks only switch the inputs; what the MOD holds is read again by UpdateState.
+        void UpdateInputs() {
+            if (!_ready) return;
             _bAdd.Enabled = _chkMenu.Checked || (_chkBot.Enabled && _chkBot.Checked);
             _classBox.Enabled = _priority.Enabled = _phaseBox.Enabled = _chkBot.Enabled && _chkBot.Checked;
         }
