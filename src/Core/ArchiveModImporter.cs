@@ -151,7 +151,7 @@ namespace TortaNor.Core
                     if (!rel.StartsWith(trim, StringComparison.OrdinalIgnoreCase)) { continue; }   // stray top file
                     rel = rel.Substring(trim.Length);
                 }
-                if (rel.Length == 0 || rel.IndexOf("..", StringComparison.Ordinal) >= 0 || rel.StartsWith("/")) { continue; }
+                if (rel.Length == 0 || rel.IndexOf("..", StringComparison.Ordinal) >= 0 || rel.StartsWith("/") || Path.IsPathRooted(rel.Replace('/', '\\'))) { continue; }
                 if (string.Equals(rel, "mod.info", StringComparison.OrdinalIgnoreCase) && File.Exists(Path.Combine(modDir, "mod.info")))
                 {
                     r.Kept++;
