@@ -90,6 +90,7 @@ namespace TortaNor.Core
             string h = (head ?? "").Trim();
             Match m = Regex.Match(h, "\\[\\s*\"([^\"]+)\"\\s*\\]");
             if (m.Success) return m.Groups[1].Value.Trim();
+            h = h.TrimEnd('=', ' ', '\t');
             int eq = h.LastIndexOf('=');
             if (eq >= 0) h = h.Substring(eq + 1);
             h = h.Trim().TrimEnd(',', ' ', '\t');
@@ -194,14 +195,15 @@ namespace TortaNor.Core
                 if (brace == lastIns) continue;     // merged tables
                 lastIns = brace;
                 string cur = sb.ToString();
+                string sk = Skeleton(cur);
                 int before = brace - 1;
-                while (before > 0 && (cur[before] == ' ' || cur[before] == '\t'
-                        || cur[before] == '\r' || cur[before] == '\n')) before--;
+                while (before > 0 && (sk[before] == ' ' || sk[before] == '\t'
+                        || sk[before] == '\r' || sk[before] == '\n')) before--;
                 int lineStart = cur.LastIndexOf('\n', Math.Max(0, brace - 1)) + 1;
                 int stop = lineStart;
                 while (stop < brace && (cur[stop] == ' ' || cur[stop] == '\t')) stop++;
                 string pad = cur.Substring(lineStart, stop - lineStart) + "\t";
-                char prev = before >= 0 ? cur[before] : '{';
+                char prev = before >= 0 ? sk[before] : '{';
                 // no comma after an opening brace or an existing separator
                 string insert = prev == '{' || prev == ',' || prev == ';'
                     ? eol + pad + entry
@@ -339,14 +341,14 @@ namespace TortaNor.Core
                 string t;
                 if (File.Exists(path))
                 {
-                    t = File.ReadAllText(path, Encoding.ASCII);
+                    t = File.ReadAllText(path, Encoding.GetEncoding(28591));
                 }
                 else
                 {
                     // The fallback text first; the pak only when there is none.
                     t = gu.BotText;
                     if (t.Length == 0)
-                        t = Encoding.ASCII.GetString(ZipStore.Extract(
+                        t = Encoding.GetEncoding(28591).GetString(ZipStore.Extract(
                             GameUnitsetPak(gameDir), gu.BotEntry));
                     ByteUtil.EnsureParentDirectory(path);
                 }
@@ -371,7 +373,7 @@ namespace TortaNor.Core
                     error = Loc.T("bot.sideMissing", side);
                     return false;
                 }
-                File.WriteAllText(path, t2, Encoding.ASCII);
+                File.WriteAllText(path, t2, Encoding.GetEncoding(28591));
                 return true;
             }
             catch (Exception e) { error = e.Message; return false; }
@@ -385,11 +387,11 @@ namespace TortaNor.Core
             if (path.Length == 0 || !File.Exists(path)) return true;
             try
             {
-                string t = File.ReadAllText(path, Encoding.ASCII);
+                string t = File.ReadAllText(path, Encoding.GetEncoding(28591));
                 string n = RemoveUnit(t, (unitId ?? "").Trim());
                 if (!string.Equals(n, t, StringComparison.Ordinal))
                 {
-                    File.WriteAllText(path, n, Encoding.ASCII);
+                    File.WriteAllText(path, n, Encoding.GetEncoding(28591));
                     t = n;
                 }
                 // A copy that is back to the fallback text is unchanged game
