@@ -169,7 +169,7 @@ namespace TortaNor.Core
             for (int i = 0; i < name.Length; i++)
             {
                 char c = name[i];
-                if (c < ' ' || c == '"' || c == '<' || c == '>' || c == '|' || c == '?' || c == '*')
+                if (c < ' ' || c == '"' || c == '<' || c == '>' || c == '|' || c == '?' || c == '*' || c == '/' || c == '\\' || c == ':')
                     sb.Append('_');
                 else
                     sb.Append(c);
