@@ -52,6 +52,7 @@ namespace TortaNor.Core
         public string Texmod = "";
         private int _texmodValueStart = -1;
         private int _texmodValueLength;
+        private int _texmodInsertEdit = -1;
 
         private static readonly Regex ArmorLine = new Regex(
             "\\(\"armor([A-Za-z0-9_]*)\"", RegexOptions.IgnoreCase | RegexOptions.Compiled);
@@ -383,6 +384,8 @@ namespace TortaNor.Core
                 return;
             }
 
+            if (_texmodInsertEdit >= 0) { _edits.RemoveAt(_texmodInsertEdit); _texmodInsertEdit = -1; }
+
             string nl = Text.IndexOf("\r\n", StringComparison.Ordinal) >= 0 ? "\r\n" : "\n";
 
             int chassis = Text.IndexOf("{Chassis", StringComparison.OrdinalIgnoreCase);
@@ -391,6 +394,7 @@ namespace TortaNor.Core
                 int end = BlockEnd(Text, chassis);
                 if (end > chassis && end <= Text.Length)
                 {
+                    _texmodInsertEdit = _edits.Count;
                     _edits.Add(new TextEdit
                     {
                         Start = end,
@@ -405,6 +409,7 @@ namespace TortaNor.Core
             int bone = Text.IndexOf("{bone \"turret\"", StringComparison.OrdinalIgnoreCase);
             if (bone >= 0)
             {
+                _texmodInsertEdit = _edits.Count;
                 _edits.Add(new TextEdit
                 {
                     Start = bone,
@@ -541,6 +546,7 @@ namespace TortaNor.Core
             string v = (value ?? "").Trim();
             if (v.Length == 0 || string.Equals(v, param.Value, StringComparison.Ordinal)) return;
             _edits.Add(new TextEdit { Start = param.ValueStart, Length = param.ValueLength, Replacement = v });
+            param.Value = v;
         }
 
         public void SetShieldArgs(string value)
@@ -557,16 +563,34 @@ namespace TortaNor.Core
             if (!HasShield) return;
             if (on == ShieldOn) return;
             _edits.Add(new TextEdit { Start = _shieldStart, Length = _shieldLength, Replacement = (on ? "on" : "off") });
+            ShieldOn = on;
+        }
+
+        private void Reparse()
+        {
+            Armor.Clear(); Loco.Clear(); _traceSteps.Clear();
+            ExtName = ""; UnitKind = ""; TraceKind = ""; ArmorArgsKey = "";
+            ArmorArgs = null; TraceStep = null; TraceLen = null;
+            HasShield = false; ShieldOn = false; ShieldArgs = null; _shieldStart = -1; _shieldLength = 0;
+            HasTexmod = false; Texmod = ""; _texmodValueStart = -1; _texmodValueLength = 0;
+            ParseKind();
+            ParseArmor();
+            ParseShield();
+            ParseMovement();
+            ParseRotation();
+            ParseTexmod();
         }
 
         public bool Save(out string encodingName)
         {
             encodingName = _doc.EncodingName;
             if (_edits.Count == 0) return false;
-            string newText = TextParams.Apply(Text, _edits);
+            string newText = TextParams.Apply(Text, new List<TextEdit>(_edits));
             encodingName = ModEditor.WriteText(_doc, newText);
             _edits.Clear();
+            _texmodInsertEdit = -1;
             Text = newText;
+            Reparse();
             return true;
         }
 
