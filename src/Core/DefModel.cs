@@ -27,6 +27,8 @@ namespace TortaNor.Core
 
         // Pending in-place replacements, applied on Save.
         private readonly List<TextEdit> _edits = new List<TextEdit>();
+        // Number of queued edits already written by Save.
+        private int _savedEdits;
         /// <summary>
         /// The result of ModEditor.ReadText. It supplies the text, the binary flag that Load
         /// checks, and the encoding details that Save reports and writes with.
@@ -116,6 +118,8 @@ namespace TortaNor.Core
         /// </summary>
         private int _texmodValueStart = -1;
         private int _texmodValueLength;
+        // Index in _edits of a queued texmod block insertion, or -1.
+        private int _texmodInsertAt = -1;
         /// <summary>
         /// True when a turret or gun_rot bone block was located, even if it holds no speed or
         /// limits.
@@ -656,6 +660,13 @@ namespace TortaNor.Core
                 return;
             }
             // Without a texmod block, one is inserted after {Chassis}, else before the turret bone.
+            // A block queued by an earlier call is replaced rather than added again.
+            if (_texmodInsertAt >= 0)
+            {
+                _edits.RemoveAt(_texmodInsertAt);
+                if (_texmodInsertAt < _savedEdits) _savedEdits--;
+                _texmodInsertAt = -1;
+            }
             string nl = Text.IndexOf("\r\n", StringComparison.Ordinal) >= 0 ? "\r\n" : "\n";
             int cIdx = Text.IndexOf("{Chassis", StringComparison.OrdinalIgnoreCase);
             if (cIdx >= 0)
@@ -670,6 +681,7 @@ namespace TortaNor.Core
                     // line with that block's indentation.
                     ins.Replacement = nl + LineIndent(Text, cIdx) + "{texmod \"" + nv + "\"}";
                     _edits.Add(ins);
+                    _texmodInsertAt = _edits.Count - 1;
                     Texmod = nv;
                     return;
                 }
@@ -685,6 +697,7 @@ namespace TortaNor.Core
                 ins.Length = 0;
                 ins.Replacement = LineIndent(Text, bIdx) + "{texmod \"" + nv + "\"}" + nl;
                 _edits.Add(ins);
+                _texmodInsertAt = _edits.Count - 1;
                 Texmod = nv;
             }
         }
@@ -882,14 +895,19 @@ namespace TortaNor.Core
         {
             // The encoding name is reported even when nothing is written.
             encodingName = _doc.EncodingName;
-            if (_edits.Count == 0) return false;
-            // All queued edits are applied to the loaded Text in one call.
-            string patched = TextParams.Apply(Text, _edits);
+            if (_edits.Count == _savedEdits) return false;
+            // All queued edits, including those written by earlier saves, are applied to the
+            // loaded Text in one call, so every stored offset still indexes it.
+            // Apply sorts the list it gets and, of edits at one offset, keeps the first; so it gets
+            // a copy holding only the newest edit at each offset.
+            List<TextEdit> newest = new List<TextEdit>();
+            for (int i = _edits.Count - 1; i >= 0; i--)
+                if (!newest.Exists(e => e.Start == _edits[i].Start)) newest.Add(_edits[i]);
+            string patched = TextParams.Apply(Text, newest);
             encodingName = ModEditor.WriteText(_doc, patched);
-            // Clearing the list and adopting the patched text makes a second Save with no new
-            // edits return false.
-            _edits.Clear();
-            Text = patched;
+            // Remembering how many edits were written makes a second Save with no new edits
+            // return false.
+            _savedEdits = _edits.Count;
             return true;
         }
 

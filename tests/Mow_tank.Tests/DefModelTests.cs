@@ -31,5 +31,25 @@ namespace Mow_tank.Tests
                 Assert.Equal(Def.Replace("turret(1380", "turret(1500").Replace("MaxSpeed 21", "MaxSpeed 23").Replace("Acceleration 20", "Acceleration 25"), back);
             }
         }
+
+        [Fact]
+        public void LaterSavesOfOneModelWriteAtTheRightPlacesAndKeepTheNewestValue()
+        {
+            using (TempDir t = new TempDir())
+            {
+                string path = t.Sub("m1.def");
+                File.WriteAllBytes(path, ByteUtil.FromAnsi(Def));
+                DefModel d = DefModel.Load(path);
+                string msg;
+                d.SetArmorValue("turret", 0, "900");
+                Assert.True(d.Save(out msg), msg);
+                d.SetSpeed(d.MaxSpeed, "23");
+                Assert.True(d.Save(out msg), msg);
+                d.SetSpeed(d.MaxSpeed, "25");
+                Assert.True(d.Save(out msg), msg);
+                Assert.False(d.Save(out msg));
+                Assert.Equal(Def.Replace("turret(1380", "turret(900").Replace("MaxSpeed 21", "MaxSpeed 25"), ByteUtil.ToAnsi(File.ReadAllBytes(path)));
+            }
+        }
     }
 }
