@@ -96,6 +96,7 @@ namespace TortaNor.Core
                     continue;
                 }
                 List<FxFile> fresh = ReadPakEntries(pak, kind);
+                if (fresh == null) continue;
                 _pakCache[key] = fresh;
                 _pakStamp[key] = SafeWriteTime(pak);
                 list.AddRange(fresh);
@@ -172,7 +173,7 @@ namespace TortaNor.Core
                     }
                 }
             }
-            catch { }
+            catch { return null; }
             return list;
         }
 
@@ -197,7 +198,8 @@ namespace TortaNor.Core
                     if (data == null && f.Kind == "texture")
                     {
                         foreach (string raw in pak.Names())
-                            if (string.Equals(raw.Replace('/', '\\'), f.Name, StringComparison.OrdinalIgnoreCase))
+                            if (string.Equals(raw.Replace('/', '\\'), f.Name, StringComparison.OrdinalIgnoreCase)
+                                || raw.Replace('/', '\\').EndsWith("\\" + f.Name, StringComparison.OrdinalIgnoreCase))
                             {
                                 data = pak.Read(raw);
                                 if (data != null) break;
