@@ -31,7 +31,8 @@ namespace TortaNor.Core
         {
             Path = path;
             _fs = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-            LoadIndex();
+            try { LoadIndex(); }
+            catch { _fs.Dispose(); throw; }
         }
 
         public int Count { get { return _entries.Count; } }
