@@ -100,7 +100,12 @@ namespace TortaNor.Core
 
         private static string Normalize(string dir)
         {
-            try { return Path.GetFullPath(dir.Trim().Trim('"')).TrimEnd(Path.DirectorySeparatorChar); }
+            try
+            {
+                string full = Path.GetFullPath(dir.Trim().Trim('"'));
+                if (String.Equals(full, Path.GetPathRoot(full), StringComparison.OrdinalIgnoreCase)) return full;
+                return full.TrimEnd(Path.DirectorySeparatorChar);
+            }
             catch { return (dir ?? "").Trim().Trim('"').TrimEnd(Path.DirectorySeparatorChar); }
         }
 
@@ -361,7 +366,7 @@ namespace TortaNor.Core
                 GameLogProbe.Entry e = found[i];
                 if (e == null || !e.HasGameDir) continue;
                 string dir = Normalize(e.GameDir);
-                if (seen.Contains(dir)) continue;
+                if (Listed(list, dir)) continue;
 
                 GameInfo g = GameRegistry.Detect(dir);
                 if (g == null)

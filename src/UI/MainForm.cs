@@ -710,6 +710,7 @@ namespace TortaNor.UI
             string want;
             try { want = System.IO.Path.GetFullPath(dir.Trim().Trim('"')).TrimEnd('\\'); }
             catch { want = dir.Trim().Trim('"').TrimEnd('\\'); }
+            if (want.Length == 2 && want[1] == ':') want += "\\";
             for (int i = 0; i < _installs.Count; i++)
                 if (string.Equals(_installs[i].Directory, want, StringComparison.OrdinalIgnoreCase))
                     return _installs[i];
@@ -800,6 +801,7 @@ namespace TortaNor.UI
         private void SetGameDir(string dir, bool persist)
         {
             string d = (dir == null ? "" : dir.Trim().Trim('"')).TrimEnd('\\');
+            if (d.Length == 2 && d[1] == ':') d += "\\";
             if (d.Length == 0 || !System.IO.Directory.Exists(d))
             { _exeBox.Text = ""; ApplyInstall(null, false); if (persist) { _settings.GameDirectory = ""; _settings.Save(); } return; }
 
