@@ -80,7 +80,7 @@ namespace TortaNor.Core
                     {
                         item.Backup = item.Target + ".bak";
                         try { File.Copy(item.Target, item.Backup, true); }
-                        catch { item.Backup = ""; }
+                        catch { item.Backup = ""; throw; }
                     }
                     File.Copy(item.Template, item.Target, true);
                     item.Written = true;
@@ -121,7 +121,7 @@ namespace TortaNor.Core
             return true;
         }
 
-        // 清理: 删掉本次写入的临时 PSD. 如果 deleteBackupFilesToo 则连 .bak 一起.
+        // 清理: 删掉本次写入的临时 PSD. 如果 deleteBackupFilesToo, 被覆盖的原文件从 .bak 放回原处, 其余 .bak 删掉.
         internal static int Cleanup(Result res, int deleteBackupFilesToo)
         {
             int removed = 0;
@@ -137,7 +137,13 @@ namespace TortaNor.Core
                 {
                     string bak = res.Items[i].Backup;
                     if (bak.Length == 0) continue;
-                    try { if (File.Exists(bak)) File.Delete(bak); } catch { }
+                    try
+                    {
+                        if (!File.Exists(bak)) continue;
+                        if (!res.Items[i].Written) File.Delete(bak);
+                        else if (!File.Exists(res.Items[i].Target)) File.Move(bak, res.Items[i].Target);
+                    }
+                    catch { }
                 }
             }
             return removed;

@@ -441,14 +441,10 @@ namespace TortaNor.Core
 
         private static void BackupOnce(string path)
         {
-            try
-            {
-                if (!File.Exists(path)) return;
-                string bak = path + ".bak";
-                if (File.Exists(bak)) return;     // 第一次就是修改前的原样，之后不再覆盖
-                File.Copy(path, bak, false);
-            }
-            catch { }
+            if (!File.Exists(path)) return;
+            string bak = path + ".bak";
+            if (File.Exists(bak)) return;     // 第一次就是修改前的原样，之后不再覆盖
+            File.Copy(path, bak, false);
         }
 
         /// <summary>

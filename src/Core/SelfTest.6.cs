@@ -376,7 +376,7 @@ namespace TortaNor.Core
                 string unrelated = Path.Combine(iconDir, "other_model_00.psd");
                 File.WriteAllText(unrelated, "KEEP");
                 int deleted = IconPsdGenerator.Cleanup(overwrite, 1);
-                Report(deleted == 4 && File.Exists(unrelated) && !File.Exists(result.Items[0].Target) && !File.Exists(overwrite.Items[0].Backup),
+                Report(deleted == 4 && File.Exists(unrelated) && File.ReadAllText(result.Items[0].Target) == "USER-DRAFT" && !File.Exists(overwrite.Items[0].Backup),
                     "P38 等待后只删自己复制出来的 4 张，同目录别人的文件不动", "deleted=" + deleted);
 
                 // ---- 没模板就明确失败，不写任何东西 ----
