@@ -451,10 +451,10 @@ namespace TortaNor.Core
                 h = ((int)b[20] << 24) | ((int)b[21] << 16) | ((int)b[22] << 8) | b[23];
                 return w > 0 && h > 0;
             }
-            if (b[0] == (byte)'D' && b[1] == (byte)'D' && b[2] == (byte)'S' && b[3] == (byte)' ')
+            if (b[0] == (byte)'D' && b[1] == (byte)'D' && b[2] == (byte)'S' && b[3] == (byte)' ' && b.Length >= 20)
             {
-                h = ((int)b[4] << 24) | ((int)b[5] << 16) | ((int)b[6] << 8) | b[7];
-                w = ((int)b[8] << 24) | ((int)b[9] << 16) | ((int)b[10] << 8) | b[11];
+                h = b[12] | ((int)b[13] << 8) | ((int)b[14] << 16) | ((int)b[15] << 24);
+                w = b[16] | ((int)b[17] << 8) | ((int)b[18] << 16) | ((int)b[19] << 24);
                 return w > 0 && h > 0;
             }
             if (b[0] == 0xFF && b[1] == 0xD8) return false;
