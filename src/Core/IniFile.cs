@@ -14,6 +14,7 @@ namespace TortaNor.Core
         private readonly List<Section> _sections = new List<Section>();
         private string _path = "";
         private bool _dirty;
+        private bool _readFailed;
 
         public bool Dirty { get { return _dirty; } }
 
@@ -34,7 +35,7 @@ namespace TortaNor.Core
             }
             string[] lines;
             try { lines = File.ReadAllLines(path, ByteUtil.Ansi); }
-            catch { lines = new string[0]; }
+            catch { lines = new string[0]; f._readFailed = true; }
             Section cur = null;
             foreach (string raw in lines)
             {
@@ -146,6 +147,17 @@ namespace TortaNor.Core
         public void Save()
         {
             if (string.IsNullOrEmpty(_path)) return;
+            if (_readFailed)
+            {
+                // 读失败时内存里只有本次设过的键：叠到磁盘现有内容上再写，不整份覆盖。
+                IniFile disk = Load(_path);
+                if (disk._readFailed) throw new IOException("cannot read " + _path);
+                foreach (Section s in _sections)
+                    foreach (KeyValuePair<string, string> kv in s.Items) disk.Set(s.Name, kv.Key, kv.Value);
+                _sections.Clear();
+                _sections.AddRange(disk._sections);
+                _readFailed = false;
+            }
             StringBuilder sb = new StringBuilder();
             for (int si = 0; si < _sections.Count; si++)
             {
