@@ -209,6 +209,7 @@ namespace TortaNor.Core
             if (s.Length == 0) return "";
             s = s.Replace('\r', ' ').Replace('\n', ' ').Replace('\t', ' ').Replace('"', '\'');
             if (s.Length > 120) s = s.Substring(0, 120);
+            s = s.TrimEnd('\\');
             return s;
         }
 
@@ -242,7 +243,17 @@ namespace TortaNor.Core
             {
                 // 连 entity 块都没有：在文件末尾补一个 entity 块。
                 string nl2 = NewLine(text);
-                string build = text.TrimEnd('\r', '\n') + nl2 + "\t{\"entity\"" + nl2 + "\t\t{\"" + id + "\" \"" + name + "\"}" + nl2 + "\t}" + nl2 + "}" + nl2;
+                string block = "\t{\"entity\"" + nl2 + "\t\t{\"" + id + "\" \"" + name + "\"}" + nl2 + "\t}" + nl2;
+                Match t = Regex.Match(text, "\\{\\s*\"?tags\"?", RegexOptions.IgnoreCase);
+                int tClose = t.Success ? FindClosing(text, t.Index) : -1;
+                if (tClose >= 0)
+                {
+                    int ls = text.LastIndexOf('\n', Math.Max(0, tClose - 1)) + 1;
+                    string pre = text.Substring(ls, tClose - ls).Trim().Length == 0 ? "" : nl2;
+                    if (pre.Length > 0) ls = tClose;
+                    return text.Substring(0, ls) + pre + block + text.Substring(ls);
+                }
+                string build = text.TrimEnd('\r', '\n') + nl2 + block + "}" + nl2;
                 return build;
             }
             int eClose = FindClosing(text, eStart);
