@@ -209,16 +209,15 @@ namespace TortaNor.Core
         /// <summary>Recursively copy a directory, overwriting existing files.</summary>
         public static int CopyTree(string source, string destination)
         {
+            if (string.Equals(Path.GetFullPath(source).TrimEnd('\\', '/'), Path.GetFullPath(destination).TrimEnd('\\', '/'), StringComparison.OrdinalIgnoreCase)) return 0;
             int count = 0;
             Directory.CreateDirectory(destination);
-            string[] files;
-            try { files = Directory.GetFiles(source); } catch { files = new string[0]; }
+            string[] files = Directory.GetFiles(source);
             for (int i = 0; i < files.Length; i++)
             {
-                try { File.Copy(files[i], Path.Combine(destination, Path.GetFileName(files[i])), true); count++; } catch { }
+                File.Copy(files[i], Path.Combine(destination, Path.GetFileName(files[i])), true); count++;
             }
-            string[] dirs;
-            try { dirs = Directory.GetDirectories(source); } catch { dirs = new string[0]; }
+            string[] dirs = Directory.GetDirectories(source);
             for (int i = 0; i < dirs.Length; i++)
             {
                 count += CopyTree(dirs[i], Path.Combine(destination, Path.GetFileName(dirs[i])));
