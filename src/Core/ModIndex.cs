@@ -38,6 +38,18 @@ namespace TortaNor.Core
         /// </summary>
         private static readonly HashSet<string> _building =
             new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        // Invalidation counters, per mod key and global; a background walk publishes only if
+        // neither changed while it ran.
+        private static readonly Dictionary<string, int> _gen =
+            new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+        private static int _genAll;
+
+        private static int Gen(string key)
+        {
+            int g;
+            _gen.TryGetValue(key, out g);
+            return g;
+        }
 
         // Results of ListDir/ListPattern/ListAllFiles keyed by a descriptor
         // holding the directory. All consumers share one walk; any
@@ -180,19 +192,33 @@ namespace TortaNor.Core
         {
             string key = Key(modDir);
             if (key.Length == 0 || !Directory.Exists(key)) return;
+            int gen, genAll;
             lock (_lock)
             {
                 // Check and add happen under one lock, so two callers racing here cannot both
                 // start a thread.
                 if (_building.Contains(key)) return;
                 _building.Add(key);
+                gen = Gen(key);
+                genAll = _genAll;
             }
             Thread th = new Thread(() =>
             {
                 Snapshot s = null;
                 // If Build throws, s stays null, the older snapshot (if any) remains stored, and
-                // done receives null.
-                try { s = Build(key); lock (_lock) _snaps[key] = s; }
+                // done receives null. A walk that was invalidated while it ran walks again.
+                try
+                {
+                    while (true)
+                    {
+                        s = Build(key);
+                        lock (_lock)
+                        {
+                            if (gen == Gen(key) && genAll == _genAll) { _snaps[key] = s; break; }
+                            gen = Gen(key); genAll = _genAll;
+                        }
+                    }
+                }
                 catch { }
                 finally { lock (_lock) _building.Remove(key); }
                 // The callback runs after the flag is cleared and outside the lock; any exception
@@ -214,7 +240,8 @@ namespace TortaNor.Core
             lock (_lock)
             {
                 // An empty or null mod path drops every snapshot and every listing.
-                if (key.Length == 0) { _snaps.Clear(); _lists.Clear(); return; }
+                if (key.Length == 0) { _genAll++; _snaps.Clear(); _lists.Clear(); return; }
+                _gen[key] = Gen(key) + 1;
                 _snaps.Remove(key);
                 // Listing keys hold a directory after a "|", as in "D|C:\Mods\A\resource|S" or
                 // "ALL|C:\Mods\A", so any key containing "|" plus the mod key goes, including
@@ -229,7 +256,7 @@ namespace TortaNor.Core
 
         public static void InvalidateAll()
         {
-            lock (_lock) { _snaps.Clear(); _lists.Clear(); }
+            lock (_lock) { _genAll++; _snaps.Clear(); _lists.Clear(); }
         }
 
         // Make freshly measured sizes visible to cached snapshot consumers
@@ -385,9 +412,9 @@ namespace TortaNor.Core
                         if (!isEntity) continue;
                         if (!string.Equals(ext, ".def", StringComparison.OrdinalIgnoreCase)) continue;
                         string defPath = fi.FullName;
-                        // Skips any .def whose full path contains "_x", whether in a folder name
-                        // or in the file name.
-                        if (defPath.IndexOf("_x", StringComparison.OrdinalIgnoreCase) >= 0) continue;
+                        // Skips any .def whose path below the mod folder contains "_x", whether
+                        // in a folder name or in the file name.
+                        if ((rel + "\\" + fi.Name).IndexOf("_x", StringComparison.OrdinalIgnoreCase) >= 0) continue;
                         ModelEntry model = new ModelEntry();
                         model.DefPath = defPath;
                         model.Name = Path.GetFileNameWithoutExtension(defPath);

@@ -31,6 +31,18 @@ namespace Mow_tank.Tests
         }
 
         [Fact]
+        public void ModFolderWhosePathHoldsXStillListsItsModels()
+        {
+            using (TempDir t = new TempDir())
+            {
+                File.WriteAllText(t.Sub(@"tank_xmod\resource\entity\g\t34\t34.def"), "{game_entity}");
+                string mod = Path.Combine(t.Path, "tank_xmod");
+                Assert.Equal(new[] { "t34" }, ModelTools.FilterSnapshot(ModIndex.BuildNow(mod), "g", "").ConvertAll(m => m.Name).ToArray());
+                Assert.Equal(new[] { "t34" }, ModelTools.ListModels(mod, "g", "").ConvertAll(m => m.Name).ToArray());
+            }
+        }
+
+        [Fact]
         public void VehicleKindSelfTestGroupPasses()
         {
             List<string> failed = new List<string>();
