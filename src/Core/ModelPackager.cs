@@ -147,6 +147,8 @@ namespace TortaNor.Core
             List<QuanoliaEntry> reloadSounds = new List<QuanoliaEntry>();
             List<string> ammoDirNames = new List<string>();
             List<string> entityAmmoDirs = new List<string>();
+            HashSet<string> seenGuns = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            HashSet<string> seenShells = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             List<string> zybNames = new List<string>();
             List<byte[]> zybData = new List<byte[]>();
 
@@ -180,10 +182,17 @@ namespace TortaNor.Core
                     }
                     continue;
                 }
-                guns.Add(new QuanoliaEntry(StuffEntryName(rel), stuffData, false));
+                bool firstGun = seenGuns.Add(StuffEntryName(rel));
+                if (firstGun)
+                {
+                    guns.Add(new QuanoliaEntry(StuffEntryName(rel), stuffData, false));
+                }
                 if (fromMain)
                 {
-                    report.OfficialStuff++;
+                    if (firstGun)
+                    {
+                        report.OfficialStuff++;
+                    }
                 }
                 else
                 {
@@ -222,6 +231,10 @@ namespace TortaNor.Core
                 List<string> matched = MatchShells(fill, shellRels);
                 for (int m = 0; m < matched.Count; m++)
                 {
+                    if (!seenShells.Add(matched[m]))
+                    {
+                        continue;
+                    }
                     byte[] shellData; bool shellMain;
                     if (!stuff.TryGetByRel(matched[m], out shellData, out shellMain))
                     {
@@ -247,8 +260,11 @@ namespace TortaNor.Core
                 }
                 CollectAmmoOfShells(matched, modDir, stuff, ammoRoot, ammoDirNames, zybNames, zybData, report);
 
-                TraceSounds(gunText, soundRoot, sounds, false);
-                TraceSounds(gunText, soundRoot, reloadSounds, true);
+                if (firstGun)
+                {
+                    TraceSounds(gunText, soundRoot, sounds, false);
+                    TraceSounds(gunText, soundRoot, reloadSounds, true);
+                }
             }
 
             for (int n = 0; n < ammoDirNames.Count; n++)
