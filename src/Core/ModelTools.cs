@@ -243,7 +243,7 @@ namespace TortaNor.Core
                 if (!f.Extension.Equals(".def", StringComparison.OrdinalIgnoreCase)) continue;
                 string full = f.FullName;
                 // Paths containing "_x" are skipped.
-                if (full.IndexOf("_x", StringComparison.OrdinalIgnoreCase) >= 0) continue;
+                if (full.Substring(entityRoot.Length).IndexOf("_x", StringComparison.OrdinalIgnoreCase) >= 0) continue;
                 string name = Path.GetFileNameWithoutExtension(full);
                 if (term.Length > 0 && name.IndexOf(term, StringComparison.OrdinalIgnoreCase) < 0) continue;
 
