@@ -29,7 +29,11 @@ namespace TortaNor.Core
                     }
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                Logger.Error("batch list failed: " + folder, ex);
+                throw;
+            }
             // 按文件名排，保证反复执行得到的报告顺序一致。
             files.Sort(StringComparer.OrdinalIgnoreCase);
             return files;

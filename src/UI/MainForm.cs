@@ -1119,7 +1119,8 @@ namespace TortaNor.UI
                     if (_settings != null && _settings.ExportDirectory.Length > 0 && System.IO.Directory.Exists(_settings.ExportDirectory))
                         dlg.SelectedPath = _settings.ExportDirectory;
                     if (dlg.ShowDialog(this) != DialogResult.OK) return;
-                    pkgs = PackageBatch.CollectPackages(dlg.SelectedPath);
+                    try { pkgs = PackageBatch.CollectPackages(dlg.SelectedPath); }
+                    catch (Exception ex) { MessageBox.Show(this, ex.Message, Loc.T("menu.installBatch"), MessageBoxButtons.OK, MessageBoxIcon.Error); return; }
                 }
             }
             if (pkgs.Count == 0)
