@@ -175,19 +175,23 @@ namespace TortaNor.Core {
                                 name = SafeJoin(SafeJoin(model, "damage"), name);
                         }
 
+                        byte[] data = e.Data;
                         if (ei == list.Count - 1) {
-                            byte[] marked = TrimTypeMarker(e.Data, info.TypePrefix);
-                            if (!object.ReferenceEquals(marked, e.Data)) e.Data = marked;
+                            byte[] marked = TrimTypeMarker(data, info.TypePrefix);
+                            if (!object.ReferenceEquals(marked, data)) data = marked;
                             bool stripped;
-                            byte[] bare = StripBareTrailingMarker(e.Data, out stripped);
+                            byte[] bare = StripBareTrailingMarker(data, out stripped);
                             if (stripped) {
-                                e.Data = bare;
+                                data = bare;
                                 Logger.Info(s.Tag + ": " + name + " 末行的 <…> 收尾标记已剥掉");
                             }
                         }
                         string path = ResolveUnder(baseDir, info.InstallRelative + name, s.Tag, r);
-                        if (path != null)
-                            r.Planned.Add(IsSharedSection(s.Tag) ? MakeSharedFile(s.Tag, e, path) : MakeFile(s.Tag, e, path));
+                        if (path != null) {
+                            PlannedFile pf = IsSharedSection(s.Tag) ? MakeSharedFile(s.Tag, e, path) : MakeFile(s.Tag, e, path);
+                            if (!object.ReferenceEquals(data, e.Data)) { pf.Data = data; pf.Size = data == null ? 0 : data.Length; }
+                            r.Planned.Add(pf);
+                        }
                     }
                 } else {
                     // single-entry assets
@@ -608,8 +612,24 @@ namespace TortaNor.Core {
                     else r.Skipped.Add(pf.FullPath);
                 } catch (Exception e) { r.Errors.Add(pf.FullPath + " : " + e.Message); }
             }
-            TryPruneEmptyUnder(target.BaseDirectory);
+            if (!string.IsNullOrEmpty(target.ModName)) TryPruneEmptyUnder(target.BaseDirectory);
+            else for (int i = 0; i < r.Written.Count; i++) TryPruneEmptyParents(r.Written[i], target.BaseDirectory);
             return r;
+        }
+
+        static void TryPruneEmptyParents(string filePath, string baseDir) {
+            if (string.IsNullOrEmpty(baseDir) || string.IsNullOrEmpty(filePath)) return;
+            try {
+                string bound = Path.GetFullPath(baseDir);
+                if (!bound.EndsWith(Path.DirectorySeparatorChar.ToString(), StringComparison.Ordinal)) bound += Path.DirectorySeparatorChar;
+                string d = Path.GetDirectoryName(filePath);
+                while (!string.IsNullOrEmpty(d) && d.Length >= bound.Length
+                        && d.StartsWith(bound, StringComparison.OrdinalIgnoreCase)
+                        && Directory.Exists(d) && Directory.GetFileSystemEntries(d).Length == 0) {
+                    Directory.Delete(d);
+                    d = Path.GetDirectoryName(d);
+                }
+            } catch { }
         }
 
         static void TryPruneEmptyUnder(string baseDir) {
@@ -696,9 +716,12 @@ namespace TortaNor.Core {
             string text = ByteUtil.ToAnsi(raw);
             string[] lines = text.Replace("\r\n", "\n").Split('\n');
             StringBuilder sb = new StringBuilder();
+            bool first = true;
             for (int i = 0; i < lines.Length; i++) {
                 if (lines[i].IndexOf(incFileName, StringComparison.OrdinalIgnoreCase) >= 0) continue;
-                sb.Append(lines[i]).Append("\r\n");
+                if (!first) sb.Append("\r\n");
+                sb.Append(lines[i]);
+                first = false;
             }
             File.WriteAllText(entitySetPath, sb.ToString(), ByteUtil.Ansi);
         }
