@@ -513,6 +513,13 @@ namespace TortaNor.Core
             {
                 return first.Data;
             }
+            int leadEnd = originalRaw == null ? -1 : LeadingPathEnd(originalRaw);
+            bool trailing = originalRaw != null && !(leadEnd > 0 && leadEnd < originalRaw.Length)
+                && TrailingPathStart(originalRaw) > 0;
+            if (trailing)
+            {
+                return ByteUtil.Concat(new byte[][] { first.Data, ByteUtil.FromAnsi(first.Name) });
+            }
             return ByteUtil.Concat(new byte[][] { ByteUtil.FromAnsi(first.Name), first.Data });
         }
 
