@@ -148,7 +148,7 @@ namespace TortaNor.Core
             if (firstMarker < 0)
             {
                 pkg._headerRaw = new byte[0];
-                pkg._trailerRaw = data;
+                pkg._trailerRaw = new byte[0];
                 ParseTrailerAsSections(pkg, data);
                 return pkg;
             }
@@ -239,6 +239,7 @@ namespace TortaNor.Core
                 from = closing + m.Length;
             }
             if (pkg.Sections.Count == 0) pkg._trailerRaw = data;
+            else pkg._trailerRaw = ByteUtil.Slice(data, from, data.Length - from);
         }
 
         public byte[] Build()

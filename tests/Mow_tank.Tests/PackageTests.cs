@@ -36,5 +36,15 @@ namespace Mow_tank.Tests
                 Assert.Contains(back.Find(Secrets.S(Secrets.TagGun)).Entries, e => e.Name.Contains("m35_gun"));
             }
         }
+
+        [Fact]
+        public void PackageWithoutItsStartMarkerIsRebuiltWithEachByteOnce()
+        {
+            string tag = "[" + Secrets.S(Secrets.TagGun) + "]";
+            QuanoliaPackage back = QuanoliaPackage.Parse(ByteUtil.FromAnsi(tag + "gun\\g1 body" + tag + "tail"));
+            string text = ByteUtil.ToAnsi(back.Build());
+            Assert.Equal(text.IndexOf("g1 body"), text.LastIndexOf("g1 body"));
+            Assert.EndsWith("tail", text);
+        }
     }
 }
