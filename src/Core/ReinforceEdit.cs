@@ -198,7 +198,7 @@ namespace TortaNor.Core
                 }
                 GameUnitset src = GameUnitset.Load(gameDir);
                 lines.Add(src.Ok ? src.BuildEntry(o) : BuildEntry(o));
-                File.WriteAllLines(path, lines.ToArray(), Encoding.ASCII);
+                File.WriteAllLines(path, lines.ToArray(), ByteUtil.Ansi);
                 return EnsureVehiclesSet(modDir, gameDir, out error);
             }
             catch (Exception ex) { error = ex.Message; return false; }
@@ -223,7 +223,7 @@ namespace TortaNor.Core
                 }
                 if (hasEntry)
                 {
-                    File.WriteAllLines(path, lines.ToArray(), Encoding.ASCII);
+                    File.WriteAllLines(path, lines.ToArray(), ByteUtil.Ansi);
                     return true;
                 }
                 File.Delete(path);
