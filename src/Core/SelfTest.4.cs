@@ -149,12 +149,13 @@ namespace TortaNor.Core
                     OfficialCatalog cat = null;
                     try { cat = OfficialCatalog.Load(roots[i], ""); }
                     catch { cat = null; }
-                    if (cat == null || !cat.Ok) continue;
+                    if (cat == null || !cat.Ok) { if (cat != null) cat.Dispose(); continue; }
                     int guns = cat.StuffNames("gun").Count;
                     int ammos = cat.StuffNames("ammo").Count;
                     if (ammos == 0 && guns > 150 && goh == null) goh = cat;
                     else if (cat.StuffNames("mgun").Count == 0 && war == null) war = cat;
                     else if (as2 == null) as2 = cat;
+                    else cat.Dispose();
                 }
 
                 if (as2 != null)
