@@ -298,7 +298,7 @@ namespace TortaNor.Core
                 Report(IconTemplate.ParseImageSize(PngHeader(112, 140), out w, out h) && w == 112 && h == 140,
                     "P22 PNG 头按大端宽高解析", w + "x" + h);
                 Report(IconTemplate.ParseImageSize(DdsHeader(144, 72), out w, out h) && w == 144 && h == 72,
-                    "P23 DDS 头按大端宽高解析（height 在 width 前）", w + "x" + h);
+                    "P23 DDS 头按小端宽高解析（height 在 width 前）", w + "x" + h);
                 Report(!IconTemplate.ParseImageSize(JpegHeader(), out w, out h),
                     "P24 JPEG 头量不到尺寸就返回假，不猜", "");
 
@@ -451,14 +451,15 @@ namespace TortaNor.Core
         {
             byte[] bytes = new byte[32];
             bytes[0] = 0x44; bytes[1] = 0x44; bytes[2] = 0x53; bytes[3] = 0x20;
-            bytes[4] = (byte)((h >> 24) & 0xFF);
-            bytes[5] = (byte)((h >> 16) & 0xFF);
-            bytes[6] = (byte)((h >> 8) & 0xFF);
-            bytes[7] = (byte)(h & 0xFF);
-            bytes[8] = (byte)((w >> 24) & 0xFF);
-            bytes[9] = (byte)((w >> 16) & 0xFF);
-            bytes[10] = (byte)((w >> 8) & 0xFF);
-            bytes[11] = (byte)(w & 0xFF);
+            bytes[4] = 124;
+            bytes[12] = (byte)(h & 0xFF);
+            bytes[13] = (byte)((h >> 8) & 0xFF);
+            bytes[14] = (byte)((h >> 16) & 0xFF);
+            bytes[15] = (byte)((h >> 24) & 0xFF);
+            bytes[16] = (byte)(w & 0xFF);
+            bytes[17] = (byte)((w >> 8) & 0xFF);
+            bytes[18] = (byte)((w >> 16) & 0xFF);
+            bytes[19] = (byte)((w >> 24) & 0xFF);
             return bytes;
         }
 
