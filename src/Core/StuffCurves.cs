@@ -104,7 +104,7 @@ namespace TortaNor.Core
                     int insertAt = close - 1;
                     foreach (Match m in LetterPair.Matches(body))
                     {
-                        if (m.Groups[1].Value[0] > letter)
+                        if (char.ToLowerInvariant(m.Groups[1].Value[0]) > letter)
                         {
                             insertAt = open + m.Index;
                             break;
