@@ -39,6 +39,7 @@ namespace TortaNor.Core
             if (doc == null || items == null || items.Count == 0) return false;
 
             bool any = false;
+            var inserted = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
 
             for (int n = 0; n < items.Count; n++)
             {
@@ -50,8 +51,21 @@ namespace TortaNor.Core
                 if (existing == null)
                 {
                     if (item.Values.Count == 0) continue;
-                    InsertBlock(doc, "{" + item.Key + " " + string.Join(" ", item.Values.ToArray()) + "}",
-                        edits);
+                    string block = "{" + item.Key + " " + string.Join(" ", item.Values.ToArray()) + "}";
+                    int prior;
+                    if (inserted.TryGetValue(item.Key, out prior))
+                    {
+                        // already inserted by this preset: the later line wins
+                        TextEdit old = edits[prior];
+                        old.Replacement = "\t" + block + "\r\n";
+                        edits[prior] = old;
+                        applied++;
+                        any = true;
+                        continue;
+                    }
+                    int before = edits.Count;
+                    InsertBlock(doc, block, edits);
+                    if (edits.Count > before) inserted[item.Key] = before;
                     applied++;
                     any = true;
                     continue;
@@ -169,7 +183,9 @@ namespace TortaNor.Core
             int start = p.Values[0].Start;
             int end = p.Values[p.Values.Count - 1].Start + p.Values[p.Values.Count - 1].Length;
             string replacement = string.Join(" ", values.ToArray());
-            if (end - start == replacement.Length && p.Values[0].Text == values[0]) return false;
+            var current = new List<string>();
+            for (int i = 0; i < p.Values.Count; i++) current.Add(p.Values[i].Text);
+            if (string.Join(" ", current.ToArray()) == replacement) return false;
 
             AddEdit(edits, start, end - start, replacement);
             return true;
