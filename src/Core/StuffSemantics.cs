@@ -195,7 +195,7 @@ namespace TortaNor.Core
 			if (doc == null || def == null) return false;
 			if (on)
 			{
-				if (HasKey(doc, def.Key))
+				if (IsOn(doc, def))
 				{
 					if (!def.NeedsValue) return false;
 					return SetValue(doc, def.ValueKey, value, edits);
