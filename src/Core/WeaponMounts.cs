@@ -179,8 +179,9 @@ namespace TortaNor.Core
                         !string.Equals(updated.Count, original.Count, StringComparison.Ordinal))
                     {
                         block = Regex.Replace(block,
-                            @"(\{\s*weapon\s+""[^""]*""\s+filling\s+""[^""]*""\s+)\d+",
-                            "${1}" + updated.Count, RegexOptions.IgnoreCase);
+                            @"(\{\s*weapon\s+""[^""]*""\s+filling\s+""[^""]*"")(?:(\s+)\d+)?",
+                            delegate(Match wm) { return wm.Groups[1].Value + (wm.Groups[2].Success ? wm.Groups[2].Value : " ") + updated.Count; },
+                            RegexOptions.IgnoreCase);
                     }
                 }
                 else

@@ -520,6 +520,12 @@ namespace TortaNor.UI
                         edits.Add(e);
                     }
                 }
+                else if (_filling.Count.Length == 0 && ((int)_mag.Value) != 1)
+                {
+                    // An implied count of 1 gets the magazine written after the filling's quote.
+                    TextEdit e = new TextEdit(); e.Start = _filling.Start + _filling.Length + 1; e.Length = 0; e.Replacement = " " + ((int)_mag.Value).ToString();
+                    edits.Add(e);
+                }
             }
 
             string newText = TextParams.Apply(_text, edits);
