@@ -182,7 +182,10 @@ namespace TortaNor.UI
                 Clipboard.SetText(LicenseCatalog.ToPlainText());
                 MessageBox.Show(this, Loc.T("msg.copyDone"), Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
-            catch { }
+            catch (System.Exception ex)
+            {
+                MessageBox.Show(this, ex.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
         }
     }
 }
