@@ -165,7 +165,10 @@ namespace TortaNor.UI
                 Clipboard.SetText(_rep.ToText(1000));
                 MessageBox.Show(this, Loc.T("compat.copied"), Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                MessageBox.Show(this, ex.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            }
         }
 
         // 把报告另存为文本文件
