@@ -219,7 +219,9 @@ namespace TortaNor.UI
             if (fc == null) return;
             try
             {
-                _doc = ModEditor.ReadText(fc.FullPath);
+                TextDocument doc = ModEditor.ReadText(fc.FullPath);
+                if (!doc.Exists) System.IO.File.ReadAllBytes(fc.FullPath); // ReadText hides the read error; this throws it
+                _doc = doc;
                 _path = fc.FullPath;
                 _loading = true;
                 if (_doc.IsBinary)
@@ -231,13 +233,14 @@ namespace TortaNor.UI
                 {
                     _text.ReadOnly = false;
                     _text.Text = _doc.Text;
-                    _dirty = false;
                 }
+                _dirty = false;
                 _text.Select(0, 0);
             }
             catch (Exception ex)
             {
                 SetStatus(Loc.T("msg.fileReadFailed", fc.Relative, ex.Message));
+                return;
             }
             finally { _loading = false; }
             UpdateStatus();
