@@ -305,7 +305,8 @@ namespace TortaNor.UI
             try
             {
                 using (MemoryStream ms = new MemoryStream(image))
-                    _preview.Image = Image.FromStream(ms);
+                using (Image loaded = Image.FromStream(ms))
+                    _preview.Image = new Bitmap(loaded);
             }
             catch
             {
