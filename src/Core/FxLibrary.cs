@@ -26,8 +26,8 @@ namespace TortaNor.Core
 
         public static void ClearCache()
         {
-            _pakCache.Clear();
-            _pakStamp.Clear();
+            // Under the lock PakFiles holds, since the Fx page lists on worker threads.
+            lock (_pakCache) { _pakCache.Clear(); _pakStamp.Clear(); }
         }
 
         public static List<FxFile> ListParticles(string modDir, string gameDir)
@@ -85,21 +85,24 @@ namespace TortaNor.Core
         {
             List<FxFile> list = new List<FxFile>();
             if (string.IsNullOrEmpty(gameDir) || !Directory.Exists(gameDir)) return list;
-            foreach (string pak in CandidatePaks(gameDir, kind))
+            lock (_pakCache)
             {
-                string key = pak + "|" + kind;
-                DateTime stamp = SafeWriteTime(pak);
-                List<FxFile> cached;
-                if (_pakCache.TryGetValue(key, out cached) && _pakStamp.TryGetValue(key, out stamp) && stamp == SafeWriteTime(pak))
+                foreach (string pak in CandidatePaks(gameDir, kind))
                 {
-                    list.AddRange(cached);
-                    continue;
+                    string key = pak + "|" + kind;
+                    DateTime stamp = SafeWriteTime(pak);
+                    List<FxFile> cached;
+                    if (_pakCache.TryGetValue(key, out cached) && _pakStamp.TryGetValue(key, out stamp) && stamp == SafeWriteTime(pak))
+                    {
+                        list.AddRange(cached);
+                        continue;
+                    }
+                    List<FxFile> fresh = ReadPakEntries(pak, kind);
+                    if (fresh == null) continue;
+                    _pakCache[key] = fresh;
+                    _pakStamp[key] = SafeWriteTime(pak);
+                    list.AddRange(fresh);
                 }
-                List<FxFile> fresh = ReadPakEntries(pak, kind);
-                if (fresh == null) continue;
-                _pakCache[key] = fresh;
-                _pakStamp[key] = SafeWriteTime(pak);
-                list.AddRange(fresh);
             }
             return list;
         }

@@ -71,6 +71,7 @@ namespace TortaNor.UI
         private int _pendingToken;
         private List<FxFile> _pendingParts;
         private List<FxFile> _pendingTexs;
+        private readonly object _pendingLock = new object();
         /// <summary>
         /// Created on first use and then reused. Each RefreshLists call starts it again.
         /// </summary>
@@ -120,6 +121,12 @@ namespace TortaNor.UI
             {
                 Loc.Changed -= OnLocChanged;
                 _ctx.Changed -= OnCtxChanged;
+                if (_loadTimer != null)
+                {
+                    _loadTimer.Stop();
+                    _loadTimer.Dispose();
+                    _loadTimer = null;
+                }
             }
             base.Dispose(disposing);
         }
@@ -431,12 +438,18 @@ namespace TortaNor.UI
                     t = FxLibrary.ListTextures(mod, game);
                 }
                 catch { }
-                _pendingParts = p;
-                _pendingTexs = t;
-                _pendingToken = token;
-                // Set after the lists and token, so a poll that sees true finds all three already
-                // written.
-                _pendingDone = true;
+                lock (_pendingLock)
+                {
+                    if (token > _pendingToken)
+                    {
+                        _pendingParts = p;
+                        _pendingTexs = t;
+                        _pendingToken = token;
+                        // Set after the lists and token, so a poll that sees true finds all three already
+                        // written.
+                        _pendingDone = true;
+                    }
+                }
             });
             StartLoadTimer();
         }
@@ -604,8 +617,9 @@ namespace TortaNor.UI
             try
             {
                 using (MemoryStream ms = new MemoryStream(image))
+                using (Image decoded = Image.FromStream(ms))
                 {
-                    _preview.Image = Image.FromStream(ms);
+                    _preview.Image = new Bitmap(decoded);
                 }
             }
             catch
