@@ -195,10 +195,10 @@ namespace TortaNor.UI
             _bLocate = UiKit.Button("");
             _bLocate.Click += delegate { UiKit.Reveal(_gunPath); };
             actions.Controls.Add(_bSave);
-            foreach (Control c in actions.Controls) c.Margin = new Padding(3, 1, 6, 1);
             actions.Controls.Add(_bMore);
             actions.Controls.Add(_bOpen);
             actions.Controls.Add(_bLocate);
+            foreach (Control c in actions.Controls) c.Margin = new Padding(3, 1, 6, 1);
             root.Controls.Add(actions, 0, 2);
 
             Controls.Add(root);
@@ -270,7 +270,7 @@ namespace TortaNor.UI
             _bLocate.Enabled = on && File.Exists(_gunPath);
             _caliber.Enabled = on; _mag.Enabled = on;
             _adaptive.Enabled = on; _automatic.Enabled = on;
-            _range.Enabled = on; _accuracy.Enabled = on; _penetration.Enabled = on;
+            if (!on) { _range.Enabled = false; _accuracy.Enabled = false; _penetration.Enabled = false; }
             foreach (TextBox b in _boxes.Values) b.Enabled = on;
         }
 
@@ -297,7 +297,14 @@ namespace TortaNor.UI
                 _doc = ModEditor.ReadText(_gunPath);
                 if (_doc.IsBinary) _doc = null;   // binary: params can't be edited in place
             }
-            catch { _doc = null; }
+            catch (Exception ex)
+            {
+                Logger.Error("gun file read failed", ex);
+                _doc = null;
+                _hint.Text = ex.Message;
+                SetEnabled(false);
+                return;
+            }
             if (_doc == null)
             {
                 _hint.Text = Loc.T("gun.binary");
