@@ -323,7 +323,7 @@ namespace TortaNor.UI
                         IconPsdGenerator.Result one = IconPsdGenerator.Write(reqs[r], _modDir, _models[m]);
                         n += one.Written;
                         if (one.Error.Length > 0 && error.Length == 0) error = one.Error;
-                        files = one.WrittenFiles();
+                        files.AddRange(one.WrittenFiles());
                     }
 
                 SetBusy(false);
@@ -368,10 +368,11 @@ namespace TortaNor.UI
         {
             if (IsHandleCreated)
             {
-                BeginInvoke((MethodInvoker)delegate { ApplyDone(count, deleted, launched, error, waitMs); });
+                // Окно могло закрыться, пока поток ждал редактор.
+                try { BeginInvoke((MethodInvoker)delegate { ApplyDone(count, deleted, launched, error, waitMs); }); }
+                catch (InvalidOperationException) { }
                 return;
             }
-            ApplyDone(count, deleted, launched, error, waitMs);
         }
 
         private void ApplyDone(int count, int deleted, bool launched, string error, int waitMs)
