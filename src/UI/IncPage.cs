@@ -168,7 +168,8 @@ namespace TortaNor.UI
                 DialogResult r = MessageBox.Show(this,
                     Loc.T("msg.discardChanges", Path.GetFileName(_path)),
                     Loc.T("app.title"), MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
-                if (r == DialogResult.Cancel)
+                if (r == DialogResult.Yes) SaveFile();
+                if (r == DialogResult.Cancel || (r == DialogResult.Yes && _dirty))
                 {
                     _loading = true;
                     try
@@ -183,7 +184,6 @@ namespace TortaNor.UI
                     finally { _loading = false; }
                     return;
                 }
-                if (r == DialogResult.Yes) SaveFile();
             }
             LoadFile();
         }
@@ -196,13 +196,16 @@ namespace TortaNor.UI
 
             try
             {
-                _doc = ModEditor.ReadText(choice.FullPath);
+                TextDocument doc = ModEditor.ReadText(choice.FullPath);
+                if (!doc.Exists) File.ReadAllBytes(choice.FullPath); // ReadText hides the read error; this throws it
+                _doc = doc;
                 _path = choice.FullPath;
                 _loading = true;
                 if (_doc.IsBinary)
                 {
                     _text.ReadOnly = true;
                     _text.Text = Loc.T("editor.binary");
+                    _dirty = false;
                 }
                 else
                 {
@@ -214,7 +217,16 @@ namespace TortaNor.UI
             }
             catch (Exception ex)
             {
+                _loading = true;
+                _combo.SelectedIndex = -1;
+                for (int i = 0; i < _combo.Items.Count; i++)
+                {
+                    var c = _combo.Items[i] as IncChoice;
+                    if (c != null && string.Equals(c.FullPath, _path, StringComparison.OrdinalIgnoreCase))
+                    { _combo.SelectedIndex = i; break; }
+                }
                 SetStatus(Loc.T("msg.fileReadFailed", choice.Relative, ex.Message));
+                return;
             }
             finally { _loading = false; }
             UpdateStatus();

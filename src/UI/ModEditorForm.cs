@@ -846,7 +846,7 @@ namespace TortaNor.UI
                 DialogResult r = MessageBox.Show(this, Loc.T("msg.discardChanges", Path.GetFileName(_path)), Loc.T("app.title"),
                     MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
                 if (r == DialogResult.Cancel) return false;
-                if (r == DialogResult.Yes) SaveText();
+                if (r == DialogResult.Yes) { SaveText(); if (_dirty) return false; }
                 _dirty = false;
             }
             if (_infoDirty)
