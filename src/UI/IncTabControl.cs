@@ -152,7 +152,11 @@ namespace TortaNor.UI
             if (File.Exists(_incPath))
             {
                 try { text = ByteUtil.ToAnsi(File.ReadAllBytes(_incPath)); }
-                catch { }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(this, Loc.T("msg.fileSaveFailed", Path.GetFileName(_incPath), ex.Message), Loc.T("app.title"), MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    return;
+                }
             }
             string block = _text.Text.Trim();
             if (block.Length == 0) return;
