@@ -283,11 +283,16 @@ namespace TortaNor.UI
                                 fmtLabel;
                 if (_settings.ExportDirectory.Length == 0)
                     _settings.ExportDirectory = System.IO.Path.GetDirectoryName(path);
+                _nameEdited = false;
                 Replan();
             }
             catch (Exception ex)
             {
                 _pkg = null;
+                _pkgBox.Text = "";
+                _lblInfo.Text = Loc.T("dlg.installPickFileHint");
+                _lblPlan.Text = Loc.T("label.installPlan");
+                Replan();
                 Logger.Error("load package failed", ex);
                 MessageBox.Show(this, Loc.T("msg.readFailed", ex.Message), Text,
                     MessageBoxButtons.OK, MessageBoxIcon.Error);

@@ -90,6 +90,26 @@ namespace Mow_tank.Tests
         }
 
         [Fact]
+        public void InstallWindowNamesTheUnitOfEachPackageItLoads()
+        {
+            using (TempDir t = new TempDir())
+            {
+                string game = Path.Combine(StandIn.Build(t), StandIn.As2);
+                string m35 = PackageIo.Save(Path.Combine(t.Path, "m35.mow_quanolia"), PackageBuilder.Build(PackageTests.MakeModel(t, "m35"), "m35", "").Build(), false);
+                string t34 = PackageIo.Save(Path.Combine(t.Path, "t34.mow_quanolia"), PackageBuilder.Build(PackageTests.MakeModel(t, "t34"), "t34", "").Build(), false);
+                using (InstallForm f = new InstallForm(StandInSettings(t, game), GameRegistry.Detect(game), game))
+                {
+                    f.PresetTarget(m35, "mod_diy");
+                    TextBox name = (TextBox)typeof(InstallForm).GetField("_nameBox", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
+                    Assert.Equal("m35", name.Text);
+                    name.Text = "My truck";
+                    f.LoadPackageFile(t34);
+                    Assert.Equal("t34", name.Text);
+                }
+            }
+        }
+
+        [Fact]
         public void ModFolderDroppedOnTheWindowIsCopiedIntoModsAndSelected()
         {
             using (TempDir t = new TempDir())
