@@ -209,6 +209,7 @@ namespace TortaNor.UI
             _miExit = new ToolStripMenuItem(); _miExit.Click += delegate { Close(); };
             _miFile.DropDownItems.Add(_miInstallPkg);
             _miFile.DropDownItems.Add(_miInstallBatch);
+            _miFile.DropDownItems.Add(_miPack);
             _miFile.DropDownItems.Add(new ToolStripSeparator());
             _miFile.DropDownItems.Add(_miOpenMod);
             _miFile.DropDownItems.Add(_miExit);
@@ -237,7 +238,9 @@ namespace TortaNor.UI
             _miUpdateFiles = new ToolStripMenuItem(); _miUpdateFiles.Click += delegate { UpdateModelFiles(); };
 
             _miTools.DropDownItems.Add(_miInstall);
-            _miTools.DropDownItems.Add(_miPack);
+            ToolStripMenuItem packTools = new ToolStripMenuItem(); packTools.Click += delegate { PackSelected(); };
+            _miPack.TextChanged += delegate { packTools.Text = _miPack.Text; };
+            _miTools.DropDownItems.Add(packTools);
             _miTools.DropDownItems.Add(_miBackup);
             _miTools.DropDownItems.Add(_miDelete);
             _miTools.DropDownItems.Add(_miCompat);
