@@ -981,7 +981,7 @@ namespace TortaNor.UI
         /// <summary>枪 / 子弹页按当前模型与所选挂载点重读。</summary>
         private void SyncMountTabs()
         {
-            TortaNor.Core.ModelEntry m = SelectedModel;
+            TortaNor.Core.ModelEntry m = _tabModel;
             TortaNor.Core.WeaponMount mount = _mounts == null ? null : _mounts.SelectedMount;
             if (_gun != null) _gun.SetMount(m, mount);
             if (_related != null) _related.SetMount(m, mount);

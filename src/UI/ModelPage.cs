@@ -1525,9 +1525,9 @@ namespace TortaNor.UI
         /// <summary>枪械/相关弹药的挂载点选择只跟着武器挂载表走，不再另存一份。</summary>
         private void SyncMountTabs()
         {
-            // Reads the list selection and the mount chosen in the weapon tab. The mount is null
-            // if that tab is not built, and tabs that are not built are skipped.
-            ModelEntry m = SelectedModel;
+            // Reads the model the tabs were fed and the mount chosen in the weapon tab. The mount
+            // is null if that tab is not built, and tabs that are not built are skipped.
+            ModelEntry m = _tabModel;
             WeaponMount mount = _mounts == null ? null : _mounts.SelectedMount;
             if (_gun != null)
                 _gun.SetMount(m, mount);
