@@ -362,6 +362,7 @@ namespace TortaNor.UI
             _def = null;
             _defPath = "";
             _modDir = "";
+            DisposeChildren(_armorGrid);
             _armorGrid.Controls.Clear();
             _armorGrid.RowStyles.Clear();
             _armorGrid.RowCount = 0;
@@ -377,6 +378,7 @@ namespace TortaNor.UI
             _track.Text = ""; _fuel.Text = ""; _power.Text = "";
             SetEnabledState(false);
             // otáčení + nátěr
+            DisposeChildren(_rotateHost);
             _rotateHost.Controls.Clear();
             _locos.Clear();
             _fillingPaint = true;
@@ -384,6 +386,12 @@ namespace TortaNor.UI
             finally { _fillingPaint = false; }
             _variants.Clear();
             _paintToken = "";
+        }
+
+        private static void DisposeChildren(Control host)
+        {
+            for (int i = host.Controls.Count - 1; i >= 0; i--)
+                host.Controls[i].Dispose();
         }
 
         public void LoadModel(string defPath, string modDir)
@@ -399,6 +407,7 @@ namespace TortaNor.UI
             catch (Exception ex)
             {
                 Logger.Error("load def failed: " + defPath, ex);
+                LoadPreview();
                 return;
             }
 
@@ -591,14 +600,18 @@ namespace TortaNor.UI
             return false;
         }
 
+        private static Font _armorHeaderFont;
+
         private static Label ArmorHeader(string text)
         {
+            if (_armorHeaderFont == null || !_armorHeaderFont.FontFamily.Equals(UiKit.UiFont.FontFamily))
+                _armorHeaderFont = new Font(UiKit.UiFont.FontFamily, 8f);
             return new Label
             {
                 Text = text,
                 Dock = DockStyle.Fill,
                 TextAlign = ContentAlignment.MiddleCenter,
-                Font = new Font(UiKit.UiFont.FontFamily, 8f),
+                Font = _armorHeaderFont,
                 ForeColor = Theme.Muted
             };
         }
