@@ -480,7 +480,8 @@ namespace TortaNor.UI
             _lblMax.Text = Loc.T("speed.max");
             _lblNormal.Text = Loc.T("speed.normal");
             _lblSlow.Text = Loc.T("speed.slow");
-            _lblTrack.Text = Loc.T("speed.track");
+            _lblTrack.Text = Loc.T(_def != null && string.Equals(_def.TraceKind, "car_trace", StringComparison.OrdinalIgnoreCase)
+                ? "speed.wheel" : "speed.track");
             _lblFuel.Text = Loc.T("speed.fuel");
             _lblPower.Text = Loc.T("speed.power");
             _lblPaint.Text = Loc.T("speed.paint");
@@ -495,13 +496,15 @@ namespace TortaNor.UI
             _tabRotate.Text = Loc.T("subtab.rotate");
             _tabPaint.Text = Loc.T("subtab.paint");
             _previewHint.Text = Loc.T("preview.unknown");
-            // Each armour label gets back the key it was created with. The Tag holds that key
-            // because the label text itself is changed per model.
+            // Each armour label with a fixed key gets back the key it was created with. The Tag
+            // holds that key because the label text itself is changed per model.
             foreach (Label l in _armorLabels)
             {
                 object k = l.Tag;
-                if (k != null) l.Text = (string)k;
+                if (k != null && ((string)k).Length > 0) l.Text = (string)k;
             }
+            Control armorTitle = _armorGrid.GetControlFromPosition(0, 0);
+            if (armorTitle != null) armorTitle.Text = Loc.T("armor.title");
             if (_armorHintLabel != null)
                 _armorHintLabel.Text = Loc.T("armor.none");
         }
@@ -519,6 +522,7 @@ namespace TortaNor.UI
             _armorRowLabels.Clear();
             _armorRowBoxes.Clear();
             _armorHintLabel = null;
+            while (_armorGrid.Controls.Count > 0) _armorGrid.Controls[0].Dispose();
             _armorGrid.Controls.Clear();
             _armorGrid.RowStyles.Clear();
             _armorGrid.RowCount = 0;
@@ -547,6 +551,7 @@ namespace TortaNor.UI
             _fuel.Text = "";
             _power.Text = "";
             SetEnabledState(false);
+            while (_rotateHost.Controls.Count > 0) _rotateHost.Controls[0].Dispose();
             _rotateHost.Controls.Clear();
             _locos.Clear();
             // Clearing items can raise selection events; the flag makes both paint handlers return
@@ -588,6 +593,10 @@ namespace TortaNor.UI
             catch (Exception ex)
             {
                 Logger.Error("load def failed: " + defPath, ex);
+                _cells.Clear();
+                _noModel.Visible = true;
+                _armorGrid.Visible = false;
+                LoadPreview();
                 return;
             }
 
@@ -685,6 +694,7 @@ namespace TortaNor.UI
             // collapses the unused ones to zero height.
             UiWatch.Handle _wch = UiWatch.Start("护甲表：建控件（只在结构变化时）");
             _armorGrid.SuspendLayout();
+            while (_armorGrid.Controls.Count > 0) _armorGrid.Controls[0].Dispose();
             _armorGrid.Controls.Clear();
             _armorGrid.RowStyles.Clear();
             _armorGrid.ColumnCount = 5;
@@ -920,6 +930,7 @@ namespace TortaNor.UI
         /// </summary>
         private void BuildRotateGrid()
         {
+            while (_rotateHost.Controls.Count > 0) _rotateHost.Controls[0].Dispose();
             _rotateHost.Controls.Clear();
             _locos.Clear();
             if (_def == null) return;
