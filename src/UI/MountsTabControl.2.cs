@@ -277,7 +277,11 @@ namespace TortaNor.UI
                 if (_model != null && File.Exists(_model.DefPath))
                 {
                     try { _doc = ModEditor.ReadText(_model.DefPath); }
-                    catch { _doc = null; }
+                    catch (Exception ex)
+                    {
+                        _doc = null;
+                        _ctx.Status(Path.GetFileName(_model.DefPath) + ": " + ex.Message);
+                    }
                     if (_doc == null || _doc.IsBinary) _doc = null;
                 }
 
