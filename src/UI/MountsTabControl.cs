@@ -76,6 +76,7 @@ namespace TortaNor.UI
         private readonly HashSet<string> _ammoHave = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         private readonly HashSet<string> _sightHave = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         private readonly HashSet<string> _crewHave = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        private readonly HashSet<string> _chargerHave = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
         private ListView _list;
         private ComboBox _weapon, _ammo, _foresight, _type, _gunner, _charger;
@@ -439,6 +440,7 @@ namespace TortaNor.UI
                 _ammoHave.Clear();
                 _sightHave.Clear();
                 _crewHave.Clear();
+                _chargerHave.Clear();
 
                 // 武器/弹药候选取自 mod 与游戏目录下的文件。
                 HashSet<string> weapons = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
@@ -452,10 +454,10 @@ namespace TortaNor.UI
                 HashSet<string> crews = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
                 crews.Add("driver"); crews.Add("commander"); crews.Add("gunner");
                 crews.Add("gunner2"); crews.Add("gunner3"); crews.Add("loader");
-                // Both crew boxes get the same fixed names from one set, and share _crewHave as
-                // their duplicate record.
+                // Both crew boxes get the same fixed names from one set, and each keeps its own
+                // duplicate record.
                 FillCombo(_gunner, crews, _crewHave);
-                FillCombo(_charger, crews, _crewHave);
+                FillCombo(_charger, crews, _chargerHave);
                 _choicesKey = key;
             }
 
@@ -466,7 +468,7 @@ namespace TortaNor.UI
                 AddChoice(_weapon, m.Weapon, _weaponHave);
                 AddChoice(_ammo, m.Ammo, _ammoHave);
                 AddChoice(_gunner, m.Gunner, _crewHave);
-                AddChoice(_charger, m.Charger, _crewHave);
+                AddChoice(_charger, m.Charger, _chargerHave);
                 AddChoice(_foresight, m.Foresight, _sightHave);
             }
 
