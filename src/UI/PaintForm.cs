@@ -158,11 +158,8 @@ namespace TortaNor.UI
             {
                 string userSkins = Path.Combine(gameDir, "UserSkins");
                 if (string.IsNullOrEmpty(name)) return userSkins;
-                string dest = Path.Combine(userSkins, name);
-                string src = _srcBox.Text.Trim().TrimEnd('\\');
-                if (string.Equals(src, dest, StringComparison.OrdinalIgnoreCase))
-                    return userSkins; // picked the subfolder itself — it already IS the skin name
-                return dest;
+                // A source that is this skin folder itself is copied onto itself, which copies nothing.
+                return Path.Combine(userSkins, name);
             }
         }
 
