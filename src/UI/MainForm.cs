@@ -1251,11 +1251,21 @@ namespace TortaNor.UI
             if (!_ctx.HasGame || modDir.Length == 0) { MessageBox.Show(this, Loc.T("msg.nothingSelected"), Loc.T("app.title"), MessageBoxButtons.OK, MessageBoxIcon.Information); return; }
             string gameDir = _ctx.GameDir;
 
-            ModPreflight.Report rep = ProgressDialog.Run(this, Loc.T("dlg.preflightTitle"), false, delegate(ProgressDialog pd)
+            ModPreflight.Report rep;
+            try
             {
-                pd.Message = Loc.T("preflight.running");
-                return ModPreflight.Check(modDir, gameDir);
-            });
+                rep = ProgressDialog.Run(this, Loc.T("dlg.preflightTitle"), false, delegate(ProgressDialog pd)
+                {
+                    pd.Message = Loc.T("preflight.running");
+                    return ModPreflight.Check(modDir, gameDir);
+                });
+            }
+            catch (Exception ex)
+            {
+                Logger.Error("preflight failed", ex);
+                MessageBox.Show(this, ex.Message, Loc.T("dlg.preflightTitle"), MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
             if (rep == null) return;
 
             using (PreflightForm f = new PreflightForm(modDir, gameDir, rep)) { f.ShowDialog(this); if (f.Repaired) RefreshAll(); }

@@ -136,15 +136,19 @@ namespace TortaNor.UI
 
             _bRepair.Enabled = false; _bCopy.Enabled = false;
             ModPreflight.Report after = null;
-            ProgressDialog.Run(this, _baseTitle, false, delegate(ProgressDialog pd)
+            try
             {
-                pd.Message = Loc.T("preflight.running");
-                int left;
-                int fixed_ = ModPreflight.Repair(_modDir, report, out left);
-                pd.Message = Loc.T("preflight.scanned") + "…";
-                _repaired = fixed_ > 0;
-                after = ModPreflight.Check(_modDir, _gameDir);
-            });
+                ProgressDialog.Run(this, _baseTitle, false, delegate(ProgressDialog pd)
+                {
+                    pd.Message = Loc.T("preflight.running");
+                    int left;
+                    int fixed_ = ModPreflight.Repair(_modDir, report, out left);
+                    pd.Message = Loc.T("preflight.scanned") + "…";
+                    _repaired = fixed_ > 0;
+                    after = ModPreflight.Check(_modDir, _gameDir);
+                });
+            }
+            catch (Exception ex) { Logger.Error("preflight repair failed", ex); after = null; }
             _bCopy.Enabled = true;
             if (after == null) { Render(report, Loc.T("preflight.repairFailed")); _bRepair.Enabled = true; return; }
             string footer = after.Issues.Count == 0
@@ -156,7 +160,7 @@ namespace TortaNor.UI
         private void Copy()
         {
             try { Clipboard.SetText(_text.Text); MessageBox.Show(this, Loc.T("msg.copyDone"), _baseTitle, MessageBoxButtons.OK, MessageBoxIcon.Information); }
-            catch { }
+            catch (Exception ex) { MessageBox.Show(this, ex.Message, _baseTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning); }
         }
     }
 
@@ -280,7 +284,7 @@ namespace TortaNor.UI
             worker.IsBackground = true;
             dlg.Shown += delegate { dlg._tick.Start(); worker.Start(); };
             try { dlg.ShowDialog(owner); }
-            finally { try { dlg._tick.Stop(); dlg._tick.Dispose(); } catch { } }
+            finally { try { dlg._tick.Stop(); dlg._tick.Dispose(); dlg.Dispose(); } catch { } }
             if (error != null) throw error;
             return result;
         }
