@@ -35,6 +35,7 @@ namespace TortaNor.UI
             _modDir = modDir ?? "";
             _gameDir = gameDir ?? "";
             _engine = engine ?? "";
+            Disposed += delegate { _tips.Dispose(); };
             if (models != null)
                 foreach (var m in models)
                 {

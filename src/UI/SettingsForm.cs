@@ -34,6 +34,7 @@ namespace TortaNor.UI
         private Button _bOk;
         private Button _bCancel;
         private ToolTip _tips;
+        private Font _previewFont;
         private readonly List<string> _fontCodes = new List<string>();
         private readonly List<string> _langCodes = new List<string>();
         private readonly List<string> _themeCodes = new List<string>();
@@ -128,6 +129,7 @@ namespace TortaNor.UI
             // Checkboxes.
             _online = new CheckBox(); _online.AutoSize = true; _online.Margin = new Padding(3, 8, 3, 3);
             _tips = new ToolTip();
+            Disposed += (s, e) => { _tips.Dispose(); if (_previewFont != null) _previewFont.Dispose(); };
             _tips.SetToolTip(_online, Loc.T("dlg.settingsOnlineHint"));
             panel.Controls.Add(_online, 1, 6); panel.SetColumnSpan(_online, 2);
 
@@ -294,6 +296,8 @@ namespace TortaNor.UI
                 Font sample = new Font(UiKit.ResolveFamilyForPreview(family), size, FontStyle.Regular, GraphicsUnit.Point);
                 _fontBox.Font = sample;
                 _sizeBox.Font = sample;
+                if (_previewFont != null) _previewFont.Dispose();
+                _previewFont = sample;
             }
             catch { }
         }
