@@ -243,7 +243,7 @@ namespace TortaNor.UI
             _labels.Clear();
             _def = null;
             _defPath = "";
-            _armorGrid.Controls.Clear();
+            ClearArmorGrid();
             _armorGrid.RowStyles.Clear();
             _armorGrid.RowCount = 0;
             _hdrFront = null;
@@ -340,6 +340,19 @@ namespace TortaNor.UI
             }
         }
 
+        private void ClearArmorGrid()
+        {
+            List<System.Drawing.Font> fonts = new List<System.Drawing.Font>();
+            Label[] hdrs = new Label[] { _hdrFront, _hdrSide, _hdrRear, _hdrTop };
+            for (int i = 0; i < hdrs.Length; i++)
+                if (hdrs[i] != null && !ReferenceEquals(hdrs[i].Font, UiKit.UiFont)) fonts.Add(hdrs[i].Font);
+            List<Control> old = new List<Control>();
+            foreach (Control c in _armorGrid.Controls) old.Add(c);
+            _armorGrid.Controls.Clear();
+            for (int i = 0; i < old.Count; i++) old[i].Dispose();
+            for (int i = 0; i < fonts.Count; i++) fonts[i].Dispose();
+        }
+
         private static Label Header()
         {
             return new Label { Dock = DockStyle.Fill, TextAlign = System.Drawing.ContentAlignment.MiddleCenter,
@@ -410,10 +423,12 @@ namespace TortaNor.UI
             _def.SetSpeed(_def.FuelVolume, _fuelVolume.Text);
             _def.SetSpeed(_def.FuelRemain, _fuelRemain.Text);
             _def.SetSpeed(_def.FuelRate, _power.Text);
-            _def.SetSpeed(_def.TurretSpeed, RawSpeed(_turretSpeed.Text));
+            _def.SetSpeed(_def.TurretSpeed, _turretSpeed.Text == SpeedValue(_def.TurretSpeed)
+                ? Value(_def.TurretSpeed) : RawSpeed(_turretSpeed.Text));
             _def.SetSpeed(_def.TurretLimitA, _turretA.Text);
             _def.SetSpeed(_def.TurretLimitB, _turretB.Text);
-            _def.SetSpeed(_def.GunRotSpeed, RawSpeed(_gunSpeed.Text));
+            _def.SetSpeed(_def.GunRotSpeed, _gunSpeed.Text == SpeedValue(_def.GunRotSpeed)
+                ? Value(_def.GunRotSpeed) : RawSpeed(_gunSpeed.Text));
             _def.SetSpeed(_def.GunRotLimitA, _gunA.Text);
             _def.SetSpeed(_def.GunRotLimitB, _gunB.Text);
             _def.SetSpeed(_def.ShieldArgs, _shieldArgs.Text);
@@ -430,7 +445,7 @@ namespace TortaNor.UI
                     _def = DefModel.Load(keep);
                     _cells.Clear();
                     _labels.Clear();
-                    _armorGrid.Controls.Clear();
+                    ClearArmorGrid();
                     _armorGrid.RowStyles.Clear();
                     _armorGrid.RowCount = 0;
                     BuildArmor();

@@ -118,7 +118,9 @@ namespace Mow_tank.Tests
             using (Form host = new Form())
             {
                 ModelPage page = Page(t, host);
-                string before = Def(t);
+                // A rotation speed with more decimals than the box shows is written back as it was.
+                string before = Def(t).Replace("\t{Movement", "\t{bone \"turret\" {speed 0.0012345} {limits -180 180}}\n\t{Movement");
+                File.WriteAllBytes(Mod(t, @"resource\entity\tank\kv_85\kv_85.def"), ByteUtil.FromAnsi(before));
                 page.SelectSubTabForSnapshot(4);
                 TankTabControl tank = Get<TankTabControl>(page, "_tank");
                 Get<TextBox>(tank, "_max").Text = "46";
