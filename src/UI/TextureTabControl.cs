@@ -290,8 +290,9 @@ namespace TortaNor.UI
         private void OpenFolder()
         {
             string folder;
-            if (_list.SelectedItems.Count > 0)
-                folder = new FileInfo(_list.SelectedItems[0].Tag as string).DirectoryName;
+            string sel = _list.SelectedItems.Count > 0 ? _list.SelectedItems[0].Tag as string : null;
+            if (!string.IsNullOrEmpty(sel) && Path.IsPathRooted(sel))
+                folder = new FileInfo(sel).DirectoryName;
             else
             {
                 folder = ModelTextureRoot();
