@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Mow_tank.Tests
 {
-    /// <summary>The rules the MOD load tab and the inventory tab add; they need UiKit and Theme (issue 5).</summary>
+    /// <summary>The rules the MOD load tab and the inventory tab add; they need UiKit and Theme.</summary>
     public class PageTests
     {
         static T Get<T>(object o, string field)
