@@ -400,14 +400,14 @@ namespace TortaNor {
             ConsoleKit.WriteLine("files      : " + report.TotalFiles + "  (" + ByteUtil.DescribeBytes(report.TotalBytes) + ")");
             List<string> names = new List<string>(report.SectionCounts.Keys); names.Sort(StringComparer.OrdinalIgnoreCase);
             for (int i = 0; i < names.Count; i++) ConsoleKit.WriteLine(string.Format("  {0,-16} {1,5} file(s)  {2}", names[i], report.SectionCounts[names[i]], ByteUtil.DescribeBytes(report.SectionBytes[names[i]])));
-            ConsoleKit.WriteLine("  " + Secrets.S(42) + " (trailer) " + report.TrailerCount + " file(s)");
+            ConsoleKit.WriteLine("  " + Secrets.S(Secrets.TagDds) + " (trailer) " + report.TrailerCount + " file(s)");
             return 0;
         }
 
         private static string PickOutPath(CliOptions cli, string modelName) {
             if (!string.IsNullOrEmpty(cli.Out)) return cli.Out;
             string desktop = Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory);
-            return Path.Combine(desktop, modelName + Secrets.S(53));
+            return Path.Combine(desktop, modelName + Secrets.S(Secrets.ExtPackage));
         }
 
         private static ModelEntry ResolveModel(string modDir, string name) {

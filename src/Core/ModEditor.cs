@@ -105,7 +105,7 @@ namespace TortaNor.Core
             string sub = Path.Combine(dir, "resource\\set\\interaction_entity");
             Directory.CreateDirectory(sub);
             File.WriteAllBytes(Path.Combine(sub, "entity.set"), ByteUtil.FromAnsi(EntitySetTemplates.For(game)));
-            string inc = Path.Combine(sub, Secrets.S(51));
+            string inc = Path.Combine(sub, Secrets.S(Secrets.IncFileName));
             File.WriteAllBytes(inc, new byte[0]);
 
             InvalidateFileCache();
@@ -696,14 +696,14 @@ namespace TortaNor.Core
             addedLine = false;
             string subDir = Path.Combine(modDir, "resource\\set\\interaction_entity");
             Directory.CreateDirectory(subDir);
-            string inc = Path.Combine(subDir, Secrets.S(51));
+            string inc = Path.Combine(subDir, Secrets.S(Secrets.IncFileName));
             if (!File.Exists(inc))
             {
                 File.WriteAllBytes(inc, new byte[0]);
                 createdInc = true;
             }
             string setPath = Path.Combine(subDir, "entity.set");
-            addedLine = PackageInstaller.AddIncludeLine(setPath, Secrets.S(51), EntitySetTemplates.For(game));
+            addedLine = PackageInstaller.AddIncludeLine(setPath, Secrets.S(Secrets.IncFileName), EntitySetTemplates.For(game));
             return true;
         }
 

@@ -141,7 +141,7 @@ namespace TortaNor.Core
         {
             string dir = GameRegistry.FindEntitySetDirectory(modDir, false);
             if (string.IsNullOrEmpty(dir)) return "";
-            return Path.Combine(dir, Secrets.S(51));
+            return Path.Combine(dir, Secrets.S(Secrets.IncFileName));
         }
 
         /// 查找 {"<model> 开标记；其后须为引号、空白或文件尾。找不到返回 -1。

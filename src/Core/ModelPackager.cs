@@ -138,7 +138,7 @@ namespace TortaNor.Core
             _claimed = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             _missingKeys = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
-            pkg.Sections.Add(Single(Secrets.S(3), LoadPreview(modelDir, textureDir)));
+            pkg.Sections.Add(Single(Secrets.S(Secrets.TagJpg), LoadPreview(modelDir, textureDir)));
 
             List<QuanoliaEntry> guns = new List<QuanoliaEntry>();
             List<QuanoliaEntry> shells = new List<QuanoliaEntry>();
@@ -278,24 +278,24 @@ namespace TortaNor.Core
 
             CollectUnclaimed(modDir, name, zybNames, zybData, report);
             pkg.Sections.Add(ResourcePack(zybNames, zybData));
-            pkg.Sections.Add(Single(Secrets.S(5), new byte[0]));
-            pkg.Sections.Add(Single(Secrets.S(6), new byte[0]));
-            pkg.Sections.Add(Single(Secrets.S(7), incBlock));
+            pkg.Sections.Add(Single(Secrets.S(Secrets.TagObj), new byte[0]));
+            pkg.Sections.Add(Single(Secrets.S(Secrets.TagObjMtl), new byte[0]));
+            pkg.Sections.Add(Single(Secrets.S(Secrets.TagTankInc), incBlock));
 
-            AddList(pkg, Secrets.S(8), ammo);
-            AddList(pkg, Secrets.S(11), guns);
+            AddList(pkg, Secrets.S(Secrets.TagAmmo), ammo);
+            AddList(pkg, Secrets.S(Secrets.TagGun), guns);
             UseSlashNames(sounds);
             UseSlashNames(reloadSounds);
-            AddList(pkg, Secrets.S(14), sounds);
-            AddList(pkg, Secrets.S(17), reloadSounds);
-            AddList(pkg, Secrets.S(20), shells);
+            AddList(pkg, Secrets.S(Secrets.TagSound), sounds);
+            AddList(pkg, Secrets.S(Secrets.TagSound2), reloadSounds);
+            AddList(pkg, Secrets.S(Secrets.TagShell), shells);
 
-            AddList(pkg, Secrets.S(23), ScanSceneDir(Path.Combine(sceneRoot, "structure\\" + name), name, false));
-            AddList(pkg, Secrets.S(26), ScanSceneDir(Path.Combine(sceneRoot, "vehicle_view\\" + name), name, false));
-            AddList(pkg, Secrets.S(29), ScanSceneDir(Path.Combine(sceneRoot, "vehicle_view\\" + name + "\\damage"), name, false));
+            AddList(pkg, Secrets.S(Secrets.TagStructure), ScanSceneDir(Path.Combine(sceneRoot, "structure\\" + name), name, false));
+            AddList(pkg, Secrets.S(Secrets.TagVehicleView), ScanSceneDir(Path.Combine(sceneRoot, "vehicle_view\\" + name), name, false));
+            AddList(pkg, Secrets.S(Secrets.TagVvDamage), ScanSceneDir(Path.Combine(sceneRoot, "vehicle_view\\" + name + "\\damage"), name, false));
 
             List<QuanoliaEntry> icons = ScanIcons(Path.Combine(sceneRoot, "unit_icon"), name);
-            AddList(pkg, Secrets.S(32), icons);
+            AddList(pkg, Secrets.S(Secrets.TagUnitIcon), icons);
 
             List<QuanoliaEntry> icons2 = ScanIcons(Path.Combine(sceneRoot, "unit_icon2"), name);
             if (icons2.Count == 0)
@@ -308,7 +308,7 @@ namespace TortaNor.Core
                 }
                 if (icons2.Count > 0)
                 {
-                    string marker = QuanoliaLayout.Info(Secrets.S(35)).TypePrefix;
+                    string marker = QuanoliaLayout.Info(Secrets.S(Secrets.TagUnitIcon2)).TypePrefix;
                     if (marker.Length > 0)
                     {
                         QuanoliaEntry last = icons2[icons2.Count - 1];
@@ -317,12 +317,12 @@ namespace TortaNor.Core
                     }
                 }
             }
-            AddList(pkg, Secrets.S(35), icons2);
-            AddList(pkg, Secrets.S(38), ScanIcons(Path.Combine(sceneRoot, "unit_icon_small"), name));
+            AddList(pkg, Secrets.S(Secrets.TagUnitIcon2), icons2);
+            AddList(pkg, Secrets.S(Secrets.TagUnitIconSmall), ScanIcons(Path.Combine(sceneRoot, "unit_icon_small"), name));
 
             pkg.Sections.Add(new QuanoliaSection("wot", ByteUtil.FromAnsi("off"), QuanoliaSectionKind.Unknown));
 
-            pkg.Sections.Add(Single(Secrets.S(41), new byte[0]));
+            pkg.Sections.Add(Single(Secrets.S(Secrets.TagWots), new byte[0]));
 
             pkg.SetTrailerEntries(BuildTrailer(modelDir, resRoot, model, textureDir, report));
 
@@ -1451,7 +1451,7 @@ namespace TortaNor.Core
 
         private static QuanoliaSection ResourcePack(List<string> names, List<byte[]> data)
         {
-            QuanoliaSection section = new QuanoliaSection(Secrets.S(4), new byte[0], QuanoliaSectionKind.ResourcePack);
+            QuanoliaSection section = new QuanoliaSection(Secrets.S(Secrets.TagZyb), new byte[0], QuanoliaSectionKind.ResourcePack);
             if (names.Count == 0)
             {
                 return section;
@@ -1490,7 +1490,7 @@ namespace TortaNor.Core
         /// </summary>
         private static byte[] ReadTankIncBlock(string modDir, string modelName, ModelPackResult report)
         {
-            string incPath = Path.Combine(modDir, "resource\\set\\interaction_entity\\" + Secrets.S(51));
+            string incPath = Path.Combine(modDir, "resource\\set\\interaction_entity\\" + Secrets.S(Secrets.IncFileName));
             if (!File.Exists(incPath))
             {
                 return new byte[0];

@@ -24,7 +24,7 @@ namespace TortaNor.Core
                 QuanoliaPackage pkg = ModelPackager.Build(mod, OffModel(mod), out rep);
 
                 // 坦克引用的武器：官方和 MOD 自带的两种都要在包里。
-                string gNames = EntryNames(pkg, Secrets.S(11));
+                string gNames = EntryNames(pkg, Secrets.S(Secrets.TagGun));
                 report(gNames.IndexOf("mgun\\dshk", StringComparison.Ordinal) >= 0
                     && gNames.IndexOf("gun\\105mm_l31", StringComparison.Ordinal) >= 0
                     && gNames.IndexOf("gun\\local_gun", StringComparison.Ordinal) >= 0,
@@ -35,29 +35,29 @@ namespace TortaNor.Core
                     WarnText(rep));
 
                 byte[] fromPak = ZipStore.Extract(Path.Combine(game, "resource\\gamelogic.pak"), "set/stuff/mgun/dshk");
-                string match = MatchEntryBytes(pkg, Secrets.S(11), "mgun\\dshk");
-                report(fromPak != null && match.Length > 0 && StripTypeTail(Secrets.S(11), match) == Ansi(fromPak),
+                string match = MatchEntryBytes(pkg, Secrets.S(Secrets.TagGun), "mgun\\dshk");
+                report(fromPak != null && match.Length > 0 && StripTypeTail(Secrets.S(Secrets.TagGun), match) == Ansi(fromPak),
                     "P121 从 pak 取到的武器文件逐字节进包", fromPak == null ? "pak 读不到条目" : Ansi(fromPak).Length + " vs " + match.Length);
 
                 byte[] disk = File.ReadAllBytes(Path.Combine(game, "resource\\set\\stuff\\gun\\105mm_l31"));
-                string match2 = MatchEntryBytes(pkg, Secrets.S(11), "gun\\105mm_l31");
-                report(match2.Length > 0 && StripTypeTail(Secrets.S(11), match2) == Ansi(disk),
+                string match2 = MatchEntryBytes(pkg, Secrets.S(Secrets.TagGun), "gun\\105mm_l31");
+                report(match2.Length > 0 && StripTypeTail(Secrets.S(Secrets.TagGun), match2) == Ansi(disk),
                     "P122 官方资料优先游戏磁盘，其次 pak（与游戏一致）",
                     "磁盘=" + Ansi(disk).Substring(0, Math.Min(12, Ansi(disk).Length)));
 
                 // 官方 .ap.ammo 由坦克那份武器文件里的 filling 引用，
                 // 与炮弹 .ap 不同名，必须按名查，不是按类型。
-                string sNames = EntryNames(pkg, Secrets.S(20));
+                string sNames = EntryNames(pkg, Secrets.S(Secrets.TagShell));
                 report((sNames.IndexOf("shell\\bullet999.ap.ammo", StringComparison.Ordinal) >= 0),
                     "P123 官方炮弹定义收进 [shell]", sNames);
 
                 report(rep.OfficialStuff == 3, "P124 报告区分“官方自带”与 MOD 自己的武器文件", "OfficialStuff=" + rep.OfficialStuff);
 
-                string junk = gNames + "," + sNames + "," + EntryNames(pkg, Secrets.S(4));
+                string junk = gNames + "," + sNames + "," + EntryNames(pkg, Secrets.S(Secrets.TagZyb));
                 report(junk.IndexOf(".presets", StringComparison.OrdinalIgnoreCase) < 0, "P125 stuff 里的 .presets 等杂项不进包", junk);
 
                 // MOD 自己的武器文件只该进 [gun] 一次，不能因为官方那份没有它就跌到 [zyb]。
-                string zNames = EntryNames(pkg, Secrets.S(4));
+                string zNames = EntryNames(pkg, Secrets.S(Secrets.TagZyb));
                 report((zNames.IndexOf("local_gun", StringComparison.OrdinalIgnoreCase) < 0), "P126 MOD 自己的 gun 文件不会重复落到 [zyb]", zNames);
 
                 byte[] bytes = pkg.Build();
@@ -68,7 +68,7 @@ namespace TortaNor.Core
                 WriteMod(mod2);
                 ModelPackResult rep2;
                 QuanoliaPackage pkg2 = ModelPackager.Build(mod2, OffModel(mod2), out rep2);
-                string names2 = EntryNames(pkg2, Secrets.S(11));
+                string names2 = EntryNames(pkg2, Secrets.S(Secrets.TagGun));
                 report(rep2.MissingWeapons == 2
                     && names2.IndexOf("local_gun", StringComparison.OrdinalIgnoreCase) >= 0
                     && rep2.Warnings.Count == 0
@@ -77,8 +77,8 @@ namespace TortaNor.Core
                     "缺 " + rep2.MissingWeapons + " / 警告 " + rep2.Warnings.Count);
 
                 QuanoliaPackage pkg3 = ModelPackager.Build(mod, OffModel(mod), out rep);
-                report(ByteUtil.Equals(pkg.Build(), pkg3.Build()) && EntryNames(pkg3, Secrets.S(11)) == gNames,
-                    "P129 同一 MOD 连续打包两次结果一致（游戏索引走缓存）", EntryNames(pkg3, Secrets.S(11)));
+                report(ByteUtil.Equals(pkg.Build(), pkg3.Build()) && EntryNames(pkg3, Secrets.S(Secrets.TagGun)) == gNames,
+                    "P129 同一 MOD 连续打包两次结果一致（游戏索引走缓存）", EntryNames(pkg3, Secrets.S(Secrets.TagGun)));
             }
             catch (Exception ex) { report(false, "P 官方武器弹药测试异常", ex.Message); }
             finally

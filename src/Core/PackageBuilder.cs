@@ -48,26 +48,26 @@ namespace TortaNor.Core
             pkg.PackageName = model;
             pkg.DisplayName = string.IsNullOrEmpty(req.DisplayName) ? model : req.DisplayName.Trim();
 
-            AddSingle(pkg, Secrets.S(3), LoadPreview(req, src, model), bucket, report);
+            AddSingle(pkg, Secrets.S(Secrets.TagJpg), LoadPreview(req, src, model), bucket, report);
             AddResourcePack(pkg, bucket, report);
-            AddSingle(pkg, Secrets.S(5), bucket.Obj, bucket, report);
-            AddSingle(pkg, Secrets.S(6), bucket.ObjMtl, bucket, report);
-            AddSingle(pkg, Secrets.S(7), bucket.TankInc, bucket, report);
-            AddEntries(pkg, Secrets.S(8), bucket.Ammo, bucket, report);
-            AddEntries(pkg, Secrets.S(11), bucket.Gun, bucket, report);
-            AddEntries(pkg, Secrets.S(14), bucket.Sound, bucket, report);
-            if (bucket.Sound2.Count > 0) AddEntries(pkg, Secrets.S(17), bucket.Sound2, bucket, report);
-            AddEntries(pkg, Secrets.S(20), bucket.Shell, bucket, report);
-            AddEntries(pkg, Secrets.S(23), bucket.Structure, bucket, report);
-            if (bucket.VehicleView.Count > 0) AddEntries(pkg, Secrets.S(26), bucket.VehicleView, bucket, report);
-            if (bucket.VehicleViewDamage.Count > 0) AddEntries(pkg, Secrets.S(29), bucket.VehicleViewDamage, bucket, report);
-            AddEntries(pkg, Secrets.S(32), bucket.UnitIcon, bucket, report);
-            AddEntries(pkg, Secrets.S(35), bucket.UnitIcon2, bucket, report);
-            AddEntries(pkg, Secrets.S(38), bucket.UnitIconSmall, bucket, report);
+            AddSingle(pkg, Secrets.S(Secrets.TagObj), bucket.Obj, bucket, report);
+            AddSingle(pkg, Secrets.S(Secrets.TagObjMtl), bucket.ObjMtl, bucket, report);
+            AddSingle(pkg, Secrets.S(Secrets.TagTankInc), bucket.TankInc, bucket, report);
+            AddEntries(pkg, Secrets.S(Secrets.TagAmmo), bucket.Ammo, bucket, report);
+            AddEntries(pkg, Secrets.S(Secrets.TagGun), bucket.Gun, bucket, report);
+            AddEntries(pkg, Secrets.S(Secrets.TagSound), bucket.Sound, bucket, report);
+            if (bucket.Sound2.Count > 0) AddEntries(pkg, Secrets.S(Secrets.TagSound2), bucket.Sound2, bucket, report);
+            AddEntries(pkg, Secrets.S(Secrets.TagShell), bucket.Shell, bucket, report);
+            AddEntries(pkg, Secrets.S(Secrets.TagStructure), bucket.Structure, bucket, report);
+            if (bucket.VehicleView.Count > 0) AddEntries(pkg, Secrets.S(Secrets.TagVehicleView), bucket.VehicleView, bucket, report);
+            if (bucket.VehicleViewDamage.Count > 0) AddEntries(pkg, Secrets.S(Secrets.TagVvDamage), bucket.VehicleViewDamage, bucket, report);
+            AddEntries(pkg, Secrets.S(Secrets.TagUnitIcon), bucket.UnitIcon, bucket, report);
+            AddEntries(pkg, Secrets.S(Secrets.TagUnitIcon2), bucket.UnitIcon2, bucket, report);
+            AddEntries(pkg, Secrets.S(Secrets.TagUnitIconSmall), bucket.UnitIconSmall, bucket, report);
 
             QuanoliaSection off = new QuanoliaSection(WotTag, ByteUtil.FromAnsi("off"), QuanoliaSectionKind.Unknown);
             pkg.Sections.Add(off);
-            AddEntries(pkg, Secrets.S(41), bucket.Wots, bucket, report);
+            AddEntries(pkg, Secrets.S(Secrets.TagWots), bucket.Wots, bucket, report);
 
             pkg.SetTrailerEntries(bucket.Trailer);
             report.TrailerCount = bucket.Trailer.Count;
@@ -252,7 +252,7 @@ namespace TortaNor.Core
                 byte[] all = IO.File.ReadAllBytes(full);
                 byte[] blk = ExtractIncBlock(all, model);
                 bucket.TankInc = new QuanoliaEntry("", blk, false);
-                Count(report, Secrets.S(7), blk.Length, 1);
+                Count(report, Secrets.S(Secrets.TagTankInc), blk.Length, 1);
                 return;
             }
 
@@ -260,13 +260,13 @@ namespace TortaNor.Core
             if (IsModelOwnFile(low, model.ToLowerInvariant(), ".obj"))
             {
                 bucket.Obj = new QuanoliaEntry(rel, Read(full), false);
-                Count(report, Secrets.S(5), size, 1);
+                Count(report, Secrets.S(Secrets.TagObj), size, 1);
                 return;
             }
             if (IsModelOwnFile(low, model.ToLowerInvariant(), ".mtl"))
             {
                 bucket.ObjMtl = new QuanoliaEntry(rel, Read(full), false);
-                Count(report, Secrets.S(6), size, 1);
+                Count(report, Secrets.S(Secrets.TagObjMtl), size, 1);
                 return;
             }
 
@@ -295,7 +295,7 @@ namespace TortaNor.Core
             {
                 string inner = rel.Substring(("entity\\inventory\\-ammo\\").Length);
                 bucket.Ammo.Add(new QuanoliaEntry(inner, Read(full), false));
-                Count(report, Secrets.S(8), size, 1);
+                Count(report, Secrets.S(Secrets.TagAmmo), size, 1);
                 return;
             }
 
@@ -307,11 +307,11 @@ namespace TortaNor.Core
                 if (string.Equals(ext, ".ammo", StringComparison.OrdinalIgnoreCase))
                 {
                     bucket.Shell.Add(new QuanoliaEntry(rel.Substring(("set\\stuff\\").Length), Read(full), false));
-                    Count(report, Secrets.S(20), size, 1);
+                    Count(report, Secrets.S(Secrets.TagShell), size, 1);
                     return;
                 }
                 bucket.Gun.Add(new QuanoliaEntry(rel.Substring(("set\\stuff\\").Length), Read(full), false));
-                Count(report, Secrets.S(11), size, 1);
+                Count(report, Secrets.S(Secrets.TagGun), size, 1);
                 return;
             }
 
@@ -320,14 +320,14 @@ namespace TortaNor.Core
             {
                 string inner = StripWav(rel.Substring(("sound\\weapon\\shot\\").Length));
                 bucket.Sound.Add(new QuanoliaEntry(inner, Read(full), false));
-                Count(report, Secrets.S(14), size, 1);
+                Count(report, Secrets.S(Secrets.TagSound), size, 1);
                 return;
             }
             if (low.StartsWith("sound\\weapon\\reload\\", StringComparison.Ordinal))
             {
                 string inner = StripWav(rel.Substring(("sound\\weapon\\reload\\").Length));
                 bucket.Sound2.Add(new QuanoliaEntry(inner, Read(full), false));
-                Count(report, Secrets.S(17), size, 1);
+                Count(report, Secrets.S(Secrets.TagSound2), size, 1);
                 return;
             }
 
@@ -339,7 +339,7 @@ namespace TortaNor.Core
             if (includeUnclaimed)
             {
                 bucket.Zyb.Add(new QuanoliaEntry(rel, Read(full), false));
-                Count(report, Secrets.S(4), size, 1);
+                Count(report, Secrets.S(Secrets.TagZyb), size, 1);
             }
             else
             {
@@ -358,7 +358,7 @@ namespace TortaNor.Core
                 string inner = rel.Substring((sceneRoot + "structure\\").Length);
                 inner = StripModel(inner, bucket.Model);
                 bucket.Structure.Add(new QuanoliaEntry(inner, Read(full), false));
-                Count(report, Secrets.S(23), size, 1);
+                Count(report, Secrets.S(Secrets.TagStructure), size, 1);
                 return true;
             }
             // vehicle_view + damage split
@@ -370,12 +370,12 @@ namespace TortaNor.Core
                 if (inner.StartsWith(dmgPrefix, StringComparison.OrdinalIgnoreCase))
                 {
                     bucket.VehicleViewDamage.Add(new QuanoliaEntry(inner.Substring(dmgPrefix.Length), Read(full), false));
-                    Count(report, Secrets.S(29), size, 1);
+                    Count(report, Secrets.S(Secrets.TagVvDamage), size, 1);
                 }
                 else
                 {
                     bucket.VehicleView.Add(new QuanoliaEntry(StripModel(inner, bucket.Model), Read(full), false));
-                    Count(report, Secrets.S(26), size, 1);
+                    Count(report, Secrets.S(Secrets.TagVehicleView), size, 1);
                 }
                 return true;
             }
@@ -389,7 +389,7 @@ namespace TortaNor.Core
                     string inner = rel.Substring(iconRoots[i].Length);
                     inner = StripIconPrefix(inner, bucket.Model);
                     iconLists[i].Add(new QuanoliaEntry(inner, Read(full), false));
-                    Count(report, i == 0 ? Secrets.S(32) : i == 1 ? Secrets.S(35) : Secrets.S(38), size, 1);
+                    Count(report, i == 0 ? Secrets.S(Secrets.TagUnitIcon) : i == 1 ? Secrets.S(Secrets.TagUnitIcon2) : Secrets.S(Secrets.TagUnitIconSmall), size, 1);
                     return true;
                 }
             }
@@ -398,7 +398,7 @@ namespace TortaNor.Core
             {
                 string inner = rel.Substring((sceneRoot + "wots\\").Length);
                 bucket.Wots.Add(new QuanoliaEntry(inner, Read(full), false));
-                Count(report, Secrets.S(41), size, 1);
+                Count(report, Secrets.S(Secrets.TagWots), size, 1);
                 return true;
             }
             return false;
@@ -601,7 +601,7 @@ namespace TortaNor.Core
 
         private static void AddResourcePack(QuanoliaPackage pkg, FileBucket bucket, BuildReport report)
         {
-            QuanoliaSection sec = new QuanoliaSection(Secrets.S(4), new byte[0], QuanoliaSectionKind.ResourcePack);
+            QuanoliaSection sec = new QuanoliaSection(Secrets.S(Secrets.TagZyb), new byte[0], QuanoliaSectionKind.ResourcePack);
             if (bucket.Zyb.Count > 0) sec.SetEntries(bucket.Zyb);
             pkg.Sections.Add(sec);
         }

@@ -107,7 +107,7 @@ namespace TortaNor.Core {
                 QuanoliaSection s = pkg.Sections[i];
                 QuanoliaLayoutInfo info = QuanoliaLayout.Info(s.Tag);
 
-                if (string.Equals(s.Tag, Secrets.S(3), StringComparison.OrdinalIgnoreCase)) {
+                if (string.Equals(s.Tag, Secrets.S(Secrets.TagJpg), StringComparison.OrdinalIgnoreCase)) {
                     // preview image -> model/<name>/0.png
                     if (s.Raw.Length > 0) {
                         string full = ResolveUnder(baseDir,
@@ -122,20 +122,20 @@ namespace TortaNor.Core {
                 } else if (info.Kind == QuanoliaSectionKind.Unknown || info.PreviewOnly) {
                     if (s.Raw.Length > 0)
                         r.Skipped.Add(s.Tag + " (" + s.Raw.Length + " B)");
-                } else if (string.Equals(s.Tag, Secrets.S(7), StringComparison.OrdinalIgnoreCase)) {
+                } else if (string.Equals(s.Tag, Secrets.S(Secrets.TagTankInc), StringComparison.OrdinalIgnoreCase)) {
                     // include file + entity set
                     string entSetDir = GameRegistry.FindEntitySetDirectory(baseDir, true);
                     {
-                        string incPath = Path.Combine(entSetDir, Secrets.S(51));
+                        string incPath = Path.Combine(entSetDir, Secrets.S(Secrets.IncFileName));
                         PlannedFile pf = new PlannedFile();
-                        pf.SectionTag = s.Tag; pf.SourceName = Secrets.S(51); pf.FullPath = incPath;
+                        pf.SectionTag = s.Tag; pf.SourceName = Secrets.S(Secrets.IncFileName); pf.FullPath = incPath;
                         pf.Size = s.Raw.Length; pf.Data = s.Raw; pf.SpecialKind = s.Raw.Length > 0 ? "inc" : "inc-empty";
                         r.Planned.Add(pf);
                         r.IncPath = incPath;
 
-                        string esPath = Path.Combine(entSetDir, Secrets.S(52));
+                        string esPath = Path.Combine(entSetDir, Secrets.S(Secrets.EntitySetFileName));
                         PlannedFile es = new PlannedFile();
-                        es.SectionTag = s.Tag; es.SourceName = Secrets.S(52); es.FullPath = esPath;
+                        es.SectionTag = s.Tag; es.SourceName = Secrets.S(Secrets.EntitySetFileName); es.FullPath = esPath;
                         es.SpecialKind = "entityset-include";
                         r.Planned.Add(es);
                         r.EntitySetPath = esPath;
@@ -199,7 +199,7 @@ namespace TortaNor.Core {
                     if (list.Count == 0) continue;
                     QuanoliaEntry e = list[0];
                     string name = e.Name.Replace('/', '\\').TrimStart('\\');
-                    if (Same(s.Tag, Secrets.S(5)) || Same(s.Tag, Secrets.S(6))) {
+                    if (Same(s.Tag, Secrets.S(Secrets.TagObj)) || Same(s.Tag, Secrets.S(Secrets.TagObjMtl))) {
                         // these install under resource\entity\<entity subfolder>
                         if (name.Length > 0 && e.Data != null && e.Data.Length > 0) {
                             string monoPath = ResolveUnder(baseDir,
@@ -312,19 +312,19 @@ namespace TortaNor.Core {
             }
 
             // A package with its own include section already plans the include files.
-            if (pkg.Find(Secrets.S(7)) != null) return;
+            if (pkg.Find(Secrets.S(Secrets.TagTankInc)) != null) return;
 
             string entSetDir = GameRegistry.FindEntitySetDirectory(baseDir, true);
-            string incPath = Path.Combine(entSetDir, Secrets.S(51));
+            string incPath = Path.Combine(entSetDir, Secrets.S(Secrets.IncFileName));
             if (!File.Exists(incPath)) {
                 PlannedFile pf = new PlannedFile();
-                pf.SectionTag = "tank_inc"; pf.SourceName = Secrets.S(51); pf.FullPath = incPath;
+                pf.SectionTag = "tank_inc"; pf.SourceName = Secrets.S(Secrets.IncFileName); pf.FullPath = incPath;
                 pf.Data = new byte[0]; pf.SpecialKind = "inc-empty";
                 r.Planned.Add(pf);
             }
             PlannedFile es = new PlannedFile();
-            es.SectionTag = "tank_inc"; es.SourceName = Secrets.S(52);
-            es.FullPath = Path.Combine(entSetDir, Secrets.S(52));
+            es.SectionTag = "tank_inc"; es.SourceName = Secrets.S(Secrets.EntitySetFileName);
+            es.FullPath = Path.Combine(entSetDir, Secrets.S(Secrets.EntitySetFileName));
             es.SpecialKind = "entityset-include";
             r.Planned.Add(es);
             r.EntitySetPath = es.FullPath;
@@ -495,14 +495,14 @@ namespace TortaNor.Core {
 
         // Sections whose files are shared with the rest of the game: an existing copy is kept.
         static bool IsSharedSection(string tag) {
-            return Same(tag, Secrets.S(11)) || Same(tag, Secrets.S(20)) || Same(tag, Secrets.S(14))
-                || Same(tag, Secrets.S(17)) || Same(tag, Secrets.S(8));
+            return Same(tag, Secrets.S(Secrets.TagGun)) || Same(tag, Secrets.S(Secrets.TagShell)) || Same(tag, Secrets.S(Secrets.TagSound))
+                || Same(tag, Secrets.S(Secrets.TagSound2)) || Same(tag, Secrets.S(Secrets.TagAmmo));
         }
 
         static bool Same(string a, string b) { return string.Equals(a, b, StringComparison.OrdinalIgnoreCase); }
 
         // The three icon slot sections.
-        static bool IsIconSection(string tag) { return Same(tag, Secrets.S(32)) || Same(tag, Secrets.S(35)) || Same(tag, Secrets.S(38)); }
+        static bool IsIconSection(string tag) { return Same(tag, Secrets.S(Secrets.TagUnitIcon)) || Same(tag, Secrets.S(Secrets.TagUnitIcon2)) || Same(tag, Secrets.S(Secrets.TagUnitIconSmall)); }
 
         // ------------------------------------------------------------------
         // file writing
@@ -530,7 +530,7 @@ namespace TortaNor.Core {
                         continue;
                     }
                     if (pf.SpecialKind == "entityset-include") {
-                        bool added = AddIncludeLine(pf.FullPath, Secrets.S(51),
+                        bool added = AddIncludeLine(pf.FullPath, Secrets.S(Secrets.IncFileName),
                             target.EntitySetTemplate);
                         r.EntitySetUpdated = true; r.IncludeAdded = added;
                         if (added) r.Written.Add(pf.FullPath);
@@ -673,7 +673,7 @@ namespace TortaNor.Core {
             byte[] incBytes = ByteUtil.FromAnsi(incFileName);
             if (ByteUtil.IndexOf(raw, incBytes, 0) >= 0) return false;
 
-            byte[] line = ByteUtil.FromAnsi("\r\n\t" + Secrets.S(55) + "\"" + incFileName + "\")");
+            byte[] line = ByteUtil.FromAnsi("\r\n\t" + Secrets.S(Secrets.IncludeDirective) + "\"" + incFileName + "\")");
             int brace = LastTopLevelBrace(raw);
             byte[] merged;
             if (brace < 0)
@@ -692,7 +692,7 @@ namespace TortaNor.Core {
             string t = string.IsNullOrEmpty(templateText) ? "{entities\r\n\t(include \"tank_quanolia.inc\")\r\n}" : templateText;
             if (t.IndexOf(incFileName, StringComparison.OrdinalIgnoreCase) >= 0) return t;
             int end = t.LastIndexOf('}');
-            string line = "\r\n\t" + Secrets.S(55) + "\"" + incFileName + "\")";
+            string line = "\r\n\t" + Secrets.S(Secrets.IncludeDirective) + "\"" + incFileName + "\")";
             if (end < 0) return t + line;
             return t.Substring(0, end).TrimEnd(default(char[])) + line + "\r\n}";
         }

@@ -25,28 +25,28 @@ namespace TortaNor.Core
 
         static QuanoliaLayout()
         {
-            Add(Secrets.S(3), "", "", QuanoliaSectionKind.Single, "", false, "", true);
-            Add(Secrets.S(4), "", "", QuanoliaSectionKind.ResourcePack, "resource\\", false, "", false);
-            Add(Secrets.S(5), "", "", QuanoliaSectionKind.Single, "resource\\entity\\", false, "", false);
-            Add(Secrets.S(6), "", "", QuanoliaSectionKind.Single, "resource\\entity\\", false, "", false);
-            Add(Secrets.S(7), "", "", QuanoliaSectionKind.Single, "resource\\set\\interaction_entity\\" + Secrets.S(51), true, "", false);
-            Add(Secrets.S(41), "", "", QuanoliaSectionKind.Single, "", false, "", true);
-            AddEntry(Secrets.S(8), Secrets.S(9), Secrets.S(10), "resource\\entity\\inventory\\-ammo\\", "");
-            AddEntry(Secrets.S(11), Secrets.S(12), Secrets.S(13), "resource\\set\\stuff\\", "");
-            AddEntry(Secrets.S(20), Secrets.S(21), Secrets.S(22), "resource\\set\\stuff\\", "");
-            AddEntry(Secrets.S(14), Secrets.S(15), Secrets.S(16), "resource\\sound\\weapon\\shot\\", ".wav");
-            Map[Secrets.S(8)].TrailingTypeMarker = true;
-            Map[Secrets.S(11)].TrailingTypeMarker = true;
-            Map[Secrets.S(20)].TrailingTypeMarker = true;
-            Map[Secrets.S(14)].TrailingTypeMarker = true;
+            Add(Secrets.S(Secrets.TagJpg), "", "", QuanoliaSectionKind.Single, "", false, "", true);
+            Add(Secrets.S(Secrets.TagZyb), "", "", QuanoliaSectionKind.ResourcePack, "resource\\", false, "", false);
+            Add(Secrets.S(Secrets.TagObj), "", "", QuanoliaSectionKind.Single, "resource\\entity\\", false, "", false);
+            Add(Secrets.S(Secrets.TagObjMtl), "", "", QuanoliaSectionKind.Single, "resource\\entity\\", false, "", false);
+            Add(Secrets.S(Secrets.TagTankInc), "", "", QuanoliaSectionKind.Single, "resource\\set\\interaction_entity\\" + Secrets.S(Secrets.IncFileName), true, "", false);
+            Add(Secrets.S(Secrets.TagWots), "", "", QuanoliaSectionKind.Single, "", false, "", true);
+            AddEntry(Secrets.S(Secrets.TagAmmo), Secrets.S(Secrets.TagAmmos), Secrets.S(Secrets.TypeAmmo), "resource\\entity\\inventory\\-ammo\\", "");
+            AddEntry(Secrets.S(Secrets.TagGun), Secrets.S(Secrets.TagGuns), Secrets.S(Secrets.TypeGun), "resource\\set\\stuff\\", "");
+            AddEntry(Secrets.S(Secrets.TagShell), Secrets.S(Secrets.TagShells), Secrets.S(Secrets.TypeShell), "resource\\set\\stuff\\", "");
+            AddEntry(Secrets.S(Secrets.TagSound), Secrets.S(Secrets.TagSounds), Secrets.S(Secrets.TypeSound), "resource\\sound\\weapon\\shot\\", ".wav");
+            Map[Secrets.S(Secrets.TagAmmo)].TrailingTypeMarker = true;
+            Map[Secrets.S(Secrets.TagGun)].TrailingTypeMarker = true;
+            Map[Secrets.S(Secrets.TagShell)].TrailingTypeMarker = true;
+            Map[Secrets.S(Secrets.TagSound)].TrailingTypeMarker = true;
 
-            AddEntry(Secrets.S(17), Secrets.S(18), Secrets.S(19), "resource\\sound\\weapon\\reload\\", ".wav");
-            AddEntry(Secrets.S(23), Secrets.S(24), Secrets.S(25), "resource\\interface\\scene\\structure\\", "", QuanoliaNameScheme.ModelFolder);
-            AddEntry(Secrets.S(26), Secrets.S(27), Secrets.S(28), "resource\\interface\\scene\\vehicle_view\\", "", QuanoliaNameScheme.ModelFolder);
-            AddEntry(Secrets.S(29), Secrets.S(30), Secrets.S(31), "resource\\interface\\scene\\vehicle_view\\", "", QuanoliaNameScheme.ModelFolderDamage);
-            AddEntry(Secrets.S(32), Secrets.S(33), Secrets.S(34), "resource\\interface\\scene\\unit_icon\\", ".tga", QuanoliaNameScheme.ModelIcon);
-            AddEntry(Secrets.S(35), Secrets.S(36), Secrets.S(37), "resource\\interface\\scene\\unit_icon2\\", ".tga", QuanoliaNameScheme.ModelIcon);
-            AddEntry(Secrets.S(38), Secrets.S(39), Secrets.S(40), "resource\\interface\\scene\\unit_icon_small\\", ".tga", QuanoliaNameScheme.ModelIcon);
+            AddEntry(Secrets.S(Secrets.TagSound2), Secrets.S(Secrets.TagSounds2), Secrets.S(Secrets.TypeSound2), "resource\\sound\\weapon\\reload\\", ".wav");
+            AddEntry(Secrets.S(Secrets.TagStructure), Secrets.S(Secrets.TagStructures), Secrets.S(Secrets.TypeStructure), "resource\\interface\\scene\\structure\\", "", QuanoliaNameScheme.ModelFolder);
+            AddEntry(Secrets.S(Secrets.TagVehicleView), Secrets.S(Secrets.TagVehicleViews), Secrets.S(Secrets.TypeVehicleView), "resource\\interface\\scene\\vehicle_view\\", "", QuanoliaNameScheme.ModelFolder);
+            AddEntry(Secrets.S(Secrets.TagVvDamage), Secrets.S(Secrets.TagVvDamages), Secrets.S(Secrets.TypeVehicleViewDamage), "resource\\interface\\scene\\vehicle_view\\", "", QuanoliaNameScheme.ModelFolderDamage);
+            AddEntry(Secrets.S(Secrets.TagUnitIcon), Secrets.S(Secrets.TagUnitIcons), Secrets.S(Secrets.TypeUnitIcon), "resource\\interface\\scene\\unit_icon\\", ".tga", QuanoliaNameScheme.ModelIcon);
+            AddEntry(Secrets.S(Secrets.TagUnitIcon2), Secrets.S(Secrets.TagUnitIcons2), Secrets.S(Secrets.TypeUnitIcon2), "resource\\interface\\scene\\unit_icon2\\", ".tga", QuanoliaNameScheme.ModelIcon);
+            AddEntry(Secrets.S(Secrets.TagUnitIconSmall), Secrets.S(Secrets.TagUnitIconSmalls), Secrets.S(Secrets.TypeUnitIconSmall), "resource\\interface\\scene\\unit_icon_small\\", ".tga", QuanoliaNameScheme.ModelIcon);
         }
 
         private static void Add(string tag, string sep, string prefix, QuanoliaSectionKind kind,
@@ -95,9 +95,9 @@ namespace TortaNor.Core
         {
             return new string[]
             {
-                Secrets.S(3), Secrets.S(4), Secrets.S(5), Secrets.S(6), Secrets.S(7),
-                Secrets.S(8), Secrets.S(11), Secrets.S(14), Secrets.S(17), Secrets.S(20),
-                Secrets.S(23), Secrets.S(26), Secrets.S(29), Secrets.S(32), Secrets.S(35), Secrets.S(38), Secrets.S(41),
+                Secrets.S(Secrets.TagJpg), Secrets.S(Secrets.TagZyb), Secrets.S(Secrets.TagObj), Secrets.S(Secrets.TagObjMtl), Secrets.S(Secrets.TagTankInc),
+                Secrets.S(Secrets.TagAmmo), Secrets.S(Secrets.TagGun), Secrets.S(Secrets.TagSound), Secrets.S(Secrets.TagSound2), Secrets.S(Secrets.TagShell),
+                Secrets.S(Secrets.TagStructure), Secrets.S(Secrets.TagVehicleView), Secrets.S(Secrets.TagVvDamage), Secrets.S(Secrets.TagUnitIcon), Secrets.S(Secrets.TagUnitIcon2), Secrets.S(Secrets.TagUnitIconSmall), Secrets.S(Secrets.TagWots),
             };
         }
 
@@ -406,8 +406,8 @@ namespace TortaNor.Core
             {
                 return list;
             }
-            List<byte[]> records = ByteUtil.SplitAll(payload, Secrets.Marker(1), false);
-            byte[] nameMark = Secrets.Marker(2);
+            List<byte[]> records = ByteUtil.SplitAll(payload, Secrets.Marker(Secrets.ResMod), false);
+            byte[] nameMark = Secrets.Marker(Secrets.ResPair);
             for (int i = 0; i < records.Count; i++)
             {
                 byte[] rec = records[i];
@@ -444,8 +444,8 @@ namespace TortaNor.Core
             {
                 return new byte[0];
             }
-            byte[] nameMark = Secrets.Marker(2);
-            byte[] recMark = Secrets.Marker(1);
+            byte[] nameMark = Secrets.Marker(Secrets.ResPair);
+            byte[] recMark = Secrets.Marker(Secrets.ResMod);
             List<byte[]> parts = new List<byte[]>();
             for (int i = 0; i < entries.Count; i++)
             {
@@ -525,10 +525,10 @@ namespace TortaNor.Core
 
         // ---------- trailer readers ----------
 
-        public static string TrailerTagModel { get { return Secrets.S(43); } }
-        public static string TrailerTagModelX { get { return Secrets.S(43) + "_x"; } }
-        public static string TrailerTagModelXX { get { return Secrets.S(43) + "_xx"; } }
-        public static string TrailerTagTexture { get { return Secrets.S(42); } }
+        public static string TrailerTagModel { get { return Secrets.S(Secrets.TagPlainQuanolia); } }
+        public static string TrailerTagModelX { get { return Secrets.S(Secrets.TagPlainQuanolia) + "_x"; } }
+        public static string TrailerTagModelXX { get { return Secrets.S(Secrets.TagPlainQuanolia) + "_xx"; } }
+        public static string TrailerTagTexture { get { return Secrets.S(Secrets.TagDds); } }
 
         public static string TrailerRoot(string marker, string entityGroup, string modelName)
         {
@@ -690,7 +690,7 @@ namespace TortaNor.Core
         private static List<QuanoliaEntry> ReadLegacyDdsTrailer(byte[] trailer)
         {
             List<QuanoliaEntry> list = new List<QuanoliaEntry>();
-            byte[] prefix = Secrets.Marker(42);
+            byte[] prefix = Secrets.Marker(Secrets.TagDds);
             int pos = 0;
             while (pos < trailer.Length)
             {
@@ -765,7 +765,7 @@ namespace TortaNor.Core
 
         private static byte[] WriteLegacyDdsTrailer(List<QuanoliaEntry> entries)
         {
-            byte[] prefix = Secrets.Marker(42);
+            byte[] prefix = Secrets.Marker(Secrets.TagDds);
             List<byte[]> parts = new List<byte[]>();
             for (int i = 0; i < entries.Count; i++)
             {

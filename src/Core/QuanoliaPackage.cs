@@ -130,7 +130,7 @@ namespace TortaNor.Core
             {
                 long n = _headerRaw.Length + TrailerRaw.Length;
                 for (int i = 0; i < _sections.Count; i++) n += _sections[i].Size;
-                return n + ((2 + Secrets.S(0).Length) * 2);
+                return n + ((2 + Secrets.S(Secrets.Container).Length) * 2);
             }
         }
 
@@ -141,7 +141,7 @@ namespace TortaNor.Core
         {
             if (data == null || data.Length == 0) throw new InvalidDataException("empty package stream");
 
-            byte[] marker = Secrets.Marker(0);
+            byte[] marker = Secrets.Marker(Secrets.Container);
             int firstMarker = ByteUtil.IndexOf(data, marker, 0);
 
             var pkg = new QuanoliaPackage();
@@ -171,7 +171,7 @@ namespace TortaNor.Core
                 if (end >= data.Length || data[end] != (byte)']') break;
                 string tag = ByteUtil.ToAscii(data, pos + 1, end - pos - 1);
                 int after = end + 1;
-                if (tag == Secrets.S(0)) { pos = after; break; }
+                if (tag == Secrets.S(Secrets.Container)) { pos = after; break; }
 
                 byte[] markerThere = ByteUtil.FromAnsi("[" + tag + "]");
                 int closing = ByteUtil.IndexOf(data, markerThere, after);
@@ -198,7 +198,7 @@ namespace TortaNor.Core
 
         private static int NextSectionStart(byte[] data, int from, string selfTag)
         {
-            Secrets.Marker(0);
+            Secrets.Marker(Secrets.Container);
             for (int p = from; p + 1 < data.Length; p++)
             {
                 if (data[p] != (byte)'[') continue;
@@ -213,7 +213,7 @@ namespace TortaNor.Core
                 if (e >= data.Length || data[e] != (byte)']') continue;
                 string tag = ByteUtil.ToAscii(data, p + 1, e - p - 1);
                 if (tag == selfTag) { p = e; continue; }
-                if (tag == Secrets.S(0)) return p;
+                if (tag == Secrets.S(Secrets.Container)) return p;
                 if (QuanoliaLayout.IsSectionTag(tag)) return p;
                 p = e;
             }
@@ -244,7 +244,7 @@ namespace TortaNor.Core
 
         public byte[] Build()
         {
-            byte[] marker = Secrets.Marker(0);
+            byte[] marker = Secrets.Marker(Secrets.Container);
             var parts = new List<byte[]>();
             parts.Add(_headerRaw);
             parts.Add(marker);

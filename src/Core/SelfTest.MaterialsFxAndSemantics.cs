@@ -410,9 +410,9 @@ namespace TortaNor.Core
                     "C1 mod.info 字段", info.Name + " / " + info.MinVersion);
                 string setDir = Path.Combine(modDir, "resource\\set\\interaction_entity");
                 string setFile = Path.Combine(setDir, "entity.set");
-                string incFile = Path.Combine(setDir, Secrets.S(51));
+                string incFile = Path.Combine(setDir, Secrets.S(Secrets.IncFileName));
                 bool enabled = File.Exists(setFile) && File.Exists(incFile)
-                    && ByteUtil.ToAnsi(File.ReadAllBytes(setFile)).IndexOf(Secrets.S(51), StringComparison.OrdinalIgnoreCase) >= 0;
+                    && ByteUtil.ToAnsi(File.ReadAllBytes(setFile)).IndexOf(Secrets.S(Secrets.IncFileName), StringComparison.OrdinalIgnoreCase) >= 0;
                 Report(enabled, "C1 entity.set 与 INC", setDir);
 
                 // C2 字段保存：不动未知字段，desc 可写中文
@@ -480,7 +480,7 @@ namespace TortaNor.Core
                 bool enabled2, repaired;
                 ModEditor.FixEntitySet(null, renamed, out enabled2, out repaired);
                 string fixedSet = ByteUtil.ToAnsi(File.ReadAllBytes(setPath));
-                Report(repaired && !enabled2 && fixedSet.IndexOf(Secrets.S(51), StringComparison.OrdinalIgnoreCase) >= 0,
+                Report(repaired && !enabled2 && fixedSet.IndexOf(Secrets.S(Secrets.IncFileName), StringComparison.OrdinalIgnoreCase) >= 0,
                     "C6 修复 entity.set", fixedSet.Replace("\r\n", " "));
 
                 // C7 目录名校验与文件列表

@@ -56,7 +56,7 @@ namespace TortaNor.Core {
                 entry.DefPath = Path.Combine(def, "m35.def");
                 ModelPackResult info;
                 QuanoliaPackage pkg = ModelPackager.Build(game, entry, out info);
-                string names = EntryNamesOf(pkg.Find(Secrets.S(4)));
+                string names = EntryNamesOf(pkg.Find(Secrets.S(Secrets.TagZyb)));
                 // gl.pattern 不在任何引用链上，只能靠兜底进包
                 Report(names.IndexOf(@"set\stuff\gl.pattern", StringComparison.OrdinalIgnoreCase) >= 0,
                     "P64 引用链没命中的资源按原版兜底进 [zyb]",
@@ -66,7 +66,7 @@ namespace TortaNor.Core {
                        names.IndexOf(@"entity\-grp\z99\", StringComparison.OrdinalIgnoreCase) < 0,
                     "P65 兜底不抄本模型自己的文件、也不把同 MOD 别台模型带走",
                     names);
-                QuanoliaSection inc = pkg.Find(Secrets.S(7));
+                QuanoliaSection inc = pkg.Find(Secrets.S(Secrets.TagTankInc));
                 string incText = inc == null ? "" : ByteUtil.ToAnsi(inc.Raw);
                 Report(incText.StartsWith("{\"m35\"", StringComparison.OrdinalIgnoreCase),
                     "P66 段头写成 {\"<模型>\" 时也能截到本模型段（真实包 f14d 就是这样）",
@@ -179,11 +179,11 @@ namespace TortaNor.Core {
                 byte[] nulPad = new byte[40];
                 List<byte[]> e0 = new List<byte[]>();
                 e0.Add(ByteUtil.Concat(nulPad, ByteUtil.FromAnsi("entity\\fx\\skill\\skill1.def")));
-                e0.Add(Secrets.Marker(2));
+                e0.Add(Secrets.Marker(Secrets.ResPair));
                 e0.Add(ByteUtil.FromAnsi("{skill1}"));
-                e0.Add(Secrets.Marker(1));
+                e0.Add(Secrets.Marker(Secrets.ResMod));
                 e0.Add(nulPad);
-                e0.Add(Secrets.Marker(1));
+                e0.Add(Secrets.Marker(Secrets.ResMod));
                 List<QuanoliaEntry> back = QuanoliaLayout.ReadResourcePack(ByteUtil.Concat(e0.ToArray()));
                 Report(back.Count == 1 && string.Equals(back[0].Name, "entity\\fx\\skill\\skill1.def", StringComparison.Ordinal) && ByteUtil.Equals(back[0].Data, ByteUtil.FromAnsi("{skill1}")),
                     "P82 资源包里名字前垫 NUL 的条目按真名取回，全 NUL 空条目丢掉", back.Count == 0 ? "两条都不见了" : back[0].Name + " x" + back.Count);
@@ -191,7 +191,7 @@ namespace TortaNor.Core {
                 padTarget.BaseDirectory = Path.Combine(work, "padgame\\mods\\Pad");
                 padTarget.EntityGroup = ""; padTarget.ModelFolder = "challengerii";
                 QuanoliaPackage padPkg = new QuanoliaPackage(); padPkg.PackageName = "challengerii"; padPkg.DisplayName = "challengerii";
-                padPkg.Sections.Add(new QuanoliaSection(Secrets.S(4), QuanoliaLayout.WriteResourcePack(back), QuanoliaSectionKind.ResourcePack));
+                padPkg.Sections.Add(new QuanoliaSection(Secrets.S(Secrets.TagZyb), QuanoliaLayout.WriteResourcePack(back), QuanoliaSectionKind.ResourcePack));
                 InstallResult padPlan = PackageInstaller.Plan(padPkg, padTarget);
                 bool landed = false;
                 for (int i = 0; i < padPlan.Planned.Count; i++) {
@@ -203,7 +203,7 @@ namespace TortaNor.Core {
                 List<QuanoliaEntry> evil = new List<QuanoliaEntry>();
                 evil.Add(new QuanoliaEntry(@"..\..\escape.def", ByteUtil.FromAnsi("{x}"), false));
                 QuanoliaPackage evilPkg = new QuanoliaPackage(); evilPkg.PackageName = "evil"; evilPkg.DisplayName = "evil";
-                evilPkg.Sections.Add(new QuanoliaSection(Secrets.S(4), QuanoliaLayout.WriteResourcePack(evil), QuanoliaSectionKind.ResourcePack));
+                evilPkg.Sections.Add(new QuanoliaSection(Secrets.S(Secrets.TagZyb), QuanoliaLayout.WriteResourcePack(evil), QuanoliaSectionKind.ResourcePack));
                 InstallResult evilPlan = PackageInstaller.Plan(evilPkg, padTarget);
                 bool noEscape = false;
                 for (int i = 0; i < evilPlan.Planned.Count; i++) {
@@ -311,7 +311,7 @@ namespace TortaNor.Core {
                 mtlSec.Add(new QuanoliaEntry("body.mtl", ByteUtil.FromAnsi("{material}\r\n\t{diffuse \"body\"}\r\n}"), false));
                 mtlSec.Add(new QuanoliaEntry("turret.mtl", ByteUtil.FromAnsi("{material}\r\n\t{diffuse \"turret\"}\r\n}<structure>"), false));
                 QuanoliaPackage mtlPkg = new QuanoliaPackage(); mtlPkg.PackageName = "m35"; mtlPkg.DisplayName = "m35";
-                mtlPkg.Sections.Add(new QuanoliaSection(Secrets.S(23), QuanoliaLayout.WriteEntryList(mtlSec, Secrets.S(24), Secrets.S(25)), QuanoliaSectionKind.EntryList));
+                mtlPkg.Sections.Add(new QuanoliaSection(Secrets.S(Secrets.TagStructure), QuanoliaLayout.WriteEntryList(mtlSec, Secrets.S(Secrets.TagStructures), Secrets.S(Secrets.TypeStructure)), QuanoliaSectionKind.EntryList));
                 InstallTarget mtlTarget = PackageInstaller.BuildTarget(Path.Combine(work, "mtlgame"), "MTL", "m35", "-g");
                 InstallResult mtlPlan = PackageInstaller.Plan(mtlPkg, mtlTarget);
                 PackageInstaller.ApplyPlan(mtlTarget, mtlPlan, false);
@@ -323,7 +323,7 @@ namespace TortaNor.Core {
                 List<QuanoliaEntry> oddSec = new List<QuanoliaEntry>();
                 oddSec.Add(new QuanoliaEntry("odd_gun", ByteUtil.FromAnsi("{from \"pattern gun\"}\r\n}\r\n<weird_tag>"), false));
                 QuanoliaPackage oddPkg = new QuanoliaPackage(); oddPkg.PackageName = "m35"; oddPkg.DisplayName = "m35";
-                oddPkg.Sections.Add(new QuanoliaSection(Secrets.S(11), QuanoliaLayout.WriteEntryList(oddSec, Secrets.S(12), Secrets.S(13)), QuanoliaSectionKind.EntryList));
+                oddPkg.Sections.Add(new QuanoliaSection(Secrets.S(Secrets.TagGun), QuanoliaLayout.WriteEntryList(oddSec, Secrets.S(Secrets.TagGuns), Secrets.S(Secrets.TypeGun)), QuanoliaSectionKind.EntryList));
                 InstallTarget oddTarget = PackageInstaller.BuildTarget(Path.Combine(work, "oddgame"), "ODD", "m35", "-g");
                 InstallResult oddPlan = PackageInstaller.Plan(oddPkg, oddTarget);
                 PackageInstaller.ApplyPlan(oddTarget, oddPlan, false);
@@ -434,7 +434,7 @@ namespace TortaNor.Core {
                     layText.Replace("\r", "").Replace("\n", "|") + " / dds在模型目录=" + File.Exists(layDds));
 
                 // ---- P113：[sound] 段条目名用 / 分隔 ----
-                QuanoliaSection soundSec = layPkg.Find(Secrets.S(14));
+                QuanoliaSection soundSec = layPkg.Find(Secrets.S(Secrets.TagSound));
                 bool slashOnly = true;
                 string soundNames = "";
                 if (soundSec != null) {
@@ -522,7 +522,7 @@ namespace TortaNor.Core {
                 nestEntry.DefPath = Path.Combine(nestDir, "m35.def");
                 ModelPackResult nestInfo;
                 QuanoliaPackage nestPkg = ModelPackager.Build(nestGame, nestEntry, out nestInfo);
-                string nestNames = EntryNamesOf(nestPkg.Find(Secrets.S(4)));
+                string nestNames = EntryNamesOf(nestPkg.Find(Secrets.S(Secrets.TagZyb)));
                 Report(nestNames.IndexOf(@"apcr_guider.def", StringComparison.OrdinalIgnoreCase) >= 0 && nestNames.IndexOf(@"hgun_ammo.def", StringComparison.OrdinalIgnoreCase) >= 0,
                     "P85 再套一层的弹药目录（-ammo\\-shell\\<X>、inventory\\-ammo\\-rifle\\<X>）按弹药收进 [zyb]",
                     nestNames);
@@ -534,9 +534,9 @@ namespace TortaNor.Core {
                 File.WriteAllBytes(Path.Combine(nestIcon, "m35_01.dds"), new byte[] { 4, 5, 6 });
                 File.WriteAllBytes(Path.Combine(nestIcon, "m35_02.tga"), new byte[] { 7, 8, 9 });
                 QuanoliaPackage nestPkg2 = ModelPackager.Build(nestGame, nestEntry, out ModelPackResult nestInfo2);
-                string nestZyb = EntryNamesOf(nestPkg2.Find(Secrets.S(4)));
+                string nestZyb = EntryNamesOf(nestPkg2.Find(Secrets.S(Secrets.TagZyb)));
                 bool resTolerated = nestZyb.IndexOf(@"unit_icon\m35_00.dds", StringComparison.OrdinalIgnoreCase) >= 0 && nestZyb.IndexOf(@"unit_icon\m35_01.dds", StringComparison.OrdinalIgnoreCase) >= 0;
-                QuanoliaSection nestIconSec = nestPkg2.Find(Secrets.S(32));
+                QuanoliaSection nestIconSec = nestPkg2.Find(Secrets.S(Secrets.TagUnitIcon));
                 string nestIconNames = nestIconSec == null ? "" : EntryNamesOf(nestIconSec);
                 Report(resTolerated && nestIconNames.IndexOf("02", StringComparison.OrdinalIgnoreCase) >= 0 && nestZyb.IndexOf("m35_02.tga", StringComparison.OrdinalIgnoreCase) < 0,
                     "P86 .dds 图标进 [zyb]（原版对这个包就是这么存的）、.tga 仍走 [unit_icon]，不重不漏",
@@ -548,7 +548,7 @@ namespace TortaNor.Core {
                 File.WriteAllText(Path.Combine(nestParticle, "#shell.def"), "{entity #shell}\r\n");
                 File.WriteAllText(Path.Combine(nestParticle, "shell.mdl"), "SHELLMDL");
                 QuanoliaPackage nestPkg3 = ModelPackager.Build(nestGame, nestEntry, out ModelPackResult nestInfo3);
-                string nestZyb3 = EntryNamesOf(nestPkg3.Find(Secrets.S(4)));
+                string nestZyb3 = EntryNamesOf(nestPkg3.Find(Secrets.S(Secrets.TagZyb)));
                 Report(nestZyb3.IndexOf(@"particle\#shell\#shell.def", StringComparison.OrdinalIgnoreCase) >= 0 && nestZyb3.IndexOf(@"particle\#shell\shell.mdl", StringComparison.OrdinalIgnoreCase) >= 0,
                     "P87 entity\\particle\\<X>\\ 的粒子实体按本机资料收进 [zyb]（CTA chieftain 曾整批丢 11 个文件）",
                     nestZyb3);
@@ -565,7 +565,7 @@ namespace TortaNor.Core {
                 incCaseEntry.Name = "m35"; incCaseEntry.Relative = @"-grp\m35"; incCaseEntry.Category = "-grp"; incCaseEntry.Folder = incCaseDef;
                 incCaseEntry.DefPath = Path.Combine(incCaseDef, "m35.def");
                 QuanoliaPackage incCasePkg = ModelPackager.Build(incCase, incCaseEntry, out ModelPackResult incCaseInfo);
-                QuanoliaSection incCaseSec = incCasePkg.Find(Secrets.S(7));
+                QuanoliaSection incCaseSec = incCasePkg.Find(Secrets.S(Secrets.TagTankInc));
                 string incCaseText = incCaseSec == null ? "" : ByteUtil.ToAnsi(incCaseSec.Raw);
                 Report(incCaseText.IndexOf("{\"M35\"", StringComparison.Ordinal) >= 0,
                     "P88 INC 段头大小写与目录名不一致时也能截到本模型段（真实包 f-4e_w 曾整段丢）",
@@ -602,10 +602,10 @@ namespace TortaNor.Core {
                 // 文件尾多出标记，游戏解析时会报 “End of SDL file expected”。
                 List<QuanoliaEntry> markerBase = new List<QuanoliaEntry>();
                 markerBase.Add(new QuanoliaEntry("gun\\" + "mk_gun", ByteUtil.FromAnsi("{from \"pattern gun\"}" + "\r\n}" + "<gun>"), false));
-                byte[] markerStuff = QuanoliaLayout.WriteEntryList(markerBase, Secrets.S(12), Secrets.S(13));
+                byte[] markerStuff = QuanoliaLayout.WriteEntryList(markerBase, Secrets.S(Secrets.TagGuns), Secrets.S(Secrets.TypeGun));
                 QuanoliaPackage markerPkg = new QuanoliaPackage();
                 markerPkg.PackageName = "mk"; markerPkg.DisplayName = "mk";
-                markerPkg.Sections.Add(new QuanoliaSection(Secrets.S(11), markerStuff, QuanoliaSectionKind.EntryList));
+                markerPkg.Sections.Add(new QuanoliaSection(Secrets.S(Secrets.TagGun), markerStuff, QuanoliaSectionKind.EntryList));
                 string markerGame = Path.Combine(work, "game2");
                 Directory.CreateDirectory(Path.Combine(markerGame, "mods"));
                 PackageInstaller.Apply(markerPkg, PackageInstaller.BuildTarget(markerGame, "Mark", "mk"), false);

@@ -51,30 +51,30 @@ namespace TortaNor.Core
                 Report(names.Contains("body.dds") && !names.Contains("m35_body.dds"),
                     "P56 贴图进尾部区时去掉 <模型>_ 前缀（真实包里是 body_am.dds 这种裸名）", all);
                 Report(names.Contains("0.jpg"), "P57 小预览 0.jpg 留在尾部区", all);
-                QuanoliaSection yb = p.Find(Secrets.S(4));
+                QuanoliaSection yb = p.Find(Secrets.S(Secrets.TagZyb));
                 string ybText = yb == null ? "" : EntryNamesOf(yb);
                 Report(
                     ybText.IndexOf("m35.def", StringComparison.OrdinalIgnoreCase) < 0
                     && ybText.IndexOf("m35\\", StringComparison.OrdinalIgnoreCase) < 0,
                     "P58 模型本体不再被当成资源包条目", ybText);
-                QuanoliaSection icon = p.Find(Secrets.S(32));
+                QuanoliaSection icon = p.Find(Secrets.S(Secrets.TagUnitIcon));
                 Report(icon != null && icon.Entries.Count == 4
                     && icon.Entries[0].Name == "00" && icon.Entries[3].Name == "03"
                     && icon.Entries[3].Data.Length == 11 && icon.Entries[0].Data.Length == 0,
                     "P59 图标段固定补齐 00..03 四态（缺的是 0 字节占位）", icon == null ? "无段" : EntryNamesOf(icon));
-                QuanoliaSection incSec = p.Find(Secrets.S(7));
+                QuanoliaSection incSec = p.Find(Secrets.S(Secrets.TagTankInc));
                 string incText = incSec == null ? "" : ByteUtil.ToAnsi(incSec.Raw);
                 Report(incText.StartsWith("{\"m35 tank\"", StringComparison.OrdinalIgnoreCase)
                     && incText.IndexOf("other tank", StringComparison.OrdinalIgnoreCase) < 0,
                     "P60 [tank_inc] 只装本模型那一段（不带原版的 tank1 模板）",
                     incText.Length > 40 ? incText.Substring(0, 40).Replace("\r", "").Replace("\n", " ") : incText);
                 string tags = TagListOf(p);
-                Report(tags.IndexOf(Secrets.S(17), StringComparison.OrdinalIgnoreCase) < 0
+                Report(tags.IndexOf(Secrets.S(Secrets.TagSound2), StringComparison.OrdinalIgnoreCase) < 0
                     && tags.IndexOf("vehicle_view", StringComparison.OrdinalIgnoreCase) < 0,
                     "P61 空 sound2 / vehicle_view 段不写（真实包里就没有这两段）", tags);
                 Report(tags.IndexOf("wot", StringComparison.OrdinalIgnoreCase) > 0
-                    && tags.IndexOf(Secrets.S(41), StringComparison.OrdinalIgnoreCase) > 0
-                    && tags.IndexOf("wot", StringComparison.OrdinalIgnoreCase) < tags.IndexOf(Secrets.S(41), StringComparison.OrdinalIgnoreCase),
+                    && tags.IndexOf(Secrets.S(Secrets.TagWots), StringComparison.OrdinalIgnoreCase) > 0
+                    && tags.IndexOf("wot", StringComparison.OrdinalIgnoreCase) < tags.IndexOf(Secrets.S(Secrets.TagWots), StringComparison.OrdinalIgnoreCase),
                     "P62 段顺序 [wot] 在 [Wots] 前（与真实包尾部一致）", tags);
             }
             catch (Exception ex)

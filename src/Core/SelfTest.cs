@@ -169,10 +169,10 @@ namespace TortaNor.Core
             src.Add(new QuanoliaEntry("ammo_pickup\\ammo_pickup.def", Encoding.ASCII.GetBytes("{game_entity ...}\r\n}\r\n"), false));
             src.Add(new QuanoliaEntry("ammo_pickup\\ammo_pickup.mdl", Encoding.ASCII.GetBytes("Exported by: test\r\n"), true));
             src.Add(new QuanoliaEntry("ammo_pickup\\ammo_pickup.ply", new byte[] { 0x50, 0x4C, 0x59, 0x00, 0x01, 0x80, 0xFF }, true));
-            byte[] texRaw = QuanoliaLayout.WriteEntryList(src, Secrets.S(9), Secrets.S(10));
-            List<QuanoliaEntry> back = QuanoliaLayout.ReadEntryList(texRaw, Secrets.S(9), Secrets.S(10));
+            byte[] texRaw = QuanoliaLayout.WriteEntryList(src, Secrets.S(Secrets.TagAmmos), Secrets.S(Secrets.TypeAmmo));
+            List<QuanoliaEntry> back = QuanoliaLayout.ReadEntryList(texRaw, Secrets.S(Secrets.TagAmmos), Secrets.S(Secrets.TypeAmmo));
             Report(back.Count == 3, "A1 条目数量", "实际 " + back.Count);
-            Report(RawEquals(texRaw, QuanoliaLayout.WriteEntryList(back, Secrets.S(9), Secrets.S(10))), "A1 字节往返", null);
+            Report(RawEquals(texRaw, QuanoliaLayout.WriteEntryList(back, Secrets.S(Secrets.TagAmmos), Secrets.S(Secrets.TypeAmmo))), "A1 字节往返", null);
             Report(back[0].Name == "ammo_pickup\\ammo_pickup.def" && !back[0].HasTypePrefix, "A1 首条目无前缀", back[0].Name);
             Report(back[1].Name == "ammo_pickup\\ammo_pickup.mdl" && back[1].HasTypePrefix, "A1 次条目带 <ammo> 前缀", back[1].Name);
 
@@ -180,8 +180,8 @@ namespace TortaNor.Core
             List<QuanoliaEntry> str = new List<QuanoliaEntry>();
             str.Add(new QuanoliaEntry("a.def", Encoding.ASCII.GetBytes("{x \"y\"}\r\n"), false));
             str.Add(new QuanoliaEntry("b.dds", new byte[] { 0x44, 0x53, 0x44, 0x20, 0x7C, 0x00, 0x00, 0x00 }, true));
-            byte[] strRaw = QuanoliaLayout.WriteEntryList(str, Secrets.S(21), Secrets.S(22));
-            List<QuanoliaEntry> strBack = QuanoliaLayout.ReadEntryList(strRaw, Secrets.S(21), Secrets.S(22));
+            byte[] strRaw = QuanoliaLayout.WriteEntryList(str, Secrets.S(Secrets.TagShells), Secrets.S(Secrets.TypeShell));
+            List<QuanoliaEntry> strBack = QuanoliaLayout.ReadEntryList(strRaw, Secrets.S(Secrets.TagShells), Secrets.S(Secrets.TypeShell));
             Report(strBack.Count == 2 && ByteUtil.Equals(strBack[1].Data, str[1].Data), "A2 二进制负载不被破坏", null);
 
             // A3：资源包
@@ -210,11 +210,11 @@ namespace TortaNor.Core
             // A5：包容器层（拼一个最小包，验证段表/头部往返）
             QuanoliaPackage made = new QuanoliaPackage();
             made.HeaderRaw = ByteUtil.FromAnsi("test_mod=Test Mod");
-            made.Sections.Add(new QuanoliaSection(Secrets.S(3), new byte[] { 0x01, 0x02, 0x03, 0x04 }, QuanoliaSectionKind.Single));
-            made.Sections.Add(new QuanoliaSection(Secrets.S(4), resRaw, QuanoliaSectionKind.ResourcePack));
-            made.Sections.Add(new QuanoliaSection(Secrets.S(8), texRaw, QuanoliaSectionKind.EntryList));
-            made.Sections.Add(new QuanoliaSection(Secrets.S(7), ByteUtil.FromAnsi("{\"tank1\"\r\n}\r\n"), QuanoliaSectionKind.Single));
-            made.Sections.Add(new QuanoliaSection(Secrets.S(41), new byte[0], QuanoliaSectionKind.Single));
+            made.Sections.Add(new QuanoliaSection(Secrets.S(Secrets.TagJpg), new byte[] { 0x01, 0x02, 0x03, 0x04 }, QuanoliaSectionKind.Single));
+            made.Sections.Add(new QuanoliaSection(Secrets.S(Secrets.TagZyb), resRaw, QuanoliaSectionKind.ResourcePack));
+            made.Sections.Add(new QuanoliaSection(Secrets.S(Secrets.TagAmmo), texRaw, QuanoliaSectionKind.EntryList));
+            made.Sections.Add(new QuanoliaSection(Secrets.S(Secrets.TagTankInc), ByteUtil.FromAnsi("{\"tank1\"\r\n}\r\n"), QuanoliaSectionKind.Single));
+            made.Sections.Add(new QuanoliaSection(Secrets.S(Secrets.TagWots), new byte[0], QuanoliaSectionKind.Single));
             made.TrailerRaw = ddsRaw;
             byte[] madeRaw = made.Build();
             QuanoliaPackage reparsed = QuanoliaPackage.Parse(madeRaw);
@@ -368,17 +368,17 @@ namespace TortaNor.Core
                 // 手工拼一个最小包：gun 段 + structure 段 + 图标段
                 QuanoliaPackage pkg = new QuanoliaPackage();
                 pkg.HeaderRaw = ByteUtil.FromAnsi("compat=Compat Test");
-                QuanoliaSection gun = new QuanoliaSection(Secrets.S(11), new byte[0], QuanoliaSectionKind.EntryList);
+                QuanoliaSection gun = new QuanoliaSection(Secrets.S(Secrets.TagGun), new byte[0], QuanoliaSectionKind.EntryList);
                 var gunEntries = new List<QuanoliaEntry>();
                 gunEntries.Add(new QuanoliaEntry("gun\\shared_gun", ByteUtil.FromAnsi("v1"), false));
                 gun.SetEntries(gunEntries);
                 pkg.Sections.Add(gun);
-                QuanoliaSection st = new QuanoliaSection(Secrets.S(23), new byte[0], QuanoliaSectionKind.EntryList);
+                QuanoliaSection st = new QuanoliaSection(Secrets.S(Secrets.TagStructure), new byte[0], QuanoliaSectionKind.EntryList);
                 var stEntries = new List<QuanoliaEntry>();
                 stEntries.Add(new QuanoliaEntry("body.mtl", ByteUtil.FromAnsi("own1"), false));
                 st.SetEntries(stEntries);
                 pkg.Sections.Add(st);
-                QuanoliaSection icon = new QuanoliaSection(Secrets.S(32), new byte[0], QuanoliaSectionKind.EntryList);
+                QuanoliaSection icon = new QuanoliaSection(Secrets.S(Secrets.TagUnitIcon), new byte[0], QuanoliaSectionKind.EntryList);
                 var iconEntries = new List<QuanoliaEntry>();
                 iconEntries.Add(new QuanoliaEntry("00", ByteUtil.FromAnsi("icon1"), false));
                 icon.SetEntries(iconEntries);
@@ -442,7 +442,7 @@ namespace TortaNor.Core
                 // 最小包：只有一个 structure（body.mtl）
                 QuanoliaPackage pkg = new QuanoliaPackage();
                 pkg.HeaderRaw = ByteUtil.FromAnsi("ver=Ver Test");
-                QuanoliaSection st = new QuanoliaSection(Secrets.S(23), new byte[0], QuanoliaSectionKind.EntryList);
+                QuanoliaSection st = new QuanoliaSection(Secrets.S(Secrets.TagStructure), new byte[0], QuanoliaSectionKind.EntryList);
                 var stE = new List<QuanoliaEntry>();
                 stE.Add(new QuanoliaEntry("body.mtl", ByteUtil.FromAnsi("own"), false));
                 st.SetEntries(stE);
@@ -469,8 +469,8 @@ namespace TortaNor.Core
                 string infoPath = Path.Combine(target.BaseDirectory, "mod.info");
                 string info = File.Exists(infoPath) ? ByteUtil.ToAnsi(File.ReadAllBytes(infoPath)) : "";
                 // 空目录也要补齐骨架文件
-                string locPath = Path.Combine(target.BaseDirectory, @"resource\set\interaction_entity", Secrets.S(51));
-                string unitPath = Path.Combine(target.BaseDirectory, @"resource\set\interaction_entity", Secrets.S(52));
+                string locPath = Path.Combine(target.BaseDirectory, @"resource\set\interaction_entity", Secrets.S(Secrets.IncFileName));
+                string unitPath = Path.Combine(target.BaseDirectory, @"resource\set\interaction_entity", Secrets.S(Secrets.EntitySetFileName));
                 Report(r.Errors.Count == 0 && File.Exists(locPath) && File.Exists(unitPath), "V3 空目录安装写入骨架文件", r.Errors.Count > 0 ? r.Errors[0] : target.BaseDirectory);
                 Report(info.IndexOf("{name \"AnyVersion\"", StringComparison.OrdinalIgnoreCase) >= 0, "V3 mod.info 写入 MOD 名", info);
                 // 检测不到版本时不写版本锁；检测到时版本锁与检测结果一致

@@ -103,9 +103,9 @@ namespace TortaNor.Core {
 
         static void RegisterPackageStuff(QuanoliaPackage pkg, ModStuff stuff) {
             string[][] map = new string[][] {
-                new string[] { Secrets.S(11), "gun" },
-                new string[] { Secrets.S(20), "shell" },
-                new string[] { Secrets.S(8), "ammo" },
+                new string[] { Secrets.S(Secrets.TagGun), "gun" },
+                new string[] { Secrets.S(Secrets.TagShell), "shell" },
+                new string[] { Secrets.S(Secrets.TagAmmo), "ammo" },
             };
             for (int s = 0; s < pkg.Sections.Count; s++) {
                 QuanoliaSection sec = pkg.Sections[s];

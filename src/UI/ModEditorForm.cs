@@ -962,7 +962,7 @@ namespace TortaNor.UI
                 bool createdInc, addedLine;
                 ModEditor.FixEntitySet(_game, _modDir, out createdInc, out addedLine);
                 ReloadFiles();
-                string inc = Secrets.S(51);
+                string inc = Secrets.S(Secrets.IncFileName);
                 SetStatus(createdInc ? Loc.T("msg.fixCreated", inc) : addedLine ? Loc.T("msg.fixAdded") : Loc.T("msg.fixAlready", inc));
             }
             catch (Exception ex) { Fail(ex); }
