@@ -1166,8 +1166,8 @@ namespace TortaNor.Core
             ModelPackResult report)
         {
             List<QuanoliaEntry> zoneModel = new List<QuanoliaEntry>();
-            List<QuanoliaEntry> zoneDama = new List<QuanoliaEntry>();
-            List<QuanoliaEntry> zoneText = new List<QuanoliaEntry>();
+            List<QuanoliaEntry> zoneX = new List<QuanoliaEntry>();
+            List<QuanoliaEntry> zoneXX = new List<QuanoliaEntry>();
 
             AddDirFiles(modelDir, "", QuanoliaLayout.TrailerTagModel, zoneModel);
 
@@ -1188,25 +1188,25 @@ namespace TortaNor.Core
             {
                 // An unusable model path keeps the entity root.
             }
-            AddDirFiles(Path.Combine(costumeRoot, "x\\" + model.Name + "_x"), "", QuanoliaLayout.TrailerTagModelX, zoneDama);
-            AddDirFiles(Path.Combine(costumeRoot, "x\\" + model.Name + "_xx"), "", QuanoliaLayout.TrailerTagModelXX, zoneText);
+            AddDirFiles(Path.Combine(costumeRoot, "x\\" + model.Name + "_x"), "", QuanoliaLayout.TrailerTagModelX, zoneX);
+            AddDirFiles(Path.Combine(costumeRoot, "x\\" + model.Name + "_xx"), "", QuanoliaLayout.TrailerTagModelXX, zoneXX);
 
-            AddTextures(textureDir, model.Name, zoneModel, zoneText);
+            AddTextures(textureDir, model.Name, zoneModel, zoneXX);
 
             // RestoreMtlZone compares mtl texture names against the packed textures.
-            HashSet<string> packedTextures = TextureStems(zoneModel, zoneText);
+            HashSet<string> packedTextures = TextureStems(zoneModel, zoneXX);
             RestoreMtlZone(zoneModel, model.Name, packedTextures);
-            RestoreMtlZone(zoneDama, model.Name, packedTextures);
-            RestoreMtlZone(zoneText, model.Name, packedTextures);
+            RestoreMtlZone(zoneX, model.Name, packedTextures);
+            RestoreMtlZone(zoneXX, model.Name, packedTextures);
 
             zoneModel.Sort(ByName);
-            zoneDama.Sort(ByName);
-            zoneText.Sort(ByName);
+            zoneX.Sort(ByName);
+            zoneXX.Sort(ByName);
 
             List<QuanoliaEntry> trailer = new List<QuanoliaEntry>();
             trailer.AddRange(zoneModel);
-            trailer.AddRange(zoneDama);
-            trailer.AddRange(zoneText);
+            trailer.AddRange(zoneX);
+            trailer.AddRange(zoneXX);
             return trailer;
         }
 
@@ -1271,7 +1271,7 @@ namespace TortaNor.Core
             string textureDir,
             string modelName,
             List<QuanoliaEntry> zoneModel,
-            List<QuanoliaEntry> zoneDama)
+            List<QuanoliaEntry> bodyXZone)
         {
             if (string.IsNullOrEmpty(textureDir) || !Directory.Exists(textureDir))
             {
@@ -1306,7 +1306,7 @@ namespace TortaNor.Core
                 entry.Marker = QuanoliaLayout.TrailerTagTexture;
                 if (name.StartsWith("body_x", StringComparison.OrdinalIgnoreCase))
                 {
-                    zoneDama.Add(entry);
+                    bodyXZone.Add(entry);
                 }
                 else
                 {

@@ -15,7 +15,6 @@ namespace TortaNor.Core
         private static int _pass;
         private static int _fail;
 
-        private static Converter<string, string> dm;
 
         public static string LastReportFile { get { return _reportFile; } }
         public static int LastPass { get { return _pass; } }

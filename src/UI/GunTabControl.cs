@@ -378,8 +378,8 @@ namespace TortaNor.UI
             _range.Enabled = rp != null;
             _lblRange.Enabled = rp != null;
 
-            StuffParam raduis = _gun.Find("radiusTable");
-            _accuracy.Text = raduis == null ? "" : raduis.Raw.Trim();
+            StuffParam radiusTable = _gun.Find("radiusTable");
+            _accuracy.Text = radiusTable == null ? "" : radiusTable.Raw.Trim();
             _accuracy.Enabled = false;
             _lblAccuracy.Enabled = true;
 
