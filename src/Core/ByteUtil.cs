@@ -198,7 +198,7 @@ namespace TortaNor.Core
         public static string DescribeBytes(long bytes)
         {
             if (bytes < 1024L) return bytes.ToString() + " B";
-            double kb = (double)bytes / 1024.0;
+            double kb = bytes / 1024.0;
             if (kb < 1024) return kb.ToString("0.#") + " KB";
             double mb = kb / 1024.0;
             if (mb < 1024) return mb.ToString("0.##") + " MB";

@@ -580,7 +580,7 @@ namespace TortaNor.Core
             }
             string tag = category.Length == 0 || string.Equals(category, "all", StringComparison.OrdinalIgnoreCase) ? "all" : "all " + category;
             int cost = Math.Max(0, o.Cost);
-            double sc = (double)cost / 20.0;
+            double sc = cost / 20.0;
             StringBuilder sb = new StringBuilder(200);
             sb.Append("{\"").Append(o.UnitId).Append("\" (\"").Append(TemplateName).Append('"');
             for (int i = 0; i < TemplateParams.Count; i++)
