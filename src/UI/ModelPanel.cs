@@ -605,16 +605,16 @@ namespace TortaNor.UI
             _armorGrid.Visible = true;
 
             {
-                UiWatch.Handle _wch = UiWatch.Start("右侧面板：护甲表");
+                UiWatch.Handle watch = UiWatch.Start("右侧面板：护甲表");
                 // Order matters: the armour grid is filled before SetEnabledState runs, because
                 // FillShieldRow sets _shieldArgs, which SetEnabledState reads.
                 BuildArmorGrid();
-                _wch.Stop();
+                watch.Stop();
             }
             {
-                UiWatch.Handle _wch = UiWatch.Start("右侧面板：转向表");
+                UiWatch.Handle watch = UiWatch.Start("右侧面板：转向表");
                 BuildRotateGrid();
-                _wch.Stop();
+                watch.Stop();
             }
             FillSpeed();
             // The skirt reflects the definition's current shield switch and is editable only when
@@ -628,10 +628,10 @@ namespace TortaNor.UI
             // definition currently uses.
             _paintToken = _def.Texmod;
             {
-                UiWatch.Handle _wch = UiWatch.Start("右侧面板：预览图 + 涂装列表");
+                UiWatch.Handle watch = UiWatch.Start("右侧面板：预览图 + 涂装列表");
                 LoadPreview();
                 LoadPaintList();
-                _wch.Stop();
+                watch.Stop();
             }
         }
 
@@ -692,7 +692,7 @@ namespace TortaNor.UI
         {
             // Row 0 is the 20 px header and every other row starts at 22 px; FillArmorValues later
             // collapses the unused ones to zero height.
-            UiWatch.Handle _wch = UiWatch.Start("护甲表：建控件（只在结构变化时）");
+            UiWatch.Handle watch = UiWatch.Start("护甲表：建控件（只在结构变化时）");
             _armorGrid.SuspendLayout();
             while (_armorGrid.Controls.Count > 0) _armorGrid.Controls[0].Dispose();
             _armorGrid.Controls.Clear();
@@ -741,7 +741,7 @@ namespace TortaNor.UI
             for (int i = 0; i < extraSlots; i++)
                 MakeArmorRow(shieldRow + 1 + i, "");
             _armorGrid.ResumeLayout();
-            _wch.Stop();
+            watch.Stop();
         }
 
         // 创建一行可复用的 label + 4 个 TextBox 并接到 grid;之后只改文本/启用状态,不再 Clear。
@@ -781,7 +781,7 @@ namespace TortaNor.UI
         {
             // _cells is rebuilt from scratch here, so it holds only the boxes of the current
             // definition.
-            UiWatch.Handle _wch = UiWatch.Start("护甲表：只更新值");
+            UiWatch.Handle watch = UiWatch.Start("护甲表：只更新值");
             _armorGrid.SuspendLayout();
             _cells.Clear();
             _noModel.Visible = false;
@@ -823,7 +823,7 @@ namespace TortaNor.UI
                 }
             }
             _armorGrid.ResumeLayout(false);
-            _wch.Stop();
+            watch.Stop();
         }
 
         /// <summary>

@@ -331,7 +331,7 @@ namespace TortaNor.UI
 
             HashSet<string> weapons = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             HashSet<string> ammoValues = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-            HashSet<string> forsights = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            HashSet<string> foresights = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             HashSet<string> soldiers = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             soldiers.Add("driver");
             soldiers.Add("commander");
@@ -347,15 +347,15 @@ namespace TortaNor.UI
                 WeaponMount m = _mounts[i];
                 if (m.Weapon.Length > 0) weapons.Add(m.Weapon);
                 if (m.Ammo.Length > 0) ammoValues.Add(m.Ammo);
-                if (m.Foresight.Length > 0) forsights.Add(m.Foresight);
+                if (m.Foresight.Length > 0) foresights.Add(m.Foresight);
                 if (m.Gunner.Length > 0) soldiers.Add(m.Gunner);
                 if (m.Charger.Length > 0) soldiers.Add(m.Charger);
             }
-            AddMdlForesights(forsights);
+            AddMdlForesights(foresights);
 
             FillCombo(_weapon, weapons);
             FillCombo(_ammo, ammoValues);
-            FillCombo(_foresight, forsights);
+            FillCombo(_foresight, foresights);
             FillCombo(_gunner, soldiers);
             FillCombo(_charger, soldiers);
 
