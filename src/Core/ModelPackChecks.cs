@@ -37,7 +37,7 @@ namespace TortaNor.Core
                     Secrets.S(Secrets.TagJpg), Secrets.S(Secrets.TagZyb), Secrets.S(Secrets.TagObj), Secrets.S(Secrets.TagObjMtl), Secrets.S(Secrets.TagTankInc),
                     Secrets.S(Secrets.TagAmmo), Secrets.S(Secrets.TagGun), Secrets.S(Secrets.TagSound), Secrets.S(Secrets.TagSound2),
                     Secrets.S(Secrets.TagShell), Secrets.S(Secrets.TagStructure), Secrets.S(Secrets.TagUnitIcon), Secrets.S(Secrets.TagUnitIcon2),
-                    "wot", Secrets.S(Secrets.TagWots) });
+                    PackageBuilder.WotTag, Secrets.S(Secrets.TagWots) });
                 report(order == expectOrder, "P1 段顺序与原版一致（空段不写）", order);
 
                 string shells = AmmoOrder(built);

@@ -320,7 +320,7 @@ namespace TortaNor.Core
             AddList(pkg, Secrets.S(Secrets.TagUnitIcon2), icons2);
             AddList(pkg, Secrets.S(Secrets.TagUnitIconSmall), ScanIcons(Path.Combine(sceneRoot, "unit_icon_small"), name));
 
-            pkg.Sections.Add(new QuanoliaSection("wot", ByteUtil.FromAnsi("off"), QuanoliaSectionKind.Unknown));
+            pkg.Sections.Add(new QuanoliaSection(PackageBuilder.WotTag, ByteUtil.FromAnsi("off"), QuanoliaSectionKind.Unknown));
 
             pkg.Sections.Add(Single(Secrets.S(Secrets.TagWots), new byte[0]));
 
