@@ -8,6 +8,8 @@ namespace Mow_tank.Tests
         [Fact]
         public void OffRunsNoProbeAndWarnOrBlockFindNothingOnANormalRun()
         {
+            // The tables are in before the first Loc.T, so a test installing them alongside can't change its text midway.
+            if (Loc.Table("en") == null) LocStrings.Install();
             try
             {
                 Protection.Install(ProtectionLevel.Off);
