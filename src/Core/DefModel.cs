@@ -118,8 +118,6 @@ namespace TortaNor.Core
         /// </summary>
         private int _texmodValueStart = -1;
         private int _texmodValueLength;
-        // Index in _edits of a queued texmod block insertion, or -1.
-        private int _texmodInsertAt = -1;
         /// <summary>
         /// True when a turret or gun_rot bone block was located, even if it holds no speed or
         /// limits.
@@ -660,13 +658,7 @@ namespace TortaNor.Core
                 return;
             }
             // Without a texmod block, one is inserted after {Chassis}, else before the turret bone.
-            // A block queued by an earlier call is replaced rather than added again.
-            if (_texmodInsertAt >= 0)
-            {
-                _edits.RemoveAt(_texmodInsertAt);
-                if (_texmodInsertAt < _savedEdits) _savedEdits--;
-                _texmodInsertAt = -1;
-            }
+            // A block queued by an earlier call sits at the same place, so Save writes only the newest.
             string nl = Text.IndexOf("\r\n", StringComparison.Ordinal) >= 0 ? "\r\n" : "\n";
             int cIdx = Text.IndexOf("{Chassis", StringComparison.OrdinalIgnoreCase);
             if (cIdx >= 0)
@@ -681,7 +673,6 @@ namespace TortaNor.Core
                     // line with that block's indentation.
                     ins.Replacement = nl + LineIndent(Text, cIdx) + "{texmod \"" + nv + "\"}";
                     _edits.Add(ins);
-                    _texmodInsertAt = _edits.Count - 1;
                     Texmod = nv;
                     return;
                 }
@@ -697,7 +688,6 @@ namespace TortaNor.Core
                 ins.Length = 0;
                 ins.Replacement = LineIndent(Text, bIdx) + "{texmod \"" + nv + "\"}" + nl;
                 _edits.Add(ins);
-                _texmodInsertAt = _edits.Count - 1;
                 Texmod = nv;
             }
         }
@@ -898,11 +888,11 @@ namespace TortaNor.Core
             if (_edits.Count == _savedEdits) return false;
             // All queued edits, including those written by earlier saves, are applied to the
             // loaded Text in one call, so every stored offset still indexes it.
-            // Apply sorts the list it gets and, of edits at one offset, keeps the first; so it gets
-            // a copy holding only the newest edit at each offset.
+            // Apply sorts the list it gets and, of edits at one place, keeps the first; so it gets
+            // a copy holding only the newest edit of each span.
             List<TextEdit> newest = new List<TextEdit>();
             for (int i = _edits.Count - 1; i >= 0; i--)
-                if (!newest.Exists(e => e.Start == _edits[i].Start)) newest.Add(_edits[i]);
+                if (!newest.Exists(e => e.Start == _edits[i].Start && e.Length == _edits[i].Length)) newest.Add(_edits[i]);
             string patched = TextParams.Apply(Text, newest);
             encodingName = ModEditor.WriteText(_doc, patched);
             // Remembering how many edits were written makes a second Save with no new edits
