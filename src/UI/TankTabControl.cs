@@ -342,14 +342,11 @@ namespace TortaNor.UI
 
         private void ClearArmorGrid()
         {
+            // Each header label owns its font, unless a font change in Settings gave it UiKit.UiFont.
             List<System.Drawing.Font> fonts = new List<System.Drawing.Font>();
-            Label[] hdrs = new Label[] { _hdrFront, _hdrSide, _hdrRear, _hdrTop };
-            for (int i = 0; i < hdrs.Length; i++)
-                if (hdrs[i] != null && !ReferenceEquals(hdrs[i].Font, UiKit.UiFont)) fonts.Add(hdrs[i].Font);
-            List<Control> old = new List<Control>();
-            foreach (Control c in _armorGrid.Controls) old.Add(c);
-            _armorGrid.Controls.Clear();
-            for (int i = 0; i < old.Count; i++) old[i].Dispose();
+            foreach (Label h in new Label[] { _hdrFront, _hdrSide, _hdrRear, _hdrTop })
+                if (h != null && !ReferenceEquals(h.Font, UiKit.UiFont)) fonts.Add(h.Font);
+            while (_armorGrid.Controls.Count > 0) _armorGrid.Controls[0].Dispose();
             for (int i = 0; i < fonts.Count; i++) fonts[i].Dispose();
         }
 
