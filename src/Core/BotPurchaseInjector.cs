@@ -12,6 +12,10 @@ namespace TortaNor.Core
     // so removal is by unit id alone.
     public static class BotPurchaseInjector
     {
+        // The bot file is read and written byte for byte (Latin-1), so what it holds beyond the
+        // ASCII this tool writes comes back unchanged.
+        internal static readonly Encoding BotFileEncoding = Encoding.GetEncoding(28591);
+
         // Read back the unit's entry from the mod's copy.
         public static bool TryRead(string modDir, string gameDir, string unitId,
                                      out BotSpawnOptions o)
@@ -341,14 +345,14 @@ namespace TortaNor.Core
                 string t;
                 if (File.Exists(path))
                 {
-                    t = File.ReadAllText(path, Encoding.GetEncoding(28591));
+                    t = File.ReadAllText(path, BotFileEncoding);
                 }
                 else
                 {
                     // The fallback text first; the pak only when there is none.
                     t = gu.BotText;
                     if (t.Length == 0)
-                        t = Encoding.GetEncoding(28591).GetString(ZipStore.Extract(
+                        t = BotFileEncoding.GetString(ZipStore.Extract(
                             GameUnitsetPak(gameDir), gu.BotEntry));
                     ByteUtil.EnsureParentDirectory(path);
                 }
@@ -373,7 +377,7 @@ namespace TortaNor.Core
                     error = Loc.T("bot.sideMissing", side);
                     return false;
                 }
-                File.WriteAllText(path, t2, Encoding.GetEncoding(28591));
+                File.WriteAllText(path, t2, BotFileEncoding);
                 return true;
             }
             catch (Exception e) { error = e.Message; return false; }
@@ -387,11 +391,11 @@ namespace TortaNor.Core
             if (path.Length == 0 || !File.Exists(path)) return true;
             try
             {
-                string t = File.ReadAllText(path, Encoding.GetEncoding(28591));
+                string t = File.ReadAllText(path, BotFileEncoding);
                 string n = RemoveUnit(t, (unitId ?? "").Trim());
                 if (!string.Equals(n, t, StringComparison.Ordinal))
                 {
-                    File.WriteAllText(path, n, Encoding.GetEncoding(28591));
+                    File.WriteAllText(path, n, BotFileEncoding);
                     t = n;
                 }
                 // A copy that is back to the fallback text is unchanged game

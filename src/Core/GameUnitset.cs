@@ -204,7 +204,7 @@ namespace TortaNor.Core
             }
             try
             {
-                BotText = Encoding.GetEncoding(28591).GetString(ZipStore.Extract(pak, BotEntry));
+                BotText = BotPurchaseInjector.BotFileEncoding.GetString(ZipStore.Extract(pak, BotEntry));
             }
             catch
             {
