@@ -286,7 +286,7 @@ namespace TortaNor.Core {
                 rep.Drop(rel, LineAt(text, m.Index), "macro", mac, true);
             }
             foreach (Match m in Regex.Matches(text, @"\{\s*weapon\s+""([^""]+)""")) {
-                if (InRange(placeRanges, m.Index)) continue;
+                if (InRange(placeRanges, m.Index) || InComment(text, m.Index)) continue;
                 string raw = m.Groups[1].Value;
                 string value = raw;
                 bool keep = false;
@@ -304,8 +304,10 @@ namespace TortaNor.Core {
                 }
                 int placeStart = LastIndexOf(text, "{place", m.Index);
                 int placeEnd = placeStart >= 0 ? MatchBrace(text, placeStart) : -1;
-                if (placeEnd > placeStart) {
+                if (placeEnd > m.Index) {
                     string block = text.Substring(placeStart, placeEnd - placeStart + 1);
+                    // Edits queued inside the block would make Apply skip the block's own edit.
+                    edits.RemoveAll(e => e.Start >= placeStart && e.Start <= placeEnd);
                     edits.Add(Replace(placeStart, block.Length, CommentBlock(block)));
                     placeRanges.Add(new int[] { placeStart, placeEnd });
                     rep.DropPlace(rel, LineAt(text, m.Index), "weapon", raw);
@@ -583,6 +585,11 @@ namespace TortaNor.Core {
             if (me < 0) me = text.Length;
             string line = text.Substring(ls, me - ls);
             return line.IndexOf("{weapon", StringComparison.OrdinalIgnoreCase) >= 0;
+        }
+
+        static bool InComment(string text, int at) {
+            int ls = text.LastIndexOf('\n', Math.Max(0, at - 1)) + 1;
+            return ls < at && text.IndexOf(';', ls, at - ls) >= 0;
         }
 
         static bool InRange(List<int[]> ranges, int at) {

@@ -164,6 +164,28 @@ namespace Mow_tank.Tests
         }
 
         [Fact]
+        public void InstallIntoGatesOfHellDisablesUnknownWeaponsAndTheirPlacesOnly()
+        {
+            using (TempDir t = new TempDir())
+            {
+                string root = StandIn.Build(t), game = Path.Combine(root, StandIn.As2), goh = Path.Combine(root, StandIn.Goh);
+                string def = Path.Combine(game, "mods", "mod_diy", "resource", "entity", "tank", "kv_85", "kv_85.def");
+                // An unknown weapon outside any place, after a closed place; one commented out in a place whose
+                // gun is known; and an unknown one in a place that also holds an unknown macro.
+                File.WriteAllText(def, File.ReadAllText(def).Replace("\t{Movement", "\t{weapon \"zz_rail\"}\n\t{Movement")
+                    .Replace("\t\t\t{weapon \"85mm_d5t\"", "\t\t\t;{weapon \"old_gun\"}\n\t\t\t{weapon \"85mm_d5t\"")
+                    .Replace("\t\t{place \"mgun\"", "\t\t{place \"zz\"\n\t\t\t(\"zz_macro\")\n\t\t\t{weapon \"zz_gun\"}\n\t\t}\n\t\t{place \"mgun\""));
+                Assert.Equal(0, Run("--install", Pack(t, game), "--game", goh, "--mod", "mod_goh"));
+                string text = File.ReadAllText(Path.Combine(goh, "mods", "mod_goh", "resource", "entity", "kv_85", "kv_85.def"));
+                Assert.Contains("\t\t{place \"mgun\"", text);
+                Assert.Matches(";[^\n]*\\{weapon \"zz_rail\"\\}", text);
+                Assert.Contains("\t\t{place \"gun\"", text);
+                Assert.Contains("\t\t; [compat] {place \"zz\"", text);
+                Assert.Contains("\t\t\t; [compat] {weapon \"zz_gun\"}", text);
+            }
+        }
+
+        [Fact]
         public void PakFindsAndWritesAnEntryAndEntriesListThePackage()
         {
             using (TempDir t = new TempDir())
