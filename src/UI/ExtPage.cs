@@ -83,7 +83,7 @@ namespace TortaNor.UI
             _fileCombo = new ThemedComboBox();
             _fileCombo.DropDownStyle = ComboBoxStyle.DropDownList;
             _fileCombo.Width = 480;
-            _fileCombo.SelectedIndexChanged += delegate { LoadFile(); };
+            _fileCombo.SelectedIndexChanged += delegate { OnFileChanged(); };
             _bReload = UiKit.Button(""); _bReload.Click += delegate
             {
                 ModEditor.InvalidateFileCache();
@@ -179,9 +179,15 @@ namespace TortaNor.UI
 
         #region File selection
         // Список всех текстовых файлов мода; старый выбор сохраняется, если файл
-        // по-прежнему есть
+        // по-прежнему есть. Несохранённые правки, которые пользователь не отпустил, сначала записываются;
+        // если файла больше нет или запись не удалась, правки остаются на экране
         void RefreshFiles()
         {
+            if (!ConfirmDiscard())
+            {
+                if (System.IO.File.Exists(_path)) SaveFile();
+                if (_dirty) return;
+            }
             string prev = _path;
             _loading = true;
             try
@@ -190,6 +196,7 @@ namespace TortaNor.UI
                 _path = "";
                 _doc = null;
                 _text.Text = "";
+                _dirty = false;
                 if (_ctx.ModDir.Length == 0) { SetStatus(Loc.T("msg.selectModFirst")); return; }
                 List<ModFileEntry> files = ModEditor.ListFiles(_ctx.ModDir);
                 int pick = -1;
@@ -209,6 +216,34 @@ namespace TortaNor.UI
                 if (pick >= 0) _fileCombo.SelectedIndex = pick;
             }
             finally { _loading = false; }
+            LoadFile();
+        }
+
+        // Несохранённые правки пропадают только с согласия пользователя
+        bool ConfirmDiscard()
+        {
+            return !_dirty || MessageBox.Show(this, Loc.T("msg.discardChanges", System.IO.Path.GetFileName(_path)),
+                Loc.T("app.title"), MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes;
+        }
+
+        // Другой файл в списке: без согласия выбор возвращается к правленому файлу
+        void OnFileChanged()
+        {
+            if (_loading) return;
+            if (!ConfirmDiscard())
+            {
+                _loading = true;
+                try
+                {
+                    for (int i = 0; i < _fileCombo.Items.Count; i++)
+                    {
+                        FileChoice c = _fileCombo.Items[i] as FileChoice;
+                        if (c != null && string.Equals(c.FullPath, _path, StringComparison.OrdinalIgnoreCase)) { _fileCombo.SelectedIndex = i; break; }
+                    }
+                }
+                finally { _loading = false; }
+                return;
+            }
             LoadFile();
         }
 

@@ -704,9 +704,10 @@ namespace TortaNor.UI
 	        return l;
 	    }
 
-	    private void CollectCurveEdits(List<TextEdit> edits)
+	    /// <summary>Queues the curve edits; returns the name of a curve with a cell that is not a number, else "".</summary>
+	    private string CollectCurveEdits(List<TextEdit> edits)
 	    {
-	        if (_doc == null) { return; }
+	        if (_doc == null) { return ""; }
 
 	        if (_letterName.Length > 0 && _letterBoxes.Count == 5)
 	        {
@@ -714,7 +715,7 @@ namespace TortaNor.UI
 	            for (int i = 0; i < 5; i++)
 	            {
 	                string value = (_letterBoxes[i].Text ?? "").Trim();
-	                if (value.Length > 0 && !Numeric.IsMatch(value)) { return; }
+	                if (value.Length > 0 && !Numeric.IsMatch(value)) { return _letterName; }
 	                curve[i] = value;
 	            }
 	            StuffCurves.WriteLetterCurve(_doc, _letterName, curve, edits);
@@ -726,7 +727,7 @@ namespace TortaNor.UI
 	            CurveRow row = _curveRows[i];
 	            string x = (row.X.Text ?? "").Trim();
 	            string y = (row.Y.Text ?? "").Trim();
-	            if (!Numeric.IsMatch(x) || !Numeric.IsMatch(y)) { return; }
+	            if (!Numeric.IsMatch(x) || !Numeric.IsMatch(y)) { return row.Key; }
 
 	            List<CurvePoint> list;
 	            if (!grouped.TryGetValue(row.Key, out list))
@@ -744,6 +745,7 @@ namespace TortaNor.UI
 	        {
 	            StuffCurves.WriteTable(_doc, pair.Key, pair.Value, edits);
 	        }
+	        return "";
 	    }
 
 	    private TabPage BuildOfficialPage()
@@ -870,7 +872,7 @@ namespace TortaNor.UI
 	        }
 	        _offPreview.Text = body == null ? "" : body;
 	        bool can = body != null && body.Length > 0 && _doc != null;
-	        if (_bAppendOfficial != null) { _bAppendOfficial.Enabled = can; }
+	        if (_bAppendOfficial != null) { _bAppendOfficial.Enabled = can && !_doc.IsBinary; }
 	        _offHint.Text = can
 	            ? Loc.T("stuff.official.hint", Cat(), _offName.SelectedItem.ToString())
 	            : Loc.T("stuff.official.none", Cat()) + (verifyError.Length > 0 ? " (" + verifyError + ")" : "");
@@ -1335,11 +1337,13 @@ namespace TortaNor.UI
 	            return;
 	        }
 	        UpdateHeader();
+	        ShowOfficialBody();
 	        if (_doc.IsBinary)
 	        {
 	            _hint.Text = Loc.T("editor.binary");
 	            SetEmptyVisible(true);
 	            SetButtons(false);
+	            FillPresets();
 	            return;
 	        }
 	        _hint.Text = Loc.T("stuff.editHint");
@@ -1650,7 +1654,12 @@ namespace TortaNor.UI
 	            return;
 	        }
 	        CollectSemanticEdits(edits);
-	        CollectCurveEdits(edits);
+	        bad = CollectCurveEdits(edits);
+	        if (bad.Length > 0)
+	        {
+	            MessageBox.Show(this, Loc.T("stuff.badValue", bad), Loc.T("app.title"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+	            return;
+	        }
 	        if (edits.Count == 0)
 	        {
 	            _ctx.Status(Loc.T("msg.propsNoChange"));

@@ -157,6 +157,71 @@ namespace Mow_tank.Tests
             }
         }
 
+        static T Get<T>(object o, string field)
+        {
+            return (T)o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+        }
+
+        [Fact]
+        public void StuffTabSavesNothingWhileACurveCellIsNoNumberAndOffersNoTextActionsOnABinaryFile()
+        {
+            using (TempDir t = new TempDir())
+            {
+                File.Copy(Path.Combine(StandIn.Build(t), StandIn.As2, "resource", "gamelogic.pak"), t.Sub(@"game\resource\gamelogic.pak"));
+                string shell = t.Sub(@"game\mods\m\resource\set\stuff\shell\85mm_x.ap.ammo");
+                string text = "{from \"pattern shell\"\r\n\t{caliber 85}\r\n\t{radiusTable {0 100} {10 50}}\r\n}\r\n";
+                File.WriteAllText(shell, text);
+                File.WriteAllBytes(t.Sub(@"game\mods\m\resource\set\stuff\shell\85mm_y.ap.ammo"), new byte[] { 0, 1, 0, 2 });
+                ModEditor.InvalidateFileCache();
+                using (StuffEditorControl page = new StuffEditorControl(ModContext(t)))
+                {
+                    page.RefreshList();
+                    page.CreateControl();
+                    ListView list = Get<ListView>(page, "_list");
+                    list.Items[0].Selected = true;
+                    Call(page, "FillOfficialNames");
+                    foreach (object row in Get<System.Collections.IList>(page, "_rows"))
+                        if (((StuffParam)row.GetType().GetField("Param").GetValue(row)).Key == "caliber")
+                            ((TextBox[])row.GetType().GetField("Boxes").GetValue(row))[0].Text = "90";
+                    object point = Get<System.Collections.IList>(page, "_curveRows")[0];
+                    ((TextBox)point.GetType().GetField("Y").GetValue(point)).Text = "x";
+                    using (Answer("OK"))
+                        Call(page, "SaveEdits");
+                    Assert.Equal(text, File.ReadAllText(shell));
+
+                    list.Items[1].Selected = true;
+                    Assert.False(Get<Button>(page, "_bAppendOfficial").Enabled);
+                    Assert.False(Get<Button>(page, "_bPresetApply").Enabled);
+                }
+            }
+        }
+
+        [Fact]
+        public void TextTabKeepsUnsavedEditsWhenAnotherFileIsPickedAndWritesThemBeforeARefresh()
+        {
+            using (TempDir t = new TempDir())
+            {
+                File.WriteAllText(t.Sub(@"game\mods\m\a.txt"), "alpha");
+                File.WriteAllText(t.Sub(@"game\mods\m\b.txt"), "beta");
+                ModEditor.InvalidateFileCache();
+                using (ExtPage page = new ExtPage(ModContext(t)))
+                {
+                    Call(page, "RefreshFiles");
+                    ComboBox files = Get<ComboBox>(page, "_fileCombo");
+                    TextBox text = Get<TextBox>(page, "_text");
+                    Assert.Equal("a.txt", Path.GetFileName(files.Text));
+                    text.Text = "alpha, edited";
+                    using (Answer("No"))
+                        files.SelectedIndex = 1;
+                    Assert.Equal(0, files.SelectedIndex);
+                    Assert.Equal("alpha, edited", text.Text);
+                    using (Answer("No"))
+                        Call(page, "RefreshFiles");
+                    Assert.Equal("alpha, edited", File.ReadAllText(t.Sub(@"game\mods\m\a.txt")));
+                }
+            }
+        }
+
         [Fact]
         public void FxTabTurnsTheModsBmpTracersIntoTga()
         {
