@@ -998,7 +998,7 @@ namespace TortaNor.UI
                 using (InstallForm f = new InstallForm(_settings, _game, _gameDir))
                 {
                     f.PresetTarget(first, _ctx.SelectedModName);
-                    if (f.ShowDialog(this) == DialogResult.OK) { RefreshModCombo(_ctx.SelectedModName); _ctx.NotifyChanged(); }
+                    if (f.ShowDialog(this) == DialogResult.OK) { RefreshModCombo(_ctx.SelectedModName); _ctx.NotifyChanged(); if (_modelPage != null) _modelPage.RefreshView(); }
                 }
                 return;
             }
@@ -1097,7 +1097,7 @@ namespace TortaNor.UI
             if (!HasGame()) return;
             using (InstallForm f = new InstallForm(_settings, _game, _gameDir))
             {
-                if (f.ShowDialog(this) == DialogResult.OK) { RefreshModCombo(_ctx.SelectedModName); _ctx.NotifyChanged(); }
+                if (f.ShowDialog(this) == DialogResult.OK) { RefreshModCombo(_ctx.SelectedModName); _ctx.NotifyChanged(); if (_modelPage != null) _modelPage.RefreshView(); }
             }
         }
 

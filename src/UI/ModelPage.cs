@@ -738,10 +738,16 @@ namespace TortaNor.UI
                 case 5: if (_inc != null) _inc.SetModel(m); break;
                 case 6: if (_texture != null) _texture.SetModel(m); break;
             }
-            // Records which model's DefPath this tab was fed with (null for none), so
-            // OnSubTabChanged can tell whether it is already current.
+            // Records which model's DefPath this tab was fed with, and the file's write time then
+            // (null for none), so OnSubTabChanged can tell whether it is already current.
             if (index >= 0 && index < _subFilledPath.Length)
-                _subFilledPath[index] = m == null ? null : m.DefPath;
+                _subFilledPath[index] = m == null ? null : FilledKey(m);
+        }
+
+        /// <summary>DefPath plus the .def's write time: a save from another tab makes it differ.</summary>
+        private static string FilledKey(ModelEntry m)
+        {
+            return m.DefPath + "|" + File.GetLastWriteTimeUtc(m.DefPath).Ticks;
         }
 
         private ContextMenuStrip BuildMenu()
@@ -884,8 +890,8 @@ namespace TortaNor.UI
             if (_tabModel == null || _syncingTabs)
                 return;
             int idx = _cats.SelectedIndex;
-            string path = _tabModel.DefPath;
-            // 这一栏填上的还是这台（没动过的页签切回来不用重填）。
+            string path = FilledKey(_tabModel);
+            // 这一栏填上的还是这台，文件也没被别的页签改过（没动过的页签切回来不用重填）。
             if (idx >= 0 && idx < _subFilledPath.Length && String.Equals(_subFilledPath[idx], path, StringComparison.Ordinal))
                 return;
             if (idx == 2 || idx == 3) // depend on the mount picked in tab 0
@@ -1149,6 +1155,10 @@ namespace TortaNor.UI
             // The selection is captured before anything replaces _visible. SyncGroupBox must run
             // before ReloadModels, because the models key is built from GroupValue.
             string keep = SelectedModel == null ? "" : SelectedModel.Relative;
+            // A forced refresh follows a change on disk, so the index snapshot is dropped too and the
+            // unforced reloads after it (another group, All groups) do not list the old models.
+            if (force)
+                ModIndex.Invalidate(_ctx.ModDir);
             SyncGroupBox();
             ReloadModels(force);
             FillList(keep);
@@ -1212,12 +1222,13 @@ namespace TortaNor.UI
 
         private void StartIndexWait()
         {
-            // A second call while waiting does nothing, so there is one background build and one
+            // Each call asks for a build of the current mod folder, which may have changed since
+            // the wait began; BuildAsync runs one build per folder at a time, and there is one
             // timer.
+            ModIndex.BuildAsync(_ctx.ModDir, null);
             if (_indexWaiting)
                 return;
             _indexWaiting = true;
-            ModIndex.BuildAsync(_ctx.ModDir, null);
             if (_indexTimer == null)
             {
                 // A WinForms timer ticks on the UI thread, so OnIndexTimer can refresh controls
@@ -2038,9 +2049,10 @@ namespace TortaNor.UI
                 if (f.ShowDialog(this) == DialogResult.OK)
                 {
                     _ctx.Status(Loc.T("msg.installSuccess"));
-                    // On success the context is told the model list changed, rather than
-                    // refreshing this page directly.
+                    // On success the context is told the model list changed, and this page
+                    // rescans, since the context's refresh keeps the list it has loaded.
                     _ctx.NotifyModListChanged();
+                    RefreshView();
                 }
             }
         }

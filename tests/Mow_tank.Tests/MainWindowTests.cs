@@ -82,8 +82,11 @@ namespace Mow_tank.Tests
                 QuanoliaPackage built = PackageBuilder.Build(PackageTests.MakeModel(t, "m35"), "m35", "M35 truck");
                 string file = PackageIo.Save(Path.Combine(t.Path, "m35.mow_quanolia"), built.Build(), false);
                 using (MainForm form = new MainForm(StandInSettings(t, game)))
-                using (Answer(Loc.T("btn.install"), Loc.T("btn.ok"), Loc.T("btn.skip")))
-                    Drop(form, file);
+                {
+                    using (Answer(Loc.T("btn.install"), Loc.T("btn.ok"), Loc.T("btn.skip")))
+                        Drop(form, file);
+                    Assert.Contains("m35", Get<ModelPage>(form, "_modelPage").VisibleModelNames());
+                }
                 string model = Path.Combine(game, "mods", "mod_diy", "resource", "entity", "tank", "m35");
                 Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Path.Combine(model, "m35.mdl")));
             }

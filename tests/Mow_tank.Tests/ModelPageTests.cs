@@ -66,6 +66,24 @@ namespace Mow_tank.Tests
                 Get<TextBox>(page, "_searchBox").Text = "KV";
                 Call(page, "ApplySearch");
                 Assert.Equal(new[] { "kv_85" }, page.VisibleModelNames().ToArray());
+
+                // Another MOD, picked while the first one's index is still awaited, is listed once it is indexed.
+                ModEditor.CopyTree(Mod(t, ""), Path.Combine(t.Path, StandIn.As2, "mods", "mod_two"));
+                Get<MainContext>(page, "_ctx").SelectedModName = "mod_two";
+                page.RefreshView(false);
+                for (int i = 0; i < 100 && page.VisibleModelNames().Count == 0; i++) { System.Threading.Thread.Sleep(100); Application.DoEvents(); }
+                Assert.Equal(new[] { "kv_85" }, page.VisibleModelNames().ToArray());
+
+                // A model added on disk and Refresh: a group picked afterwards lists it too.
+                string tank = Path.Combine(t.Path, StandIn.As2, "mods", "mod_two", "resource", "entity", "tank");
+                ModEditor.CopyTree(Path.Combine(tank, "kv_85"), Path.Combine(tank, "kv_86"));
+                File.Move(Path.Combine(tank, "kv_86", "kv_85.def"), Path.Combine(tank, "kv_86", "kv_86.def"));
+                Get<Button>(page, "_bRefresh").PerformClick();
+                for (int i = 0; i < 100 && Get<ComboBox>(page, "_groupBox").Items.Count == 0; i++) { System.Threading.Thread.Sleep(100); Application.DoEvents(); }
+                Get<MainContext>(page, "_ctx").Settings = new Settings(IniFile.Load(t.Sub("conn.ini")));
+                Get<CheckBox>(page, "_allGroups").Checked = false;
+                Assert.Equal("tank", Get<ComboBox>(page, "_groupBox").Text);
+                Assert.Contains("kv_86", page.VisibleModelNames());
             }
         }
 
@@ -75,11 +93,18 @@ namespace Mow_tank.Tests
             using (TempDir t = new TempDir())
             using (Form host = new Form())
             {
-                MountsTabControl mounts = Get<MountsTabControl>(Page(t, host), "_mounts");
+                ModelPage page = Page(t, host);
+                MountsTabControl mounts = Get<MountsTabControl>(page, "_mounts");
+                // A save made on another tab since this one was shown is kept.
+                page.SelectSubTabForSnapshot(4);
+                Get<TextBox>(Get<TankTabControl>(page, "_tank"), "_max").Text = "46";
+                Get<Button>(Get<TankTabControl>(page, "_tank"), "_bSave").PerformClick();
+                page.SelectSubTabForSnapshot(0);
                 Get<ListView>(mounts, "_list").Items[1].Selected = true;
                 Get<NumericUpDown>(mounts, "_mag").Value = 70;
                 Get<Button>(mounts, "_bSave").PerformClick();
                 Assert.Contains("{weapon \"dt\" filling \"ammo 762mm_rus\" 70}", Def(t));
+                Assert.Contains("{MaxSpeed 46}", Def(t));
             }
         }
 
