@@ -588,8 +588,9 @@ namespace TortaNor.Core {
         }
 
         static bool InComment(string text, int at) {
-            int ls = text.LastIndexOf('\n', Math.Max(0, at - 1)) + 1;
-            return ls < at && text.IndexOf(';', ls, at - ls) >= 0;
+            int ls = at;
+            while (ls > 0 && text[ls - 1] != '\n') ls--;
+            return text.IndexOf(';', ls, at - ls) >= 0;
         }
 
         static bool InRange(List<int[]> ranges, int at) {

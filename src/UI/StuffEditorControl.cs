@@ -1648,13 +1648,11 @@ namespace TortaNor.UI
 	            }
 	            if (bad.Length > 0) { break; }
 	        }
-	        if (bad.Length > 0)
+	        if (bad.Length == 0)
 	        {
-	            MessageBox.Show(this, Loc.T("stuff.badValue", bad), Loc.T("app.title"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
-	            return;
+	            CollectSemanticEdits(edits);
+	            bad = CollectCurveEdits(edits);
 	        }
-	        CollectSemanticEdits(edits);
-	        bad = CollectCurveEdits(edits);
 	        if (bad.Length > 0)
 	        {
 	            MessageBox.Show(this, Loc.T("stuff.badValue", bad), Loc.T("app.title"), MessageBoxButtons.OK, MessageBoxIcon.Warning);

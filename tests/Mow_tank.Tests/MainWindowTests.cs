@@ -25,6 +25,11 @@ namespace Mow_tank.Tests
             o.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, args);
         }
 
+        static T Get<T>(object o, string field)
+        {
+            return (T)o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+        }
+
         static Button FindButton(Control c, string text)
         {
             if (c is Button && c.Text.Replace("&", "") == text) return (Button)c;
@@ -148,7 +153,7 @@ namespace Mow_tank.Tests
                 using (StuffEditorControl page = new StuffEditorControl(ModContext(t)))
                 {
                     page.RefreshList();
-                    ListView list = (ListView)typeof(StuffEditorControl).GetField("_list", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(page);
+                    ListView list = Get<ListView>(page, "_list");
                     Assert.Equal(new[] { "85mm_x", "85mm_x.ap.ammo" }, new[] { Path.GetFileName(list.Items[0].Text), Path.GetFileName(list.Items[1].Text) });
 
                     page.CreateControl();
@@ -158,11 +163,6 @@ namespace Mow_tank.Tests
                     Assert.Contains("}\r\n\r\n; ", File.ReadAllText(gun));
                 }
             }
-        }
-
-        static T Get<T>(object o, string field)
-        {
-            return (T)o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
         }
 
         [Fact]
